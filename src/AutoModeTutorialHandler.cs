@@ -5,7 +5,7 @@ using GarnoNo;
 /// <summary>
 /// The CanvasGroup is fetched lazily on first access and cached.
 /// </summary>
-public class AutoModeTutorialHandler : AlleBex
+public class AutoModeTutorialHandler : RGMonoBehaviour
 {
     CanvasGroup _cg;
     CanvasGroup cg => _cg ?? (_cg = GetComponent<CanvasGroup>());

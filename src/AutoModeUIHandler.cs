@@ -8,7 +8,7 @@ using UnityEngine.UI;
 /// Drives the auto-mode power gauge and swaps between the video-fill button and the auto-mode
 /// button once power is full.
 /// </summary>
-public class AutoModeUIHandler : AlleBex
+public class AutoModeUIHandler : RGMonoBehaviour
 {
     [SerializeField]
     private Image indicatorImage;

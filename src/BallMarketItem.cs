@@ -42,7 +42,7 @@ public class BallMarketItem : MarketItem
         cannotAffordObj.SetActive(false);
         watchObj.SetActive(false);
         premiumPackObj.SetActive(false);
-        melreLiaObj.SetActive(false);
+        followRubyObj.SetActive(false);
         rubyGroup.alpha = 1;
         rubyGroup.gameObject.SetActive(false);
 
@@ -80,8 +80,8 @@ public class BallMarketItem : MarketItem
                 // Marks the cell unavailable when no rewarded video is loaded.
                 cannotAffordObj.SetActive(!ElteFen.HasRewardedVideo());
                 break;
-            case MarketState.MelreLia:
-                melreLiaObj.SetActive(true);
+            case MarketState.FollowRuby:
+                followRubyObj.SetActive(true);
                 wiggleIcon = true;
                 break;
             case MarketState.PremiumPack:

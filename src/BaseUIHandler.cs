@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// Base for menus; hooks are called around appear and disappear transitions.
 /// </summary>
-public class BaseUIHandler : AlleBex
+public class BaseUIHandler : RGMonoBehaviour
 {
     CanvasGroup _cg;
     protected CanvasGroup cg => _cg ?? (_cg = GetComponent<CanvasGroup>());

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// Plays the click on press, so interactable disabled buttons stay silent.
 /// </summary>
 [RequireComponent(typeof(Selectable))]
-public class ButtonClickSoundHandler : AlleBex, IPointerDownHandler, IPointerUpHandler
+public class ButtonClickSoundHandler : RGMonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
     Selectable _selectable;
     Selectable selectable => _selectable ?? (_selectable = GetComponent<Selectable>());

@@ -109,6 +109,16 @@ public class ColorOverrideHandler : RGMonoBehaviour
         UpdateAllColors();
     }
 
+    /// <summary>
+    /// Leaving the editor saves the edited palette and dropdown choice as the override.
+    /// </summary>
+    void OnDisable()
+    {
+        if (ColorOverridePalette == null || UserDataManager.Instance == null) return;
+        UserDataManager.Instance.ColorOverride = ColorOverridePalette;
+        UserDataManager.Instance.ColorOverrideDropdownIndex = Dropdown.value;
+    }
+
     int colorOverrideDropdownIndex;
     /// <summary>
     /// Choosing a palette throws away any edits made to the current override and starts again from

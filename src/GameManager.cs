@@ -305,6 +305,7 @@ public class GameManager : MonoSingleton<GameManager>
 
     public void FinalTargetHit()
     {
+        IsFinalTargetHit = true;
         OnFinalTargetHit?.Invoke();
     }
 

@@ -79,7 +79,7 @@ public class SlingAnimationHandler : MonoBehaviour
         float animTime = .5f;
 
         // The angle is normalized first so LerpAngle swings back the short way.
-        float rot = lastRotation.StayInAngle();
+        float rot = lastRotation.ToAngle180();
 
         float prevT = lastT;
 

@@ -4,7 +4,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-public class TapTutorialHandler : AlleBex
+public class TapTutorialHandler : RGMonoBehaviour
 {
     [SerializeField]
     private SpriteRenderer tapSpriteRenderer;

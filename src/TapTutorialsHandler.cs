@@ -4,7 +4,7 @@ using DG.Tweening;
 using GarnoNo;
 using UnityEngine;
 
-public class TapTutorialsHandler : AlleBex
+public class TapTutorialsHandler : RGMonoBehaviour
 {
     [SerializeField]
     List<TapTutorialHandler> tapTutorials;

@@ -1,7 +1,7 @@
 using GarnoNo;
 using UnityEngine;
 
-public class TargetFragmentHandler : AlleBex
+public class TargetFragmentHandler : RGMonoBehaviour
 {
     public void Shatter()
     {

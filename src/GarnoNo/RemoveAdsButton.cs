@@ -28,7 +28,7 @@ namespace GarnoNo
 
         private void OnPurchaseComplete(PurchaseTypes type)
         {
-            if (type == PurchaseTypes.AdRemove || type == PurchaseTypes.PremiumPack)
+            if (type == PurchaseTypes.NoAds || type == PurchaseTypes.PremiumPack)
             {
                 RefreshNoAdsButton();
             }

@@ -184,6 +184,11 @@ namespace GarnoNo.Framework
             remoteService.StartFirebase();
         }
 
+        private void OnApplicationPause(bool paused)
+        {
+            analyticsService.OnApplicationPause(paused);
+        }
+
         private void OnGDPRConsentUpdate(bool adsConsent, bool analyticsConsent)
         {
             // Subscribers such as the banner move and size handlers run before ads and remote

@@ -1,0 +1,43 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): no backend; calls are recorded and logged.
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Facebook.Unity
+{
+    public delegate void InitDelegate();
+
+    public static class FB
+    {
+        /// <summary>What the game sent, one line per call.</summary>
+        public static readonly List<string> Sent = new List<string>();
+
+        public static bool IsInitialized => Sdk.SdkLoop.Has("FB.initialized");
+
+        /// <summary>Initialisation completes in the next frame of the loop, then calls back.</summary>
+        public static void Init(InitDelegate onInitComplete = null)
+        {
+            Record("Init");
+            Sdk.SdkLoop.Post(() =>
+            {
+                Sdk.SdkLoop.Set("FB.initialized", true);
+                if (onInitComplete != null) onInitComplete();
+            });
+        }
+
+        public static void ActivateApp()
+        {
+            Record("ActivateApp");
+        }
+
+        public static void LogAppEvent(string logEvent, float? valueToSum = null, Dictionary<string, object> parameters = null)
+        {
+            Record("LogAppEvent " + logEvent + (valueToSum.HasValue ? " " + valueToSum.Value : ""));
+        }
+
+        private static void Record(string line)
+        {
+            Sent.Add(line);
+            Debug.Log("[FB] " + line);
+        }
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for Unity's UI module (UnityEngine): Canvas and CanvasGroup. Plain state, nothing is drawn.
+namespace UnityEngine
+{
+    /// <summary>The root of a UI tree; screen-space overlay unless worldCamera is set.</summary>
+    [RequireComponent(typeof(RectTransform))]
+    public class Canvas : Behaviour
+    {
+        public Camera worldCamera;
+        public int sortingOrder;
+
+        /// <summary>The topmost canvas among this one and its parents.</summary>
+        public Canvas rootCanvas
+        {
+            get
+            {
+                Canvas root = this;
+                for (var t = transform.parent; t != null; t = t.parent)
+                {
+                    var c = t.GetComponent<Canvas>();
+                    if (c != null)
+                    {
+                        root = c;
+                    }
+                }
+                return root;
+            }
+        }
+
+        public bool isRootCanvas => rootCanvas == this;
+    }
+
+    /// <summary>Alpha and input switches for a UI subtree (Selectable honours interactable).</summary>
+    public class CanvasGroup : Behaviour
+    {
+        [SerializeField] private float m_Alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+        public bool ignoreParentGroups;
+
+        public float alpha
+        {
+            get { return m_Alpha; }
+            set { m_Alpha = Mathf.Clamp01(value); }
+        }
+    }
+}

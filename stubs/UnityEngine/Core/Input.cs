@@ -1,0 +1,52 @@
+// Stand-in for the Unity engine (UnityEngine): Input, set by the host through Host.SetPointer and Host.PressKey.
+using System.Collections.Generic;
+
+namespace UnityEngine;
+
+/// <summary>The pointer (mouse button 0, one touch) and keys; the Down and Up states last one frame.</summary>
+public static class Input
+{
+    static Vector3 pointer;
+    static bool held, pressed, released;
+    static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+
+    public static bool multiTouchEnabled { get; set; } = true;
+    public static bool simulateMouseWithTouches { get; set; } = true;
+    public static Vector3 mousePosition => pointer;
+    public static int touchCount => held || released ? 1 : 0;
+    public static bool GetMouseButton(int button) => button == 0 && held;
+    public static bool GetMouseButtonDown(int button) => button == 0 && pressed;
+    public static bool GetMouseButtonUp(int button) => button == 0 && released;
+    public static bool GetKeyDown(KeyCode key) => keysDown.Contains(key);
+
+    internal static void SetPointer(Vector2 position, bool down)
+    {
+        pointer = new Vector3(position.x, position.y, 0f);
+        pressed |= down && !held;
+        released |= !down && held;
+        held = down;
+    }
+
+    internal static void PressKey(KeyCode key) => keysDown.Add(key);
+
+    internal static void EndFrame()
+    {
+        pressed = released = false;
+        keysDown.Clear();
+    }
+
+    internal static void Reset()
+    {
+        EndFrame();
+        held = false;
+        pointer = Vector3.zero;
+    }
+}
+
+/// <summary>Key codes, with the engine's values.</summary>
+public enum KeyCode
+{
+    None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+    Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+}

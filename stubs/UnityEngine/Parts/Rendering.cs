@@ -1,0 +1,326 @@
+// Stand-in for the Unity engine (UnityEngine): renderers, materials, sprites, textures, meshes, the camera, the
+// screen and animators. State only: nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Shader : Object
+    {
+    }
+
+    /// <summary>Named shader properties. Colours never set read white, as most shaders' defaults do.</summary>
+    public class Material : Object
+    {
+        [NonSerialized] private Dictionary<string, object> properties = new Dictionary<string, object>();
+
+        public Shader shader;
+
+        private Material() { }
+        public Material(Shader shader) { this.shader = shader; }
+
+        public Material(Material source)
+        {
+            name = source.name;
+            shader = source.shader;
+            properties = new Dictionary<string, object>(source.properties);
+        }
+
+        private T Get<T>(string name, T none) => properties.TryGetValue(name, out var v) && v is T t ? t : none;
+
+        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+        public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { properties["_MainTex"] = value; } }
+
+        public void SetColor(string name, Color value) => properties[name] = value;
+        public Color GetColor(string name) => Get(name, Color.white);
+        public void SetFloat(string name, float value) => properties[name] = value;
+        public float GetFloat(string name) => Get(name, 0f);
+        public void SetVector(string name, Vector4 value) => properties[name] = value;
+        public Vector4 GetVector(string name) => Get(name, Vector4.zero);
+        public void SetTextureOffset(string name, Vector2 value) => properties[name + "_Offset"] = value;
+        public Vector2 GetTextureOffset(string name) => Get(name + "_Offset", Vector2.zero);
+    }
+
+    public class Texture : Object
+    {
+        [SerializeField] protected int m_Width;
+        [SerializeField] protected int m_Height;
+
+        public int width => m_Width;
+        public int height => m_Height;
+    }
+
+    public class Texture2D : Texture
+    {
+        private Texture2D() { }
+        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
+    }
+
+    /// <summary>A part of a texture; its outline (the rect) is its physics shape.</summary>
+    public sealed class Sprite : Object
+    {
+        private Sprite() { }
+
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+        /// <summary>The pivot in pixels from the rect's corner.</summary>
+        public Vector2 pivot { get; private set; }
+        public float pixelsPerUnit { get; private set; } = 100f;
+        public Bounds bounds => new Bounds((rect.size / 2f - pivot) / pixelsPerUnit, rect.size / pixelsPerUnit);
+
+        /// <summary>pivot is relative to the rect (0..1).</summary>
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
+        {
+            return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
+        }
+
+        public int GetPhysicsShapeCount() => 1;
+
+        public int GetPhysicsShape(int shapeIdx, List<Vector2> physicsShape)
+        {
+            Vector2 lo = bounds.min, hi = bounds.max;
+            physicsShape.Clear();
+            physicsShape.AddRange(new[] { lo, new Vector2(hi.x, lo.y), hi, new Vector2(lo.x, hi.y) });
+            return physicsShape.Count;
+        }
+    }
+
+    /// <summary>Vertex data; the arrays read are copies. Colours must be one per vertex (or none).</summary>
+    public sealed class Mesh : Object
+    {
+        private Vector3[] m_Vertices = new Vector3[0];
+        private Color[] m_Colors = new Color[0];
+
+        public Vector3[] vertices
+        {
+            get { return (Vector3[])m_Vertices.Clone(); }
+            set
+            {
+                m_Vertices = (Vector3[])value.Clone();
+                if (m_Colors.Length != m_Vertices.Length) m_Colors = new Color[0];
+            }
+        }
+
+        public Color[] colors
+        {
+            get { return (Color[])m_Colors.Clone(); }
+            set
+            {
+                if (value.Length != 0 && value.Length != m_Vertices.Length)
+                    Debug.LogError("Mesh.colors is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+                else
+                    m_Colors = (Color[])value.Clone();
+            }
+        }
+
+        internal Mesh Copy() => new Mesh { name = name + " Instance", m_Vertices = m_Vertices, m_Colors = m_Colors };
+    }
+
+    public class MeshFilter : Component
+    {
+        [SerializeField] private Mesh m_Mesh;
+        [NonSerialized] private bool owned;
+
+        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; owned = false; } }
+
+        /// <summary>This filter's own copy of the shared mesh, made on first access.</summary>
+        public Mesh mesh
+        {
+            get
+            {
+                if (!owned && m_Mesh != null) m_Mesh = m_Mesh.Copy();
+                owned = true;
+                return m_Mesh;
+            }
+            set { m_Mesh = value; owned = true; }
+        }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] private Material[] m_Materials = new Material[1];
+        [NonSerialized] private bool[] owned = new bool[1];
+        public bool enabled = true;
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+
+        public Material sharedMaterial
+        {
+            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
+            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; Own(0, false); }
+        }
+
+        /// <summary>This renderer's own copy of the shared material, made on first access.</summary>
+        public Material material
+        {
+            get { return m_Materials.Length > 0 ? Own(0, true) : null; }
+            set { sharedMaterial = value; }
+        }
+
+        public Material[] materials
+        {
+            get { return Enumerable.Range(0, m_Materials.Length).Select(i => Own(i, true)).ToArray(); }
+            set { m_Materials = (Material[])value.Clone(); owned = Enumerable.Repeat(true, value.Length).ToArray(); }
+        }
+
+        private Material Own(int i, bool copy)
+        {
+            if (owned.Length != m_Materials.Length) owned = new bool[m_Materials.Length];
+            if (copy && !owned[i] && m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
+            owned[i] = copy;
+            return m_Materials[i];
+        }
+    }
+
+    public class MeshRenderer : Renderer
+    {
+    }
+
+    public sealed class SpriteRenderer : Renderer
+    {
+        public Sprite sprite;
+        public Color color = Color.white;
+        public bool flipX;
+        public bool flipY;
+        [SerializeField] private Vector2 m_Size;
+
+        /// <summary>The size set, or the sprite's size when none was set.</summary>
+        public Vector2 size
+        {
+            get { return m_Size != Vector2.zero || sprite == null ? m_Size : (Vector2)sprite.bounds.size; }
+            set { m_Size = value; }
+        }
+    }
+
+    /// <summary>Points of a line, its end colours and its width along it (widthCurve times widthMultiplier).</summary>
+    public sealed class LineRenderer : Renderer
+    {
+        [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
+        public Color startColor = Color.white;
+        public Color endColor = Color.white;
+        public AnimationCurve widthCurve = new AnimationCurve(new Keyframe(0f, 1f));
+        public float widthMultiplier = 1f;
+
+        public int positionCount
+        {
+            get { return m_Positions.Count; }
+            set
+            {
+                while (m_Positions.Count > value) m_Positions.RemoveAt(m_Positions.Count - 1);
+                while (m_Positions.Count < value) m_Positions.Add(Vector3.zero);
+            }
+        }
+
+        public float startWidth { get { return widthCurve.Evaluate(0f) * widthMultiplier; } set { SetWidths(value, endWidth); } }
+        public float endWidth { get { return widthCurve.Evaluate(1f) * widthMultiplier; } set { SetWidths(startWidth, value); } }
+
+        private void SetWidths(float start, float end)
+        {
+            widthMultiplier = 1f;
+            widthCurve = new AnimationCurve(new Keyframe(0f, start, 0f, end - start), new Keyframe(1f, end, end - start, 0f));
+        }
+
+        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
+        public Vector3 GetPosition(int index) => m_Positions[index];
+
+        public void SetPositions(Vector3[] positions)
+        {
+            for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
+        }
+    }
+
+    /// <summary>
+    /// Projects between the world and the screen (Screen.width x Screen.height pixels) from its transform, looking
+    /// along its forward axis: orthographic (half height orthographicSize) or perspective (fieldOfView).
+    /// </summary>
+    public class Camera : Behaviour
+    {
+        public bool orthographic = true;
+        public float orthographicSize = 5f;
+        public float fieldOfView = 60f;
+        public bool usePhysicalProperties;
+        public float nearClipPlane = 0.3f;
+        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+        /// <summary>The enabled camera tagged "MainCamera".</summary>
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
+
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public float aspect => (float)Screen.width / Screen.height;
+
+        private float HalfHeight(float distance) => orthographic ? orthographicSize : (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2f) * distance;
+
+        /// <summary>Screen pixels (z: the distance in front) to world.</summary>
+        public Vector3 ScreenToWorldPoint(Vector3 p)
+        {
+            float hy = HalfHeight(p.z), hx = hy * aspect;
+            return transform.position + transform.rotation * new Vector3((p.x / pixelWidth * 2f - 1f) * hx, (p.y / pixelHeight * 2f - 1f) * hy, p.z);
+        }
+
+        /// <summary>0..1 across the screen; z: the distance in front.</summary>
+        public Vector3 WorldToViewportPoint(Vector3 p)
+        {
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            float hy = HalfHeight(local.z), hx = hy * aspect;
+            return new Vector3((local.x / hx + 1f) / 2f, (local.y / hy + 1f) / 2f, local.z);
+        }
+
+        public Vector3 WorldToScreenPoint(Vector3 p)
+        {
+            var v = WorldToViewportPoint(p);
+            return new Vector3(v.x * pixelWidth, v.y * pixelHeight, v.z);
+        }
+
+        /// <summary>From the near plane, along the view direction through that point.</summary>
+        public Ray ScreenPointToRay(Vector3 p)
+        {
+            var origin = ScreenToWorldPoint(new Vector3(p.x, p.y, nearClipPlane));
+            return new Ray(origin, orthographic ? transform.rotation * Vector3.forward : origin - transform.position);
+        }
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
+        public const int SystemSetting = -2;
+    }
+
+    /// <summary>A 1080 x 1920 portrait screen unless SetResolution changes it.</summary>
+    public static class Screen
+    {
+        public static int width { get; private set; } = 1080;
+        public static int height { get; private set; } = 1920;
+        public static float dpi => 420f;
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+
+        public static void SetResolution(int width, int height, bool fullscreen)
+        {
+            Screen.width = width;
+            Screen.height = height;
+        }
+    }
+
+    /// <summary>Parameters and the state last played; nothing animates.</summary>
+    public class Animator : Behaviour
+    {
+        [NonSerialized] private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        [NonSerialized] private string state;
+        public float speed = 1f;
+
+        public void SetTrigger(string name) => parameters[name] = true;
+        public void SetBool(string name, bool value) => parameters[name] = value;
+        public void SetInteger(string name, int value) => parameters[name] = value;
+        public void SetFloat(string name, float value) => parameters[name] = value;
+        public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
+    }
+
+    /// <summary>Editor drawing: nothing is drawn outside the editor.</summary>
+    public static class Gizmos
+    {
+        public static Color color = Color.white;
+
+        public static void DrawWireSphere(Vector3 center, float radius) { }
+    }
+}
