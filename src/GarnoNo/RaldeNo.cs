@@ -1006,7 +1006,7 @@ namespace GarnoNo
                 .Select(culture => new
                 {
                     culture,
-                    region = new RegionInfo(culture.LCID)
+                    region = new RegionInfo(culture.Name)
                 })
                 .Where(a => string.Equals(a.region.ISOCurrencySymbol, isoCode, StringComparison.InvariantCultureIgnoreCase))
                 .Select(a => a.region)

@@ -34,7 +34,7 @@ namespace DG.Tweening
         public Vector3 endValueV3;
         public Color endValueColor = Color.white;
         public bool optionalBool0;       // Scale: uniform (endValueFloat); shakes: fade out
-        public int optionalInt0 = 10;    // punches and shakes: vibrato
+        public int optionalInt0 = 10;    // punches and shakes: vibrato (punches and shakes alike oscillate and settle back)
         [NonSerialized] public Tween tween;
         [NonSerialized] private bool created;
 
@@ -64,6 +64,7 @@ namespace DG.Tweening
             var graphic = GetComponent<Graphic>();
             var sprite = GetComponent<SpriteRenderer>();
             var group = GetComponent<CanvasGroup>();
+            bool fadeOut = animationType <= DOTweenAnimationType.PunchScale || optionalBool0;
             switch (animationType)
             {
                 case DOTweenAnimationType.Move:
@@ -89,22 +90,16 @@ namespace DG.Tweening
                         : group != null ? group.DOFade(endValueFloat, duration) : null;
                     break;
                 case DOTweenAnimationType.PunchPosition:
-                    tween = tf.DOPunchPosition(endValueV3, duration, optionalInt0);
+                case DOTweenAnimationType.ShakePosition:
+                    tween = ShortcutExtensions.Oscillate(tf.DOLocalMove(Vector3.zero, duration), endValueV3, optionalInt0, fadeOut);
                     break;
                 case DOTweenAnimationType.PunchRotation:
-                    tween = tf.DOPunchRotation(endValueV3, duration, optionalInt0);
+                case DOTweenAnimationType.ShakeRotation:
+                    tween = ShortcutExtensions.Oscillate(tf.DOLocalRotate(Vector3.zero, duration, RotateMode.FastBeyond360), endValueV3, optionalInt0, fadeOut);
                     break;
                 case DOTweenAnimationType.PunchScale:
-                    tween = tf.DOPunchScale(endValueV3, duration, optionalInt0);
-                    break;
-                case DOTweenAnimationType.ShakePosition:
-                    tween = tf.DOShakePosition(duration, endValueV3, optionalInt0, 90, false, optionalBool0);
-                    break;
-                case DOTweenAnimationType.ShakeRotation:
-                    tween = tf.DOShakeRotation(duration, endValueV3, optionalInt0, 90, optionalBool0);
-                    break;
                 case DOTweenAnimationType.ShakeScale:
-                    tween = tf.DOShakeScale(duration, endValueV3, optionalInt0, 90, optionalBool0);
+                    tween = ShortcutExtensions.Oscillate(tf.DOScale(Vector3.zero, duration), endValueV3, optionalInt0, fadeOut);
                     break;
             }
             if (tween == null)
@@ -138,11 +133,6 @@ namespace DG.Tweening
         public void DOPause()
         {
             DOTween.Pause(gameObject);
-        }
-
-        public void DOComplete()
-        {
-            DOTween.Complete(gameObject);
         }
 
         public void DOKill()

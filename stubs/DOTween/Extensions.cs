@@ -76,12 +76,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onPlay = action;
-            return t;
-        }
-
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onUpdate = action;
@@ -199,16 +193,6 @@ namespace DG.Tweening
             return t.active && t.isPlaying;
         }
 
-        public static bool IsComplete(this Tween t)
-        {
-            return t.isComplete;
-        }
-
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            return includeLoops && t.loops >= 0 ? t.duration * t.loops : t.duration;
-        }
-
         /// <summary>For coroutines: yield return tween.WaitForCompletion() resumes once it completes or dies.</summary>
         public static YieldInstruction WaitForCompletion(this Tween t)
         {
@@ -315,33 +299,8 @@ namespace DG.Tweening
             return Oscillate(target.DOLocalRotate(Vector3.zero, duration, RotateMode.FastBeyond360), strength, vibrato, fadeOut);
         }
 
-        public static TweenerCore<Vector3> DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
-        {
-            return Oscillate(target.DOLocalMove(Vector3.zero, duration), strength, vibrato, fadeOut);
-        }
-
-        public static TweenerCore<Vector3> DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
-        {
-            return Oscillate(target.DOScale(Vector3.zero, duration), strength, vibrato, fadeOut);
-        }
-
-        public static TweenerCore<Vector3> DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1, bool snapping = false)
-        {
-            return Oscillate(target.DOLocalMove(Vector3.zero, duration), punch, vibrato, true);
-        }
-
-        public static TweenerCore<Vector3> DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-        {
-            return Oscillate(target.DOLocalRotate(Vector3.zero, duration, RotateMode.FastBeyond360), punch, vibrato, true);
-        }
-
-        public static TweenerCore<Vector3> DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1)
-        {
-            return Oscillate(target.DOScale(Vector3.zero, duration), punch, vibrato, true);
-        }
-
         /// <summary>start + strength * sin(vibrato * pi * t), fading out with t; back at the start when done.</summary>
-        static TweenerCore<Vector3> Oscillate(TweenerCore<Vector3> t, Vector3 strength, int vibrato, bool fadeOut)
+        internal static TweenerCore<Vector3> Oscillate(TweenerCore<Vector3> t, Vector3 strength, int vibrato, bool fadeOut)
         {
             t.easeType = Ease.Linear;
             t.custom = (start, e) => start + strength * (Mathf.Sin(e * Mathf.Max(1, vibrato) * Mathf.PI) * (fadeOut ? 1f - e : 1f));

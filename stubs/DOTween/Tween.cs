@@ -104,6 +104,10 @@ namespace DG.Tweening
             }
             fullPosition = to;
             Render(loop, position);
+            if (!active)
+            {
+                return;
+            }
             onUpdate?.Invoke();
             for (int i = before; i < completedLoops; i++)
             {
@@ -433,16 +437,6 @@ namespace DG.Tweening
             return ForEach(targetOrId, t => { t.DoRewind(includeDelay); t.DoPlay(); });
         }
 
-        public static int Complete(object targetOrId)
-        {
-            return ForEach(targetOrId, t => t.DoComplete());
-        }
-
-        public static bool IsTweening(object targetOrId)
-        {
-            return tweens.Exists(t => t.active && t.isPlaying && Matches(t, targetOrId));
-        }
-
         static bool Matches(Tween t, object targetOrId)
         {
             return targetOrId == null || Equals(t.target, targetOrId) || Equals(t.id, targetOrId);
@@ -653,12 +647,17 @@ namespace DG.Tweening.Core
                 t = 1f - t;
             }
             float e = Evaluate(t);
-            if (custom != null)
+            try
             {
-                setter(t >= 1f ? startValue : custom(startValue, e));
-                return;
+                setter(custom == null ? lerp(startValue, endValue, loopType == LoopType.Incremental ? e + loop : e)
+                    : t >= 1f ? startValue : custom(startValue, e));
             }
-            setter(lerp(startValue, endValue, loopType == LoopType.Incremental ? e + loop : e));
+            catch (Exception ex)
+            {
+                // Safe mode, as DOTween's: a setter that fails (its object gone) kills the tween.
+                Debug.LogWarning("DOTween: a tween's target failed and the tween was killed: " + ex.Message);
+                DoKill(false);
+            }
         }
     }
 

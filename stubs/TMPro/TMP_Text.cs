@@ -36,7 +36,6 @@ namespace TMPro
     public class TMP_TextInfo
     {
         public TMP_Text textComponent;
-        public int characterCount;
         public int linkCount;
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
     }
@@ -50,10 +49,7 @@ namespace TMPro
         [SerializeField] protected string m_text = string.Empty;
         public TMP_FontAsset font;
         public float fontSize = 36f;
-        public float fontSizeMin = 18f;
-        public float fontSizeMax = 72f;
         public bool enableAutoSizing;
-        public bool richText = true;
         [NonSerialized] private TMP_TextInfo m_TextInfo;
         [NonSerialized] private string m_ParsedText;
 
@@ -112,7 +108,6 @@ namespace TMPro
             }
             info.linkInfo = links.ToArray();
             info.linkCount = links.Count;
-            info.characterCount = Tag.Replace(source, string.Empty).Length;
             m_TextInfo = info;
             m_ParsedText = m_text;
         }

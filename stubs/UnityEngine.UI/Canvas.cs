@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Canvas : Behaviour
     {
         public Camera worldCamera;
-        public int sortingOrder;
 
         /// <summary>The topmost canvas among this one and its parents.</summary>
         public Canvas rootCanvas
@@ -25,8 +24,6 @@ namespace UnityEngine
                 return root;
             }
         }
-
-        public bool isRootCanvas => rootCanvas == this;
     }
 
     /// <summary>Alpha and input switches for a UI subtree (Selectable honours interactable).</summary>

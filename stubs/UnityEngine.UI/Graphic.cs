@@ -98,10 +98,6 @@ namespace UnityEngine.UI
             }
             return true;
         }
-
-        public virtual void Select()
-        {
-        }
     }
 
     public class Button : Selectable, IPointerClickHandler
@@ -175,7 +171,6 @@ namespace UnityEngine.UI
 
         public float minValue;
         public float maxValue = 1f;
-        public bool wholeNumbers;
         [SerializeField] private float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
@@ -201,8 +196,7 @@ namespace UnityEngine.UI
 
         private float Clamp(float v)
         {
-            v = Mathf.Clamp(v, minValue, maxValue);
-            return wholeNumbers ? Mathf.Round(v) : v;
+            return Mathf.Clamp(v, minValue, maxValue);
         }
     }
 
@@ -240,7 +234,7 @@ namespace UnityEngine.UI
     public class LayoutElement : MonoBehaviour
     {
         public bool ignoreLayout;
-        public float minWidth = -1, minHeight = -1, preferredWidth = -1, preferredHeight = -1, flexibleWidth = -1, flexibleHeight = -1;
+        public float preferredWidth = -1, preferredHeight = -1;
     }
 
     /// <summary>No layout is computed here: rebuilding has nothing to do.</summary>

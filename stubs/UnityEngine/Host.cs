@@ -51,17 +51,15 @@ public static class Host
     {
         if (go == null || !go.activeInHierarchy) return false;
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
-        bool handled = false;
         Engine.overUI = true;
         try
         {
-            var press = Send<IPointerDownHandler>(Handler<IPointerDownHandler>(go), h => h.OnPointerDown(data), ref handled)
-                ?? Handler<IPointerClickHandler>(go);
-            Send<IPointerUpHandler>(press, h => h.OnPointerUp(data), ref handled);
-            if (press != null && press == Handler<IPointerClickHandler>(go)) Send<IPointerClickHandler>(press, h => h.OnPointerClick(data), ref handled);
+            var down = Handler<IPointerDownHandler>(go);
+            var press = down ?? Handler<IPointerClickHandler>(go);
+            int n = Send<IPointerDownHandler>(down, h => h.OnPointerDown(data)) + Send<IPointerUpHandler>(press, h => h.OnPointerUp(data));
+            return n + (press == Handler<IPointerClickHandler>(go) ? Send<IPointerClickHandler>(press, h => h.OnPointerClick(data)) : 0) > 0;
         }
         finally { Engine.overUI = false; }
-        return handled;
     }
 
     static bool Handles<T>(Component c) => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled);
@@ -73,14 +71,11 @@ public static class Host
         return null;
     }
 
-    static GameObject Send<T>(GameObject go, Action<T> call, ref bool handled)
+    static int Send<T>(GameObject go, Action<T> call)
     {
-        foreach (var c in go?.components.FindAll(Handles<T>) ?? new List<Component>())
-        {
-            handled = true;
-            call((T)(object)c);
-        }
-        return go;
+        var handlers = go?.components.FindAll(Handles<T>) ?? new List<Component>();
+        handlers.ForEach(c => call((T)(object)c));
+        return handlers.Count;
     }
 
     /// <summary>OnApplicationPause(paused) to every active and enabled script.</summary>

@@ -144,7 +144,7 @@ internal static partial class Engine
         if (!Object.Alive(obj)) return;
         if (obj is Transform)
         {
-            Debug.LogError("Destroying the transform component is not permitted. Destroy the GameObject instead.");
+            Debug.LogError("Destroying the transform component is not permitted.");
             return;
         }
         var go = obj as GameObject;
@@ -170,7 +170,7 @@ internal static partial class Engine
         obj.destroyed = true;
     }
 
-    /// <summary>Instantiate: a deep copy of the object's whole tree (or of the asset), then Awake/OnEnable.</summary>
+    /// <summary>Instantiate: a deep copy of the whole tree (or of the asset), then Awake/OnEnable.</summary>
     internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
     {
         if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
@@ -193,7 +193,7 @@ internal static partial class Engine
                 if (pair.Key is Behaviour b) ((Behaviour)pair.Value).isEnabled = b.isEnabled;
             }
             dst.name = src.name + "(Clone)";
-            if (worldSpace)
+            if (worldSpace || parent == null)
             {
                 dst.position = src.transform.position;
                 dst.rotation = src.transform.rotation;
@@ -233,12 +233,12 @@ internal static partial class Engine
     {
         for (var t = type; t != null && !CoreBase(t); t = t.BaseType)
             foreach (var f in t.GetFields(Declared))
-                if (!f.IsNotSerialized && (IsStub(t) || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))))
+                if (!f.IsDefined(typeof(NonSerializedAttribute)) && (IsStub(t) || (!f.IsInitOnly && (f.IsPublic || f.IsDefined(typeof(SerializeField))))))
                     yield return f;
     }
 
     /// <summary>A [Serializable] value type or class of the project or the stand-ins (not an event or delegate).</summary>
-    internal static bool PlainSerializable(Type t) => t.IsSerializable && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
+    internal static bool PlainSerializable(Type t) => t.IsDefined(typeof(SerializableAttribute), false) && !t.IsAbstract && !typeof(Delegate).IsAssignableFrom(t)
         && !typeof(UnityEventBase).IsAssignableFrom(t) && !(t.Namespace ?? "").StartsWith("System");
 
     /// <summary>A new value of the type, by its parameterless constructor when it has one.</summary>

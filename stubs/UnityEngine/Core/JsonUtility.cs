@@ -14,9 +14,7 @@ namespace UnityEngine;
 /// arrays, nested [Serializable] values and engine structs as objects; engine object references are skipped.</summary>
 public static class JsonUtility
 {
-    public static string ToJson(object obj) => ToJson(obj, false);
-
-    public static string ToJson(object obj, bool prettyPrint)
+    public static string ToJson(object obj, bool prettyPrint = false)
     {
         if (obj == null) return "";
         var ms = new MemoryStream();
@@ -54,16 +52,12 @@ public static class JsonUtility
 
     static void Write(Utf8JsonWriter w, object v, Type t)
     {
-        if (t == typeof(string)) w.WriteStringValue((string)v ?? "");
-        else if (t == typeof(bool)) w.WriteBooleanValue((bool)v);
-        else if (t == typeof(float)) w.WriteNumberValue((float)v);
-        else if (t == typeof(double)) w.WriteNumberValue((double)v);
-        else if (t == typeof(ulong)) w.WriteNumberValue((ulong)v);
-        else if (t.IsPrimitive || t.IsEnum) w.WriteNumberValue(Convert.ToInt64(v));
+        if (t.IsEnum) JsonSerializer.Serialize(w, Convert.ToInt64(v));
+        else if (t.IsPrimitive || t == typeof(string)) JsonSerializer.Serialize(w, v ?? "");
         else if (Listed(t))
         {
             w.WriteStartArray();
-            if (v != null) foreach (var item in (IEnumerable)v) Write(w, item, ItemType(t));
+            foreach (var item in (IEnumerable)v ?? Array.Empty<object>()) Write(w, item, ItemType(t));
             w.WriteEndArray();
         }
         else
@@ -81,40 +75,23 @@ public static class JsonUtility
 
     static object Read(JsonElement e, Type t, object existing)
     {
-        switch (e.ValueKind)
+        if (e.ValueKind == JsonValueKind.Array && Listed(t))
         {
-            case JsonValueKind.String:
-                return t == typeof(string) ? e.GetString() : existing;
-            case JsonValueKind.True:
-            case JsonValueKind.False:
-                return t == typeof(bool) ? e.GetBoolean() : existing;
-            case JsonValueKind.Number:
-                if (t.IsEnum) return Enum.ToObject(t, e.TryGetInt64(out var n) ? n : (long)e.GetDouble());
-                if (!t.IsPrimitive) return existing;
-                if (t == typeof(float)) return e.GetSingle();
-                if (t == typeof(double)) return e.GetDouble();
-                return Convert.ChangeType(e.TryGetInt64(out var l) ? l : (object)e.GetDouble(), t, System.Globalization.CultureInfo.InvariantCulture);
-            case JsonValueKind.Array:
-                if (!Listed(t)) return existing;
-                var items = e.EnumerateArray().Select(x => Read(x, ItemType(t), null)).ToList();
-                if (t.IsArray)
-                {
-                    var a = Array.CreateInstance(ItemType(t), items.Count);
-                    for (int i = 0; i < items.Count; i++) a.SetValue(items[i], i);
-                    return a;
-                }
-                var list = (IList)Activator.CreateInstance(t);
-                foreach (var item in items) list.Add(item);
-                return list;
-            case JsonValueKind.Object:
-                if (t.IsPrimitive || t == typeof(string) || Listed(t)) return existing;
-                var target = existing ?? Engine.New(t);
-                var fields = Fields(target.GetType()).GroupBy(f => f.Name).ToDictionary(g => g.Key, g => g.First());
-                foreach (var p in e.EnumerateObject())
-                    if (fields.TryGetValue(p.Name, out var f)) f.SetValue(target, Read(p.Value, f.FieldType, f.GetValue(target)));
-                return target;
-            default:
-                return existing;
+            var items = e.EnumerateArray().Select(x => Read(x, ItemType(t), null)).ToList();
+            var list = t.IsArray ? Array.CreateInstance(ItemType(t), items.Count) : (IList)Activator.CreateInstance(t);
+            for (int i = 0; i < items.Count; i++)
+                if (t.IsArray) list[i] = items[i]; else list.Add(items[i]);
+            return list;
         }
+        if (e.ValueKind == JsonValueKind.Object && !Listed(t) && !t.IsPrimitive && t != typeof(string))
+        {
+            var target = existing ?? Engine.New(t);
+            var fields = Fields(target.GetType()).GroupBy(f => f.Name).ToDictionary(g => g.Key, g => g.First());
+            foreach (var p in e.EnumerateObject())
+                if (fields.TryGetValue(p.Name, out var f)) f.SetValue(target, Read(p.Value, f.FieldType, f.GetValue(target)));
+            return target;
+        }
+        if (t.IsEnum && e.ValueKind == JsonValueKind.Number) return Enum.ToObject(t, e.GetInt64());
+        return (t.IsPrimitive || t == typeof(string)) && e.ValueKind > JsonValueKind.Array && e.ValueKind < JsonValueKind.Null ? e.Deserialize(t) : existing;
     }
 }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the player loop, Time, coroutines, yield instructions, Invoke timers.
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -45,7 +46,6 @@ public sealed class WaitForSeconds : YieldInstruction
 }
 
 public sealed class WaitForEndOfFrame : YieldInstruction { }
-public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 /// <summary>A scene load or unload; done at once here.</summary>
 public class AsyncOperation : YieldInstruction
@@ -97,16 +97,14 @@ public sealed class WaitWhile : CustomYieldInstruction
 /// <summary>Runs posted work in the loop, as the engine's main thread does.</summary>
 internal sealed class LoopContext : SynchronizationContext
 {
-    internal List<(SendOrPostCallback, object)> posts = new List<(SendOrPostCallback, object)>();
-    public override void Post(SendOrPostCallback d, object state) { lock (this) posts.Add((d, state)); }
-    public override void Send(SendOrPostCallback d, object state) => d(state);
+    internal readonly ConcurrentQueue<(SendOrPostCallback d, object state)> posts = new ConcurrentQueue<(SendOrPostCallback, object)>();
+    public override void Post(SendOrPostCallback d, object state) => posts.Enqueue((d, state));
     public override SynchronizationContext CreateCopy() => this;
 
+    /// <summary>Runs what was posted before this frame's turn; later posts wait for the next frame.</summary>
     internal void Run()
     {
-        List<(SendOrPostCallback d, object state)> now;
-        lock (this) (now, posts) = (posts, new List<(SendOrPostCallback, object)>());
-        foreach (var p in now)
+        for (int n = posts.Count; n > 0 && posts.TryDequeue(out var p); n--)
         {
             try { p.d(p.state); }
             catch (Exception e) { Debug.LogException(e); }
@@ -181,7 +179,6 @@ internal static partial class Engine
         WaitForSeconds _ => Time.now >= c.until - 1e-6,
         Coroutine other => other.done,
         WaitForEndOfFrame _ => false,
-        WaitForFixedUpdate _ => false,
         _ => true,
     };
 
@@ -219,7 +216,6 @@ internal static partial class Engine
             Time.delta = Time.fixedDeltaTime;
             Each("FixedUpdate");
             Physics2D.Simulate(Time.fixedDeltaTime);
-            Resume(c => c.wait is WaitForFixedUpdate);
         }
         Time.delta = frameDelta;
         Each("Update");
@@ -236,8 +232,9 @@ internal static partial class Engine
     /// <summary>Host.Reset: every object destroyed, every queue emptied, time back to 0.</summary>
     internal static void Reset()
     {
-        foreach (var g in gameObjects.ToList())
-            if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
+        for (int round = 0; round < 5 && gameObjects.Exists(g => !g.destroyed); round++)
+            foreach (var g in gameObjects.ToList())
+                if (!g.destroyed && g.transform.parent == null) DestroyNow(g);
         gameObjects.Clear();
         behaviours.Clear();
         scenes.Clear();
@@ -248,7 +245,7 @@ internal static partial class Engine
         Ddol = new SceneData { name = "DontDestroyOnLoad" };
         building = null;
         defer = 0;
-        lock (context) context.posts.Clear();
+        context.posts.Clear();
         Time.now = Time.unscaledNow = fixedTime = Time.delta = Time.unscaledDelta = Time.frames = 0;
         Time.timeScale = 1f;
         Time.fixedDeltaTime = 0.02f;

@@ -27,7 +27,6 @@ public static class PlayerPrefs
 public static class Debug
 {
     public static void Log(object message) => Console.WriteLine(message ?? "Null");
-    public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
     public static void LogWarning(object message) => Log("Warning: " + (message ?? "Null"));
     public static void LogError(object message) => Log("Error: " + (message ?? "Null"));
     public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     [Serializable]
-    public struct Color : IEquatable<Color>
+    public struct Color
     {
         public float r;
         public float g;
@@ -35,16 +35,9 @@ namespace UnityEngine
         private static void ToHSV(float offset, float dominant, float c1, float c2, out float H, out float S, out float V)
         {
             V = dominant;
-            if (V == 0f)
-            {
-                S = 0f;
-                H = 0f;
-                return;
-            }
             float diff = V - Math.Min(c1, c2);
-            S = diff != 0f ? diff / V : 0f;
-            H = offset + (diff != 0f ? (c1 - c2) / diff : c1 - c2);
-            H /= 6f;
+            S = V != 0f && diff != 0f ? diff / V : 0f;
+            H = V == 0f ? 0f : (offset + (diff != 0f ? (c1 - c2) / diff : c1 - c2)) / 6f;
             if (H < 0f) H += 1f;
         }
 
@@ -53,16 +46,8 @@ namespace UnityEngine
         /// <summary>An opaque colour from hue, saturation and value (each 0..1); hdr false clamps to 0..1.</summary>
         public static Color HSVToRGB(float H, float S, float V, bool hdr)
         {
+            if (S == 0f || V == 0f) return new Color(V, V, V);
             var c = white;
-            if (S == 0f)
-            {
-                c.r = c.g = c.b = V;
-                return c;
-            }
-            if (V == 0f)
-            {
-                return black;
-            }
             float h = H * 6f;
             int sector = (int)Math.Floor(h);
             float t = h - sector;
@@ -76,13 +61,7 @@ namespace UnityEngine
                 case 4: c.r = u; c.g = p; c.b = V; break;
                 default: c.r = V; c.g = p; c.b = q; break;
             }
-            if (!hdr)
-            {
-                c.r = Mathf.Clamp01(c.r);
-                c.g = Mathf.Clamp01(c.g);
-                c.b = Mathf.Clamp01(c.b);
-            }
-            return c;
+            return hdr ? c : new Color(Mathf.Clamp01(c.r), Mathf.Clamp01(c.g), Mathf.Clamp01(c.b));
         }
 
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
@@ -90,18 +69,7 @@ namespace UnityEngine
         public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
         public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
         public static Color operator *(float d, Color x) => x * d;
-        public static Color operator /(Color x, float d) => new Color(x.r / d, x.g / d, x.b / d, x.a / d);
-        public static bool operator ==(Color x, Color y)
-        {
-            var d = x - y;
-            return d.r * d.r + d.g * d.g + d.b * d.b + d.a * d.a < 9.99999944E-11f;
-        }
 
-        public static bool operator !=(Color x, Color y) => !(x == y);
-
-        public bool Equals(Color o) => r.Equals(o.r) && g.Equals(o.g) && b.Equals(o.b) && a.Equals(o.a);
-        public override bool Equals(object other) => other is Color c && Equals(c);
-        public override int GetHashCode() => r.GetHashCode() ^ (g.GetHashCode() << 2) ^ (b.GetHashCode() >> 2) ^ (a.GetHashCode() >> 1);
         public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
@@ -204,10 +172,7 @@ namespace UnityEngine
         private static uint s0, s1, s2, s3;
         private static int lastSeed;
 
-        static Random()
-        {
-            Reset();
-        }
+        static Random() { Reset(); }
 
         /// <summary>Seeds from the clock, as a fresh engine start does.</summary>
         internal static void Reset() => InitState(Environment.TickCount ^ Guid.NewGuid().GetHashCode());
@@ -231,11 +196,8 @@ namespace UnityEngine
         private static uint Next()
         {
             uint t = s0 ^ (s0 << 11);
-            s0 = s1;
-            s1 = s2;
-            s2 = s3;
-            s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
-            return s3;
+            (s0, s1, s2) = (s1, s2, s3);
+            return s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
         }
 
         /// <summary>0..1, both ends included.</summary>

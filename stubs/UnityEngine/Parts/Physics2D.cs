@@ -486,53 +486,38 @@ namespace UnityEngine
 
         public static bool Overlap(Shape2D a, Shape2D b) => Gap(a, b, out _, out _) < 0f;
 
-        /// <summary>First contact of a circle of radius r moving from o along unit d, within max; 0 when it starts
-        /// overlapping (point o, normal -d).</summary>
+        /// <summary>First contact of a circle of radius r moving from o along unit d, within max; distance 0 when it
+        /// starts overlapping (point o, normal -d).</summary>
         public static bool Cast(Shape2D s, Vector2 o, float r, Vector2 d, float max, out float t, out Vector2 point, out Vector2 normal)
         {
             t = float.PositiveInfinity;
-            point = normal = default;
-            bool startsIn = s.polygons == null
-                ? (o - s.center).magnitude < s.radius + r || (r == 0f && (o - s.center).magnitude <= s.radius)
-                : Inside(o, s.polygons) || (r > 0f && (Nearest(o, s.polygons) - o).magnitude < r);
-            if (startsIn)
+            point = o;
+            normal = -d;
+            if (Signed(o, s, out _) < r)
             {
                 t = 0f;
-                point = o;
-                normal = -d;
                 return true;
             }
-            if (d == Vector2.zero) return false;
             if (s.polygons == null)
             {
                 if (Circle(s.center, s.radius + r, o, d, ref t))
                 {
-                    var at = o + d * t;
-                    normal = (at - s.center).normalized;
+                    normal = (o + d * t - s.center).normalized;
                     point = s.center + normal * s.radius;
                 }
+                return t <= max;
             }
-            else
+            foreach (var (a, b) in Edges(s.polygons))
             {
-                foreach (var (a, b) in Edges(s.polygons))
+                var n = new Vector2(a.y - b.y, b.x - a.x).normalized;
+                if (Vector2.Dot(o - a, n) < 0f) n = -n;
+                float den = Vector2.Dot(d, n), te = (r - Vector2.Dot(o - a, n)) / den;
+                var q = o + d * te - n * r;
+                float u = Vector2.Dot(q - a, b - a) / (b - a).sqrMagnitude;
+                if (den < 0f && te < t && u >= 0f && u <= 1f) { t = te; point = q; normal = n; }
+                foreach (var v in new[] { a, b })
                 {
-                    var n = new Vector2(a.y - b.y, b.x - a.x).normalized;
-                    if (n == Vector2.zero) continue;
-                    for (int side = 0; side < 2; side++, n = -n)
-                    {
-                        float den = Vector2.Dot(d, n), gap = Vector2.Dot(o - a, n);
-                        if (den >= 0f || gap < r) continue;
-                        float te = (r - gap) / den;
-                        var q = o + d * te - n * r;
-                        float u = Vector2.Dot(q - a, b - a) / (b - a).sqrMagnitude;
-                        if (te < t && u >= 0f && u <= 1f) { t = te; point = q; normal = n; }
-                    }
-                    if (r <= 0f) continue;
-                    foreach (var v in new[] { a, b })
-                    {
-                        float tv = t;
-                        if (Circle(v, r, o, d, ref tv) && tv < t) { t = tv; point = v; normal = (o + d * tv - v).normalized; }
-                    }
+                    if (Circle(v, r, o, d, ref t)) { point = v; normal = (o + d * t - v).normalized; }
                 }
             }
             return t <= max;

@@ -108,7 +108,6 @@ namespace GarnoNo.Framework.GDPR
             }
             set
             {
-                analyticsConsent = value;
                 PlayerPrefs.SetInt(SHOULD_ASK_FOR_CONSENT, value == true ? 1 : 0);
             }
         }
@@ -168,6 +167,7 @@ namespace GarnoNo.Framework.GDPR
             // second. Both receive consent as read at close time.
             popup.OnClose += (sender) =>
             {
+                shouldAskForConsent = false;
                 if (OnGDPRUpdate != null)
                     OnGDPRUpdate(HasAdsConsent, HasAnalyticsConsent);
 
