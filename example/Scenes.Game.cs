@@ -26,7 +26,7 @@ public static partial class Scenes
         new[] { "M...O", ".BGB.", ".UTU.", ".B.B.", "..B.." },
     };
 
-    static readonly string[] BossLayout = { "M...O", ".BGB.", "BBTBB", ".UTU.", "..B.." };
+    static readonly string[] BossLayout = { "M...O", ".BGB.", ".BTB.", ".UTU.", "..B.." };
 
     static void RegisterGame()
     {
@@ -146,7 +146,7 @@ public static partial class Scenes
         {
             Box(name, world, pos, size, "Wall", "Wall").AddComponent<SpriteRenderer>().gameObject.AddComponent<BarColorHandler>();
         }
-        Box("BottomWall", world, new Vector2(0, -9), new Vector2(11, 2), "BottomWall", "Wall", true).AddComponent<SpriteRenderer>()
+        Box("BottomWall", world, new Vector2(0, -9), new Vector2(60, 2), "BottomWall", "Wall", true).AddComponent<SpriteRenderer>()
             .gameObject.AddComponent<BarColorHandler>();
 
         var gameManager = Kit.Go("GameManager").AddComponent<GameManager>();
@@ -367,7 +367,7 @@ public static partial class Scenes
         }
         if (kind == 'T')
         {
-            Kit.Add<PowerUpTNT>(go, "blastRadius", 1.5f, "blastForce", 3000f);
+            Kit.Add<PowerUpTNT>(go, "blastRadius", 1.5f, "blastForce", 300f);
         }
         return Kit.Add<TargetHandler>(go, "Type", kind == 'G' ? ObjectTargetType.Glass : ObjectTargetType.Normal, "childMesh", mesh);
     }
