@@ -28,6 +28,16 @@ public static class GameAssets
         asset = ScriptableObject.CreateInstance<T>();
         asset.name = name;
         JsonUtility.FromJsonOverwrite(File.ReadAllText(Path.Combine(Folder, name + ".json")), asset);
+        // Each ball and pattern has its own look: a shop icon (and wall material) named after the asset.
+        if (asset is BallDetails ball)
+        {
+            ball.MarketIcon = Art.Named(name);
+        }
+        if (asset is PatternDetails pattern)
+        {
+            pattern.MarketIcon = Art.Named(name);
+            pattern.WallMaterial = new Material(Art.Material) { name = name };
+        }
         Art.Fill(asset);
         cache[name] = asset;
         if (links.TryGetValue(name, out var link))

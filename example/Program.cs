@@ -70,6 +70,14 @@ public static class Program
                 case "show":
                     Console.Write(Show());
                     break;
+                case "set":
+                    // Moves a slider or picks a dropdown option, as dragging it or choosing from its list does.
+                    var control = Find(words[1]);
+                    if (control?.GetComponent<Slider>() is Slider slider) slider.value = F(2);
+                    else if (control?.GetComponent<TMP_Dropdown>() is TMP_Dropdown dropdown) dropdown.value = int.Parse(words[2]);
+                    else Console.WriteLine($"no slider or dropdown {words[1]} on screen");
+                    Host.Step();
+                    break;
                 case "tools":
                     SceneManager.LoadScene("ToolsScene", LoadSceneMode.Additive);
                     Host.Step();
@@ -77,7 +85,7 @@ public static class Program
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("commands: wait S, click NAME [N (default: the last)], drag X1 Y1 X2 Y2, tap X Y, key K, pause, resume, show, tools, quit");
+                    Console.WriteLine("commands: wait S, click NAME [N (default: the last)], drag X1 Y1 X2 Y2, tap X Y, key K, set NAME VALUE, pause, resume, show, tools, quit");
                     break;
             }
         }
@@ -152,7 +160,7 @@ public static class Program
             {
                 var toggle = button as Toggle;
                 var icon = go.GetComponent<Image>()?.sprite;
-                var state = toggle != null ? toggle.isOn ? " on" : " off" : icon != null && !icon.name.StartsWith("Blank") ? " " + icon.name : "";
+                var state = toggle != null ? toggle.isOn ? " on" : " off" : button is Slider slider ? " " + slider.value.ToString("0.###", CultureInfo.InvariantCulture) : icon != null && !icon.name.StartsWith("Blank") ? " " + icon.name : "";
                 text.AppendLine($"  [{go.name}{state}{(button.interactable ? "" : " -")}]");
             }
         }

@@ -23,7 +23,7 @@ public static partial class Scenes
         new[] { "M...O", "..G..", ".BTB.", ".UBU.", "..B.." },
         new[] { "M...O", ".B.B.", "..T..", ".UBU.", "..B.." },
         new[] { "O...M", "..G..", "BBTBB", ".U.U.", "..B.." },
-        new[] { "M...O", ".BGB.", ".UTU.", ".B.B.", "..B.." },
+        new[] { "M...O", ".BGB.", ".UTU.", ".B.BB", "..B.." },
     };
 
     static readonly string[] BossLayout = { "M...O", ".BGB.", ".BTB.", ".UTU.", "..B.." };
@@ -467,6 +467,7 @@ public static partial class Scenes
         var colors = editor.AddComponent<ColorOverrideHandler>();
         var e = editor.transform;
         var dropdown = Ui("PaletteDropdown", e).AddComponent<TMP_Dropdown>();
+        dropdown.captionText = Text("PaletteLabel", dropdown.transform, "");
         dropdown.onValueChanged.AddListener(colors.OnDropDownChange);
         Kit.Set(colors, "Dropdown", dropdown);
         foreach (var name in new[] { "Background", "BossStar", "Bar", "UI", "Target1", "Target2", "LevelBarCurrent", "LevelBarNext",
@@ -492,6 +493,8 @@ public static partial class Scenes
         Btn("ApplyColorButton", p, picker, "OnApplyButtonClick", "APPLY");
         pickerObject.SetActive(false);
         Kit.Set(colors, "colorPicker", picker);
+        // Closing the editor (its OnDisable) hands the edited palette to the player's data.
+        Tog("PaletteEditorToggle", c, editor, "SetActive").isOn = true;
 
         var browser = Kit.Go("BrowserOpener").AddComponent<BrowserOpener>();
         Btn("OpenBrowserButton", c, browser, "OnButtonClicked", "OPEN PAGE");

@@ -173,7 +173,9 @@ public static partial class Scenes
             root.AddComponent<MeshFilter>().sharedMesh = ball.Mesh;
             root.AddComponent<MeshRenderer>().sharedMaterial = ball.Material;
             root.AddComponent<Rigidbody2D>();
-            root.AddComponent<CircleCollider2D>().radius = 0.25f;
+            var collider = root.AddComponent<CircleCollider2D>();
+            collider.radius = 0.25f;
+            collider.sharedMaterial = new PhysicsMaterial2D { bounciness = 0.5f };
             root.AddComponent<AutoDestroyer>();
             root.AddComponent<LastVelocityDetector>();
             prefabs.Add(root.AddComponent<PlayerHandler>());
@@ -343,6 +345,7 @@ public static partial class Scenes
         for (var k = 0; k < icons.Length; k++)
         {
             var slice = Ui("Slice" + k, disc.transform);
+            slice.transform.localEulerAngles = new Vector3(0, 0, k * 360f / icons.Length);
             icons[k] = Img("SliceIcon" + k, slice.transform);
             amounts[k] = Text("SliceAmount" + k, slice.transform, "");
         }

@@ -185,10 +185,6 @@ public class ColorOverrideHandler : RGMonoBehaviour
         colorImage.color = color;
     }
 
-    /// <summary>
-    /// Every click adds another handler to OnColorApplied and none is ever removed. After clicking
-    /// two different swatches, one applied color is written to both fields.
-    /// </summary>
     public void OnBackgroundColorClick()
     {
         colorPicker.CurrentColor = colorBackground.color;

@@ -6,7 +6,8 @@ namespace GarnoNo
 {
     /// <summary>
     /// Colour editor panel: red, green and blue sliders (0..1) with a preview. Its apply button
-    /// raises OnColorApplied with the colour and closes the panel. Alpha is kept as set.
+    /// raises OnColorApplied with the colour, drops its listeners (each swatch subscribes anew) and
+    /// closes the panel. Alpha is kept as set.
     /// </summary>
     public class ColorPicker : RGMonoBehaviour
     {
@@ -47,6 +48,7 @@ namespace GarnoNo
         public void OnApplyButtonClick()
         {
             OnColorApplied?.Invoke(CurrentColor);
+            OnColorApplied = null;
             gameObject.SetActive(false);
         }
     }

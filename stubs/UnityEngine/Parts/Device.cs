@@ -78,7 +78,10 @@ namespace UnityEngine.iOS
 
     public sealed class LocalNotification
     {
-        public DateTime fireDate = DateTime.Now;
+        private DateTime fire = DateTime.UtcNow;
+
+        /// <summary>A point in time, as the engine keeps it: set in any kind (unspecified is local), read in local time.</summary>
+        public DateTime fireDate { get => fire.ToLocalTime(); set => fire = value.ToUniversalTime(); }
         public string alertTitle;
         public string alertBody;
     }

@@ -82,7 +82,7 @@ namespace UnityEngine
         {
             var circle = GetComponent<CircleCollider2D>();
             float r = circle != null ? circle.WorldShape().radius : 1f;
-            return 0.5f * mass * r * r;
+            return Mathf.Max(0.5f * mass * r * r, 1e-6f);
         }
 
         public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
