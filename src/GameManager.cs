@@ -129,6 +129,7 @@ public class GameManager : MonoSingleton<GameManager>
         SpawnedBalls.Add(ballFactory.SpawnBall());
         OnBallFire?.Invoke(ballsLeft);
         OnLevelReady?.Invoke();
+        StartGameFromMenu();
     }
 
     /// <summary>

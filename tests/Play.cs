@@ -39,13 +39,18 @@ public static class Play
 
     static Dictionary<FieldInfo, object> firstValues;
 
-    /// <summary>Static fields of the game back to the values they had before its first run.</summary>
+    /// <summary>The engine's own state, which Host.Reset restarts, as opposed to the outside SDKs' stand-ins.</summary>
+    static bool IsEngine(string ns) => ns.StartsWith("DG") || ns.StartsWith("TMPro")
+        || (ns.StartsWith("UnityEngine") && !ns.StartsWith("UnityEngine.Purchasing"));
+
+    /// <summary>Static fields of the game and the SDKs back to the values they had before the first run.</summary>
     static void RestartStatics()
     {
         if (firstValues == null)
         {
             firstValues = new Dictionary<FieldInfo, object>();
-            foreach (var type in typeof(GameManager).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters))
+            var sdks = typeof(MoPubManager).Assembly.GetTypes().Where(t => !IsEngine(t.Namespace ?? ""));
+            foreach (var type in typeof(GameManager).Assembly.GetTypes().Concat(sdks).Where(t => !t.ContainsGenericParameters))
             {
                 RuntimeHelpers.RunClassConstructor(type.TypeHandle);
                 foreach (var field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
