@@ -129,7 +129,6 @@ public class GameManager : MonoSingleton<GameManager>
         SpawnedBalls.Add(ballFactory.SpawnBall());
         OnBallFire?.Invoke(ballsLeft);
         OnLevelReady?.Invoke();
-        StartGameFromMenu();
     }
 
     /// <summary>
@@ -179,6 +178,7 @@ public class GameManager : MonoSingleton<GameManager>
         if (isInitialTouch)
         {
             OnInitialTouch?.Invoke();
+            StartGameFromMenu();
             isInitialTouch = false;
         }
     }

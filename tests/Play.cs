@@ -21,9 +21,6 @@ public static class Play
     /// </summary>
     public static void Start(params (string key, object value)[] prefs)
     {
-        RestartStatics();
-        Log = new StringWriter();
-        Console.SetOut(Log);
         Host.Reset();
         foreach (var (key, value) in prefs)
         {
@@ -31,10 +28,7 @@ public static class Play
             else if (value is float f) PlayerPrefs.SetFloat(key, f);
             else PlayerPrefs.SetString(key, value.ToString());
         }
-        var file = Path.GetTempFileName();
-        Host.SavePrefs(file);
-        Scenes.Start(file);
-        File.Delete(file);
+        Restart();
     }
 
     static Dictionary<FieldInfo, object> firstValues;
@@ -91,4 +85,16 @@ public static class Play
 
     /// <summary>The game wrote no exception to its log.</summary>
     public static void NoErrors() => Assert.False(Log.ToString().Contains("Exception:"), Log.ToString());
+
+    /// <summary>Closes the app and opens it again (game statics fresh) on the PlayerPrefs it had saved.</summary>
+    public static void Restart()
+    {
+        var file = Path.GetTempFileName();
+        Host.SavePrefs(file);
+        RestartStatics();
+        Log = new StringWriter();
+        Console.SetOut(Log);
+        Scenes.Start(file);
+        File.Delete(file);
+    }
 }

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace GarnoNo
 {
     /// <summary>
-    /// Leaderboard through the engine's Social API. The player is signed in at start; posting
-    /// is skipped while signed out, and opening the board signs in first when needed.
+    /// Leaderboard through the engine's Social API. The player is signed in at start; a post made
+    /// while signed out fails in the engine, and opening the board signs in first when needed.
     /// </summary>
     public class GameCenterManager : MonoSingleton<GameCenterManager>
     {
@@ -17,9 +17,6 @@ namespace GarnoNo
 
         public void PostScoreOnLeaderBoard(int score)
         {
-            if (!Social.localUser.authenticated)
-                return;
-
             Social.ReportScore(score, leaderboardId, success => { });
         }
 
