@@ -391,7 +391,7 @@ public class LevelHandler : MonoSingleton<LevelHandler>
 
     public void HitEverything()
     {
-        foreach (TargetHandler target in Targets)
+        foreach (TargetHandler target in Targets.ToList())
         {
             target.Intervened();
         }
