@@ -369,7 +369,7 @@ public static partial class Scenes
         {
             Kit.Add<PowerUpTNT>(go, "blastRadius", 1.5f, "blastForce", 300f);
         }
-        return Kit.Add<TargetHandler>(go, "Type", kind == 'G' ? ObjectTargetType.Glass : ObjectTargetType.Normal, "childMesh", mesh);
+        return Kit.Add<TargetHandler>(go, "Type", breakable ? ObjectTargetType.Glass : ObjectTargetType.Normal, "childMesh", mesh);
     }
 
     static ObstacleHandler Obstacle(Transform parent, Vector2 pos, bool moving)

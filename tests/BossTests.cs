@@ -182,9 +182,9 @@ public class BossTests
         for (var tap = 1; tap <= 4; tap++)
         {
             at = PinataOnScreen();
-            var bricks = Active<PinataBrick>();
+            var bricks = Object.FindObjectsOfType<PinataBrick>().Where(b => b.gameObject.activeInHierarchy).ToList();
             Play.Run($"tap {at.x} {at.y}");
-            Assert.Equal(bricks + 5, Active<PinataBrick>());
+            Assert.Equal(5, Object.FindObjectsOfType<PinataBrick>().Count(b => b.gameObject.activeInHierarchy && !bricks.Contains(b)));
             Assert.True(cracks.GetFloat("_Cutoff") < cutoff, $"tap {tap}");
             cutoff = cracks.GetFloat("_Cutoff");
             Play.Run("wait 1.5");
@@ -225,13 +225,25 @@ public class BossTests
         Assert.True(Play.Shows("AutoModeButton"));
         Assert.Equal(1f, Program.Find("AutoModeIndicator").GetComponent<Image>().fillAmount);
         var shots = 0;
-        GameManager.Instance.OnAutoModePowerChange += () => shots++;
+        var game = GameManager.Instance;
+        game.OnAutoModePowerChange += () => shots++;
+        var final = 0f;
+        game.OnFinalTargetHit += () => final = Time.time;
+        var drops = new List<Vector2>(); // (seconds after the final hit, height) of each unbreakable's end
+        foreach (var target in LevelHandler.Instance.Targets.OfType<UnbreakableTarget>())
+        {
+            target.OnTargetDrop += t => drops.Add(new Vector2(Time.time - final, t.transform.position.y));
+        }
         Play.Click("AutoModeButton");
-        Play.Run("wait 1", "tap 0 1200", "wait 0.5");
-        GameManager.Instance.FinalTargetHit(); // what the level does on the last unhit normal target
-        Until(() => !GameManager.Instance.IsAutoModeActive);
-        Assert.InRange(shots, 2, 4);
+        Play.Run("wait 1", "tap 505 1200", "wait 0.9", "tap 575 1200"); // at the left unbreakable, then the right one
+        Until(() => !game.IsAutoModeActive);
+        Assert.True(game.IsFinalTargetHit);
+        Assert.InRange(shots, 6, 9); // stopped short of the 10 balls
         Assert.Equal(0, UserDataManager.Instance.AutoModePower);
+
+        // The final hit cuts the freed unbreakables' 5-second watch to 1-2 s: they end in the air, not on the floor.
+        Until(() => drops.Count == 2);
+        Assert.All(drops, d => Assert.True(d.x >= 1 && d.x <= 2.05f && d.y > 0, d.ToString()));
         Play.NoErrors();
     }
 }

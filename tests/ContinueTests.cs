@@ -24,7 +24,7 @@ public class ContinueTests
         Play.Run("wait 3");
     }
 
-    /// <summary>A shot that breaks one target of level 1 (10 points) at once and, falling back, one more.</summary>
+    /// <summary>A shot that knocks one unbreakable of level 1 loose (10 points once it has fallen, ~3.5 s).</summary>
     const string Hit = "drag 540 1200 460 600";
 
     /// <summary>Fires a shot (a drag) and waits for the next ball to be ready.</summary>
@@ -76,7 +76,7 @@ public class ContinueTests
         Assert.False(Play.Shows("Continue"));
         Assert.Equal("x3", Text("BallsLeftText"));
         Fire(Hit);
-        Play.Run("wait 0.6");
+        Play.Run("wait 3.6");
         Assert.Equal("x2", Text("BallsLeftText"));
         Assert.Equal("10", Text("ScoreText"));
         Play.NoErrors();
@@ -106,7 +106,7 @@ public class ContinueTests
         Play.Start(("LastScore", "300"));
         Enter();
         Fire(Hit);
-        Play.Run("wait 0.6");
+        Play.Run("wait 3.6");
         Assert.Equal("310", Text("ScoreText"));
         Play.Click("SkipButton");
         WaitFor(() => InLevel(2), "level 2");
@@ -143,7 +143,7 @@ public class ContinueTests
         RunOut(4);
         Assert.False(Play.Shows("UseHeartButton"));
         Assert.Equal("LEVEL 1", Text("ContinueLevelText"));
-        Assert.Equal("320", Text("ContinueScoreText"));
+        Assert.Equal("310", Text("ContinueScoreText"));
         Assert.Equal("5", Text("CountdownText"));
         Assert.False(Program.Find("NoThanksButton").GetComponent<Button>().interactable);
         Play.Run("wait 2.5");
@@ -154,7 +154,7 @@ public class ContinueTests
         Assert.Equal(1, Count("ShowRewardedVideo"));
         Assert.False(Play.Shows("Continue"));
         Assert.Equal("x3", Text("BallsLeftText"));
-        Assert.Equal("320", Text("ScoreText"));
+        Assert.Equal("310", Text("ScoreText"));
 
         // A heart is spent before any video is offered, and the countdown stops with it.
         Play.Start(("HeartCount", 1));
@@ -186,9 +186,9 @@ public class ContinueTests
         Play.Run("wait 2.5");
         Play.Click("NoThanksButton");
         WaitFor("GameOverText");
-        Assert.Equal(320, Data.HighScore);
+        Assert.Equal(310, Data.HighScore);
         Assert.Equal(0, Data.LastScore);
-        Assert.Equal("320", Text("BestScoreText"));
+        Assert.Equal("310", Text("BestScoreText"));
         Assert.Equal(1, Count("NewProgressionEvent Fail Level1_0"));
 
         // The replay starts from zero; a lower total leaves the best alone.
@@ -199,7 +199,7 @@ public class ContinueTests
         Fire(Hit);
         RunOut(4);
         WaitFor("GameOverText");
-        Assert.Equal(320, Data.HighScore);
+        Assert.Equal(310, Data.HighScore);
         Play.Click("HomeButton");
         WaitFor("PlayButton");
         Assert.Equal(0, Data.CurrentLevel);

@@ -59,7 +59,7 @@ public class LevelTests
         Until(Ready);
         Play.Run("wait 1");
         Assert.All(level.Targets, t => Assert.Equal(1f, t.transform.localScale.x));
-        Assert.Equal((8, 7), (level.Targets.Count, level.TargetCount)); // the glass target does not count
+        Assert.Equal((8, 2), (level.Targets.Count, level.TargetCount)); // only the two unbreakables count, not the glass pieces
         Assert.Equal("x5", Text("BallsLeftText"));
 
         var ball = GameManager.Instance.SpawnedBalls[0];
@@ -77,9 +77,10 @@ public class LevelTests
             shaken |= camera.position != rest;
             return level.TargetsLeft == 0;
         });
-        Assert.True(combo >= 3 && shaken);
+        Assert.True(GameManager.Instance.IsFinalTargetHit); // the TNT's blast frees both unbreakables
+        Assert.Equal((2, true), (combo, shaken)); // the two drops make a combo of 2; the TNT shook the camera
         Assert.Equal(1f, fill.fillAmount, 3);
-        Assert.Equal("70", Text("ScoreText")); // 7 targets x (level 0 + 1) x 10
+        Assert.Equal("20", Text("ScoreText")); // 2 targets x (level 0 + 1) x 10
         Assert.Equal("BULLSEYE!", Text("PerfectPlayText"));
         var moving = GameObject.Find("MovingObstacle").transform;
         var at = moving.position;
@@ -87,10 +88,10 @@ public class LevelTests
         Until(() => Play.Shows("NextButton"));
         Assert.NotEqual(at, moving.position);
         Assert.Equal("NEW BEST !", Text("ScoreLabel"));
-        Assert.Equal("470", Text("CompletedScoreText")); // + 4 balls left x 100
+        Assert.Equal("420", Text("CompletedScoreText")); // + 4 balls left x 100
         Assert.Equal("LEVEL 1", Text("CompletedLevelText"));
         var data = UserDataManager.Instance;
-        Assert.Equal((1, 470f, 470f), (data.CurrentLevel, data.LastScore, data.HighScore));
+        Assert.Equal((1, 420f, 420f), (data.CurrentLevel, data.LastScore, data.HighScore));
         var log = Play.Log.ToString();
         Assert.Contains("[Device] Social.ReportScore level 2", log);
         Assert.Contains("[Device] RequestStoreReview", log); // the 5th play
@@ -99,7 +100,7 @@ public class LevelTests
         Play.Click("NextButton");
         Until(() => Ready() && LevelScenes.SequenceEqual(new[] { "Level2" }));
         Assert.Contains("[MoPub] ShowInterstitialAd", Play.Log.ToString());
-        Assert.Equal("470", Text("ScoreText"));
+        Assert.Equal("420", Text("ScoreText"));
         Play.NoErrors();
     }
 
@@ -132,12 +133,12 @@ public class LevelTests
         StartLevel(("CurrentLevel", 1), ("LastScore", "100"), ("HighScore", "5000"));
         Assert.Equal("100", Text("ScoreText")); // carried from the last levels
         ClearLevel();
-        Assert.Equal("240", Text("ScoreText")); // + 7 targets x (1 + 1) x 10
+        Assert.Equal("140", Text("ScoreText")); // + 2 targets x (1 + 1) x 10
         Until(() => Play.Shows("NextButton"));
         Assert.Equal("SCORE", Text("ScoreLabel"));
-        Assert.Equal("1040", Text("CompletedScoreText")); // + 4 balls x 200
+        Assert.Equal("940", Text("CompletedScoreText")); // + 4 balls x 200
         Assert.Equal("5000", Text("CompletedBestText"));
-        Assert.Equal((2, 1040f), (UserDataManager.Instance.CurrentLevel, UserDataManager.Instance.LastScore));
+        Assert.Equal((2, 940f), (UserDataManager.Instance.CurrentLevel, UserDataManager.Instance.LastScore));
         Assert.DoesNotContain("RequestStoreReview", Play.Log.ToString()); // the first play
 
         // Before the first ad is due (10 s, 3 games), Next loads the level without one.
@@ -145,7 +146,7 @@ public class LevelTests
         Play.Click("NextButton");
         Until(() => Ready() && LevelScenes.SequenceEqual(new[] { "Level3" }));
         Assert.DoesNotContain("ShowInterstitialAd", Play.Log.ToString());
-        Assert.Equal("1040", Text("ScoreText"));
+        Assert.Equal("940", Text("ScoreText"));
         Play.NoErrors();
     }
 
@@ -153,7 +154,7 @@ public class LevelTests
     public void BallsUsedDecidePerfectPlayOrNoBanner()
     {
         // Level1 asks for 2 balls at least: a wasted throw and the clearing one make Perfect Play.
-        foreach (var (wasted, banner, score) in new[] { (1, "PERFECT PLAY!", "370"), (2, null, "270") })
+        foreach (var (wasted, banner, score) in new[] { (1, "PERFECT PLAY!", "320"), (2, null, "220") })
         {
             StartLevel();
             for (var i = 0; i < wasted; i++)
@@ -164,7 +165,7 @@ public class LevelTests
             ClearLevel();
             Assert.Equal(banner, Play.Shows("PerfectPlayText") ? Text("PerfectPlayText") : null);
             Until(() => Play.Shows("NextButton"));
-            Assert.Equal(score, Text("CompletedScoreText")); // 70 + balls left x 100
+            Assert.Equal(score, Text("CompletedScoreText")); // 20 + balls left x 100
         }
         Play.NoErrors();
     }
