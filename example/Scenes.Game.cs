@@ -20,7 +20,7 @@ public static partial class Scenes
     /// </summary>
     static readonly string[][] Layouts =
     {
-        new[] { "M...O", "..G..", ".BTB.", ".UBU.", "..B.." },
+        new[] { "M...O", "..G..", ".UTB.", ".UBU.", "..B.." },
         new[] { "M...O", ".B.B.", "..T..", ".UBU.", "..B.." },
         new[] { "O...M", "..G..", "BBTBB", ".U.U.", "..B.." },
         new[] { "M...O", ".BGB.", ".UTU.", ".B.BB", "..B.." },

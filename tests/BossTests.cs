@@ -235,15 +235,17 @@ public class BossTests
             target.OnTargetDrop += t => drops.Add(new Vector2(Time.time - final, t.transform.position.y));
         }
         Play.Click("AutoModeButton");
-        Play.Run("wait 1", "tap 505 1200", "wait 0.9", "tap 575 1200"); // at the left unbreakable, then the right one
+        Play.Run("wait 1", "tap 505 1200", "wait 0.9", "tap 575 1200"); // at the left unbreakables, then the right one
         Until(() => !game.IsAutoModeActive);
         Assert.True(game.IsFinalTargetHit);
         Assert.InRange(shots, 6, 9); // stopped short of the 10 balls
         Assert.Equal(0, UserDataManager.Instance.AutoModePower);
 
-        // The final hit cuts the freed unbreakables' 5-second watch to 1-2 s: they end in the air, not on the floor.
-        Until(() => drops.Count == 2);
-        Assert.All(drops, d => Assert.True(d.x >= 1 && d.x <= 2.05f && d.y > 0, d.ToString()));
+        // The final hit cuts the flung unbreakables' 5-second watch to 1-2 s: they end in the air; the first freed
+        // one has fallen to the floor by then.
+        Until(() => drops.Count == 3);
+        Assert.Equal(1, drops.Count(d => d.y < -7));
+        Assert.All(drops.Where(d => d.y > 0), d => Assert.True(d.x >= 1 && d.x <= 2.05f, d.ToString()));
         Play.NoErrors();
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using GarnoNo;
 using TMPro;
@@ -35,6 +36,7 @@ public class LevelTests
     static void StartLevel(params (string, object)[] prefs)
     {
         Play.Start(prefs);
+        UnityEngine.Random.InitState(1); // the freed unbreakables' end times
         Play.Click("PlayButton");
         Until(Ready);
     }
@@ -44,12 +46,14 @@ public class LevelTests
     {
         Play.Run("drag 540 1200 540 600");
         Until(() => LevelHandler.Instance.TargetsLeft == 0);
+        Host.Step(); // a banner fades in from the next frame
     }
 
     [Fact]
     public void PlayingALevelReachesTheCompletedScreenAndNextLoadsTheFollowingLevel()
     {
         Play.Start(("ReviewManager.PlayCount", 4));
+        UnityEngine.Random.InitState(1);
         Play.Click("PlayButton");
         Until(() => LevelHandler.Instance != null);
         Host.Step();
@@ -59,12 +63,14 @@ public class LevelTests
         Until(Ready);
         Play.Run("wait 1");
         Assert.All(level.Targets, t => Assert.Equal(1f, t.transform.localScale.x));
-        Assert.Equal((8, 2), (level.Targets.Count, level.TargetCount)); // only the two unbreakables count, not the glass pieces
+        Assert.Equal((8, 3), (level.Targets.Count, level.TargetCount)); // only the three unbreakables count, not the glass pieces
         Assert.Equal("x5", Text("BallsLeftText"));
 
         var ball = GameManager.Instance.SpawnedBalls[0];
         var camera = Camera.main.transform;
         var rest = camera.position;
+        var shakes = new List<float>();
+        GameManager.Instance.OnCameraShake += shakes.Add;
         var fill = Program.Find("ProgressBarFill").GetComponent<Image>();
         Play.Run("drag 540 1200 540 600");
         Assert.Equal(new Vector2(0, 15), Velocity(ball));
@@ -77,10 +83,12 @@ public class LevelTests
             shaken |= camera.position != rest;
             return level.TargetsLeft == 0;
         });
-        Assert.True(GameManager.Instance.IsFinalTargetHit); // the TNT's blast frees both unbreakables
-        Assert.Equal((2, true), (combo, shaken)); // the two drops make a combo of 2; the TNT shook the camera
+        Assert.True(GameManager.Instance.IsFinalTargetHit); // the TNT's blast frees all three unbreakables
+        Assert.Equal((3, true), (combo, shaken)); // the three drops make a combo of 3, the minimum for a shake
+        Assert.Equal(new[] { 0.5f, 0.15f }, shakes); // the TNT's blast, then the combo's shake
         Assert.Equal(1f, fill.fillAmount, 3);
-        Assert.Equal("20", Text("ScoreText")); // 2 targets x (level 0 + 1) x 10
+        Assert.Equal("30", Text("ScoreText")); // 3 targets x (level 0 + 1) x 10
+        Host.Step();
         Assert.Equal("BULLSEYE!", Text("PerfectPlayText"));
         var moving = GameObject.Find("MovingObstacle").transform;
         var at = moving.position;
@@ -88,10 +96,10 @@ public class LevelTests
         Until(() => Play.Shows("NextButton"));
         Assert.NotEqual(at, moving.position);
         Assert.Equal("NEW BEST !", Text("ScoreLabel"));
-        Assert.Equal("420", Text("CompletedScoreText")); // + 4 balls left x 100
+        Assert.Equal("430", Text("CompletedScoreText")); // + 4 balls left x 100
         Assert.Equal("LEVEL 1", Text("CompletedLevelText"));
         var data = UserDataManager.Instance;
-        Assert.Equal((1, 420f, 420f), (data.CurrentLevel, data.LastScore, data.HighScore));
+        Assert.Equal((1, 430f, 430f), (data.CurrentLevel, data.LastScore, data.HighScore));
         var log = Play.Log.ToString();
         Assert.Contains("[Device] Social.ReportScore level 2", log);
         Assert.Contains("[Device] RequestStoreReview", log); // the 5th play
@@ -100,7 +108,7 @@ public class LevelTests
         Play.Click("NextButton");
         Until(() => Ready() && LevelScenes.SequenceEqual(new[] { "Level2" }));
         Assert.Contains("[MoPub] ShowInterstitialAd", Play.Log.ToString());
-        Assert.Equal("420", Text("ScoreText"));
+        Assert.Equal("430", Text("ScoreText"));
         Play.NoErrors();
     }
 
@@ -154,7 +162,7 @@ public class LevelTests
     public void BallsUsedDecidePerfectPlayOrNoBanner()
     {
         // Level1 asks for 2 balls at least: a wasted throw and the clearing one make Perfect Play.
-        foreach (var (wasted, banner, score) in new[] { (1, "PERFECT PLAY!", "320"), (2, null, "220") })
+        foreach (var (wasted, banner, score) in new[] { (1, "PERFECT PLAY!", "330"), (2, null, "230") })
         {
             StartLevel();
             for (var i = 0; i < wasted; i++)
@@ -165,7 +173,7 @@ public class LevelTests
             ClearLevel();
             Assert.Equal(banner, Play.Shows("PerfectPlayText") ? Text("PerfectPlayText") : null);
             Until(() => Play.Shows("NextButton"));
-            Assert.Equal(score, Text("CompletedScoreText")); // 20 + balls left x 100
+            Assert.Equal(score, Text("CompletedScoreText")); // 30 + balls left x 100
         }
         Play.NoErrors();
     }
