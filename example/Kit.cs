@@ -85,13 +85,6 @@ public static class Kit
         return button;
     }
 
-    /// <summary>A button object under parent wired to target's method.</summary>
-    public static Button Button(string name, Transform parent, object target, string method)
-    {
-        var go = Go(name, parent, typeof(Image));
-        return Wire(go.AddComponent<Button>(), target, method);
-    }
-
     static MethodInfo FindMethod(Type type, string name)
     {
         for (; type != null; type = type.BaseType)

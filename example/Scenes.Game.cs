@@ -51,9 +51,7 @@ public static partial class Scenes
 
     static Material Mat(string name)
     {
-        var material = (Material)Activator.CreateInstance(typeof(Material), true);
-        material.name = name;
-        return material;
+        return new Material(Art.Material) { name = name };
     }
 
     /// <summary>A mesh child (filter and renderer) as the 3D look of a 2D piece.</summary>

@@ -35,8 +35,7 @@ public class MenuFadeHandler : MonoBehaviour
         canvasGroup.alpha = 0;
         if (uiHandler != null) uiHandler.AppearStarted();
 
-        currentTween = DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 1f, fadeDuration)
-            .SetTarget(canvasGroup)
+        currentTween = canvasGroup.DOFade(1f, fadeDuration)
             .SetDelay(delay)
             .OnComplete(() =>
             {
@@ -59,8 +58,7 @@ public class MenuFadeHandler : MonoBehaviour
             return 0;
         }
 
-        currentTween = DOTween.To(() => canvasGroup.alpha, x => canvasGroup.alpha = x, 0f, fadeDuration)
-            .SetTarget(canvasGroup)
+        currentTween = canvasGroup.DOFade(0f, fadeDuration)
             .OnComplete(Hide);
         return fadeDuration;
     }

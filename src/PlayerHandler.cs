@@ -35,11 +35,6 @@ public class PlayerHandler : PoolableObject
     /// </summary>
     public bool IsStuck => rigidbody2d.velocity.magnitude < 1;
 
-    private void Awake()
-    {
-        gameObject.tag = "Player";
-    }
-
     /// <summary>
     /// Readies a ball taken from the pool: kinematic, still, not thrown.
     /// </summary>
@@ -52,9 +47,7 @@ public class PlayerHandler : PoolableObject
 
     public override void CleanUp()
     {
-        IsThrown = false;
-        rigidbody2d.velocity = Vector2.zero;
-        rigidbody2d.bodyType = RigidbodyType2D.Kinematic;
+        Init();
     }
 
     /// <summary>
