@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using GarnoNo.Framework;
 using UnityEngine;
 using Xunit;
@@ -35,9 +36,8 @@ public class MenuTests
         var log = Play.Log.ToString();
         Assert.Contains("Firebase Fetch Complete ads Interval : 25", log);
         Assert.Contains("Purchase manager initialized", log);
-        Assert.Equal("$2.99", ElteFen.GetLocalizedProductPriceString("com.garnono.pixelshot.removeads"));
-        Assert.Equal("$1.99", ElteFen.GetLocalizedProductPriceString("com.garnono.pixelshot.hearts10"));
-        Assert.Equal("$4.99", ElteFen.GetLocalizedProductPriceString("com.garnono.pixelshot.bundlepack"));
+        var products = GameAssets.Get<ElteFenSettings>("ElteFenSettings").Products;
+        Assert.Equal(new[] { "$2.99", "$1.99", "$4.99" }, products.Select(p => ElteFen.GetLocalizedProductPriceString(p.ProductId)));
         Assert.Contains("[MoPub] InitializeSdk", log);
         Assert.Contains("[FB] Init", log);
         Assert.False(Play.Shows("IntroPage"));

@@ -10,7 +10,10 @@ using Xunit;
 
 public class PurchaseTests
 {
-    const string NoAds = "com.garnono.pixelshot.removeads", Hearts = "com.garnono.pixelshot.hearts10", Pack = "com.garnono.pixelshot.bundlepack";
+    // The three products of the ElteFenSettings asset, in its order: No Ads, Hearts 10, the premium pack.
+    static readonly string NoAds = Product(0), Hearts = Product(1), Pack = Product(2);
+
+    static string Product(int i) => GameAssets.Get<ElteFenSettings>("ElteFenSettings").Products[i].ProductId;
 
     static string Screen => Program.Show();
 
@@ -177,7 +180,7 @@ public class PurchaseTests
     public void UnknownProductIdIsRefused()
     {
         OpenStore();
-        var refused = Assert.Throws<Exception>(() => ElteFen.OnPurchaseComplete("com.garnono.pixelshot.coins", false));
+        var refused = Assert.Throws<Exception>(() => ElteFen.OnPurchaseComplete(NoAds + ".coins", false));
         Assert.Contains("Unknown IAP ID", refused.Message);
         Host.Step();
         Assert.Contains("player: level 1, currency 0, hearts 0,", Screen);
