@@ -205,7 +205,7 @@ public static partial class Scenes
             "highScoreText", Text("CompletedBestText", bestGroup.transform, "0"), "levelText", Text("CompletedLevelText", t, "LEVEL 1"),
             "highScoreGroup", bestGroup, "scoreGroup", scoreGroup.GetComponent<RectTransform>(),
             "confettiHandler", Kit.Add<UIConfettiHandler>(confetti, "confettiParticles", Particles("ConfettiParticles", confetti.transform)),
-            "scoreAnimation", scoreGroup.AddComponent<DG.Tweening.DOTweenAnimation>());
+            "scoreAnimation", Pulse(scoreGroup, false));
         Btn("NextButton", t, done, "OnNextLevelButtonTap", "NEXT");
         Btn("DailySpinButton", t, done, "OnDailySpinButton", "SPIN");
 

@@ -47,6 +47,11 @@ public static partial class Scenes
 
     #region Helpers
 
+    /// <summary>The scene's DOTweenAnimation on go: a looping pulse of its scale, playing at once or when told.</summary>
+    static DOTweenAnimation Pulse(GameObject go, bool autoPlay) => Kit.Add<DOTweenAnimation>(go,
+        "animationType", DG.Tweening.Core.DOTweenAnimationType.Scale, "optionalBool0", true, "endValueFloat", 1.1f,
+        "duration", 0.5f, "loops", -1, "loopType", LoopType.Yoyo, "autoPlay", autoPlay);
+
     /// <summary>A UI object (with a RectTransform) and its components.</summary>
     static GameObject Ui(string name, Transform parent, params Type[] components)
     {
@@ -328,7 +333,7 @@ public static partial class Scenes
             "premiumBuyNowText", Text("PremiumBuyNowText", premium.transform, "BUY NOW"),
             "premiumPriceText", Text("PremiumPriceText", premium.transform, ""),
             "premiumBeforePriceText", Text("PremiumBeforePriceText", premium.transform, ""),
-            "buyButtonAnimation", premium.gameObject.AddComponent<DOTweenAnimation>());
+            "buyButtonAnimation", Pulse(premium.gameObject, true));
         Btn("RubyButton", i, iap, "OnRubyButtonClick", "GET 75 RUBIES").gameObject.AddComponent<RewardedVideoDisabler>();
         Btn("CloseButton", i, iap, "OnCloseButtonPress", "X");
 
@@ -366,7 +371,7 @@ public static partial class Scenes
             "unlockedText", Text("UnlockText", r, "UNLOCK THE SECRET PATTERN"),
             "claimedText", Text("ClaimedText", r, "UNLOCKED!"),
             "noThanksText", Text("NoThanksText", noThanks.transform, "No thanks"),
-            "watchButtonAnimation", watch.gameObject.AddComponent<DOTweenAnimation>());
+            "watchButtonAnimation", Pulse(watch.gameObject, false));
         claimSkin.gameObject.SetActive(false);
         ((TextMeshProUGUI)Kit.Get(secret, "claimedText")).gameObject.SetActive(false);
         foreach (var popup in popups)
