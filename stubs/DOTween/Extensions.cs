@@ -1,6 +1,5 @@
 // Stand-in for DOTween (DG.Tweening): the settings, control and shortcut extension methods (transform, UI, TMP)
-// that the game calls. Shakes and punches are a plain deterministic oscillation that decays to the start value.
-using System;
+// that the game calls. Shakes are a plain deterministic oscillation that decays to the start value.
 using DG.Tweening.Core;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,18 +8,6 @@ namespace DG.Tweening
 {
     public static class TweenSettingsExtensions
     {
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
-        public static T SetId<T>(this T t, object objectId) where T : Tween
-        {
-            t.id = objectId;
-            return t;
-        }
-
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             t.target = target;
@@ -63,31 +50,6 @@ namespace DG.Tweening
             return t;
         }
 
-        /// <summary>Independent update runs on unscaled time (unaffected by Time.timeScale).</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            t.isIndependentUpdate = isIndependentUpdate;
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
-            return t;
-        }
-
-        public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onUpdate = action;
-            return t;
-        }
-
-        public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStepComplete = action;
-            return t;
-        }
-
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
@@ -104,36 +66,6 @@ namespace DG.Tweening
         {
             return s.Append(t);
         }
-
-        public static Sequence Join(this Sequence s, Tween t)
-        {
-            return s.Join(t);
-        }
-
-        public static Sequence Insert(this Sequence s, float atPosition, Tween t)
-        {
-            return s.Insert(atPosition, t);
-        }
-
-        public static Sequence AppendInterval(this Sequence s, float interval)
-        {
-            return s.Interval(interval, false);
-        }
-
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            return s.Interval(interval, true);
-        }
-
-        public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
-        {
-            return s.InsertCallback(s.duration, callback);
-        }
-
-        public static Sequence InsertCallback(this Sequence s, float atPosition, TweenCallback callback)
-        {
-            return s.InsertCallback(atPosition, callback);
-        }
     }
 
     public static class TweenExtensions
@@ -141,12 +73,6 @@ namespace DG.Tweening
         public static void Kill(this Tween t, bool complete = false)
         {
             t.DoKill(complete);
-        }
-
-        /// <summary>Goes to the end at once (not for infinite loops), firing OnComplete.</summary>
-        public static void Complete(this Tween t)
-        {
-            t.DoComplete();
         }
 
         public static T Play<T>(this T t) where T : Tween
@@ -159,44 +85,6 @@ namespace DG.Tweening
         {
             t.DoPause();
             return t;
-        }
-
-        public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1)
-        {
-            if (!t.active)
-            {
-                return;
-            }
-            if (changeDelayTo >= 0)
-            {
-                t.delay = changeDelayTo;
-            }
-            t.DoRewind(includeDelay);
-            t.DoPlay();
-        }
-
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t.active)
-            {
-                t.DoRewind(includeDelay);
-            }
-        }
-
-        public static bool IsActive(this Tween t)
-        {
-            return t != null && t.active;
-        }
-
-        public static bool IsPlaying(this Tween t)
-        {
-            return t.active && t.isPlaying;
-        }
-
-        /// <summary>For coroutines: yield return tween.WaitForCompletion() resumes once it completes or dies.</summary>
-        public static YieldInstruction WaitForCompletion(this Tween t)
-        {
-            return DOTween.WaitFor(t);
         }
     }
 
@@ -221,11 +109,6 @@ namespace DG.Tweening
         public static TweenerCore<float> DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
         {
             return Axis(target, 2, endValue, duration);
-        }
-
-        public static TweenerCore<Vector3> DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
-        {
-            return DOTween.To(() => target.localPosition, v => target.localPosition = v, endValue, duration).SetTarget(target);
         }
 
         /// <summary>Tweens one axis of the world position; the others stay as they are.</summary>
@@ -261,7 +144,7 @@ namespace DG.Tweening
 
         /// <summary>
         /// Tweens the Euler angles: Fast takes the shortest way on each axis, FastBeyond360 goes to the angles as
-        /// given, the AxisAdd modes add them.
+        /// given.
         /// </summary>
         static TweenerCore<Vector3> Rotate(Transform target, Vector3 endValue, float duration, RotateMode mode, bool local)
         {
@@ -278,10 +161,6 @@ namespace DG.Tweening
             }, endValue, duration).SetTarget(target);
             t.prepare = (start, end) =>
             {
-                if (mode == RotateMode.WorldAxisAdd || mode == RotateMode.LocalAxisAdd)
-                {
-                    return t.isRelative ? end : start + end;
-                }
                 if (mode == RotateMode.Fast)
                 {
                     for (int i = 0; i < 3; i++)
@@ -294,14 +173,10 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>start + strength * sin(vibrato * pi * t), fading out with t; back at the start when done.</summary>
         public static TweenerCore<Vector3> DOShakeRotation(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
         {
-            return Oscillate(target.DOLocalRotate(Vector3.zero, duration, RotateMode.FastBeyond360), strength, vibrato, fadeOut);
-        }
-
-        /// <summary>start + strength * sin(vibrato * pi * t), fading out with t; back at the start when done.</summary>
-        internal static TweenerCore<Vector3> Oscillate(TweenerCore<Vector3> t, Vector3 strength, int vibrato, bool fadeOut)
-        {
+            var t = target.DOLocalRotate(Vector3.zero, duration, RotateMode.FastBeyond360);
             t.easeType = Ease.Linear;
             t.custom = (start, e) => start + strength * (Mathf.Sin(e * Mathf.Max(1, vibrato) * Mathf.PI) * (fadeOut ? 1f - e : 1f));
             return t;
@@ -333,29 +208,9 @@ namespace DG.Tweening
             return DOTween.ToAlpha(() => target.color, c => target.color = c, endValue, duration).SetTarget(target);
         }
 
-        public static TweenerCore<Color> DOColor(this Graphic target, Color endValue, float duration)
-        {
-            return DOTween.To(() => target.color, c => target.color = c, endValue, duration).SetTarget(target);
-        }
-
-        public static TweenerCore<float> DOFillAmount(this Image target, float endValue, float duration)
-        {
-            return DOTween.To(() => target.fillAmount, x => target.fillAmount = x, Mathf.Clamp01(endValue), duration).SetTarget(target);
-        }
-
         public static TweenerCore<float> DOFade(this CanvasGroup target, float endValue, float duration)
         {
             return DOTween.To(() => target.alpha, x => target.alpha = x, endValue, duration).SetTarget(target);
-        }
-
-        public static TweenerCore<Color> DOFade(this SpriteRenderer target, float endValue, float duration)
-        {
-            return DOTween.ToAlpha(() => target.color, c => target.color = c, endValue, duration).SetTarget(target);
-        }
-
-        public static TweenerCore<Color> DOColor(this SpriteRenderer target, Color endValue, float duration)
-        {
-            return DOTween.To(() => target.color, c => target.color = c, endValue, duration).SetTarget(target);
         }
     }
 }

@@ -1,7 +1,6 @@
 // Stand-in for DOTween (DG.Tweening): tweens, sequences, eases and the manager, stepped each frame by a hidden
 // MonoBehaviour driver (made lazily, kept with DontDestroyOnLoad, made again once it is destroyed).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening.Core;
 using UnityEngine;
@@ -9,7 +8,6 @@ using UnityEngine;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public delegate void TweenCallback<in T>(T value);
 
     public enum LoopType { Restart, Yoyo, Incremental }
 
@@ -30,16 +28,13 @@ namespace DG.Tweening
     public abstract class Tween
     {
         internal const float Epsilon = 1e-4f;   // float steps that come this close to an end reach it
-        public float timeScale = 1f;
-        public object id;
         public object target;
-        public TweenCallback onPlay, onPause, onRewind, onUpdate, onStepComplete, onComplete, onKill;
-        internal TweenCallback onStart;
+        public TweenCallback onComplete, onKill;
         internal float duration, delay, elapsedDelay, fullPosition;
         internal int loops = 1, completedLoops;
         internal LoopType loopType;
         internal Ease easeType = Ease.OutQuad;
-        internal bool isRelative, isIndependentUpdate, autoKill = true, isPlaying = true, started, isComplete;
+        internal bool isRelative, isPlaying = true, started, isComplete;
         internal Sequence sequenceParent;
 
         public bool active { get; internal set; } = true;
@@ -54,7 +49,6 @@ namespace DG.Tweening
             {
                 return;
             }
-            dt *= timeScale;
             if (elapsedDelay < delay)
             {
                 elapsedDelay += dt;
@@ -67,23 +61,18 @@ namespace DG.Tweening
             Goto(fullPosition + dt);
         }
 
-        /// <summary>Moves to a position counted over all loops; fires start, step, update and complete.</summary>
+        /// <summary>Moves to a position counted over all loops; fires complete.</summary>
         internal void Goto(float to)
         {
             if (!started)
             {
                 started = true;
                 Startup();
-                onStart?.Invoke();
-                if (!active)
-                {
-                    return;
-                }
             }
             float total = loops < 0 ? float.PositiveInfinity : duration * loops;
             to = Mathf.Max(0f, to);
             bool end = to >= total - Epsilon;
-            int before = completedLoops, loop = 0;
+            int loop = 0;
             float position = 0f;
             if (end)
             {
@@ -108,17 +97,12 @@ namespace DG.Tweening
             {
                 return;
             }
-            onUpdate?.Invoke();
-            for (int i = before; i < completedLoops; i++)
-            {
-                onStepComplete?.Invoke();
-            }
             if (end && !isComplete)
             {
                 isComplete = true;
                 isPlaying = false;
                 onComplete?.Invoke();
-                if (autoKill && sequenceParent == null)
+                if (sequenceParent == null)
                 {
                     DoKill(false);
                 }
@@ -160,7 +144,6 @@ namespace DG.Tweening
             if (active && !isPlaying && !isComplete)
             {
                 isPlaying = true;
-                onPlay?.Invoke();
             }
         }
 
@@ -169,26 +152,7 @@ namespace DG.Tweening
             if (active && isPlaying)
             {
                 isPlaying = false;
-                onPause?.Invoke();
             }
-        }
-
-        /// <summary>Back to the start values, paused; the delay runs again when includeDelay.</summary>
-        internal virtual void DoRewind(bool includeDelay)
-        {
-            if (started)
-            {
-                Render(0, 0f);
-            }
-            fullPosition = 0f;
-            completedLoops = 0;
-            isComplete = false;
-            isPlaying = false;
-            if (includeDelay)
-            {
-                elapsedDelay = 0f;
-            }
-            onRewind?.Invoke();
         }
 
         internal float Evaluate(float t)
@@ -207,13 +171,11 @@ namespace DG.Tweening
         class Entry
         {
             public Tween tween;
-            public TweenCallback callback;
             public float at;
-            public bool fired;
         }
 
         readonly List<Entry> entries = new List<Entry>();
-        float lastInsert, lastPosition;
+        float lastPosition;
         int lastLoop;
 
         internal Sequence()
@@ -221,51 +183,19 @@ namespace DG.Tweening
             easeType = Ease.Linear;
         }
 
-        internal Sequence Insert(float at, Tween t)
+        internal Sequence Append(Tween t)
         {
             if (t == null || !t.active || t.sequenceParent != null)
             {
                 return this;
             }
             DOTween.tweens.Remove(t);
-            at += t.delay;
+            float at = duration + t.delay;
             t.delay = t.elapsedDelay = 0f;
             t.loops = t.loops < 0 ? 1 : t.loops;
-            t.autoKill = false;
             t.sequenceParent = this;
             entries.Add(new Entry { tween = t, at = at });
-            lastInsert = at;
             duration = Mathf.Max(duration, at + t.duration * t.loops);
-            return this;
-        }
-
-        internal Sequence Append(Tween t)
-        {
-            return Insert(duration, t);
-        }
-
-        internal Sequence Join(Tween t)
-        {
-            return Insert(lastInsert, t);
-        }
-
-        internal Sequence InsertCallback(float at, TweenCallback callback)
-        {
-            entries.Add(new Entry { callback = callback, at = at });
-            duration = Mathf.Max(duration, at);
-            return this;
-        }
-
-        internal Sequence Interval(float interval, bool prepend)
-        {
-            if (prepend)
-            {
-                foreach (var e in entries)
-                {
-                    e.at += interval;
-                }
-            }
-            duration += interval;
             return this;
         }
 
@@ -292,52 +222,28 @@ namespace DG.Tweening
             MoveTo(p);
         }
 
-        internal override void DoRewind(bool includeDelay)
-        {
-            ResetNested();
-            lastLoop = 0;
-            base.DoRewind(includeDelay);
-        }
-
         void ResetNested()
         {
-            MoveTo(0f, false);
+            MoveTo(0f);
             foreach (var e in entries)
             {
-                e.fired = false;
-                if (e.tween != null)
-                {
-                    e.tween.isComplete = false;
-                    e.tween.completedLoops = 0;
-                    e.tween.fullPosition = 0f;
-                }
+                e.tween.isComplete = false;
+                e.tween.completedLoops = 0;
+                e.tween.fullPosition = 0f;
             }
         }
 
         /// <summary>
         /// Renders the tweens that p reaches, and takes back those it went back past (in order going forward,
-        /// backwards going back); fires the callbacks passed going forward.
+        /// backwards going back).
         /// </summary>
-        void MoveTo(float p, bool fire = true)
+        void MoveTo(float p)
         {
             bool forward = p >= lastPosition;
             lastPosition = p;
             for (int n = 0; n < entries.Count && active; n++)
             {
                 var e = entries[forward ? n : entries.Count - 1 - n];
-                if (e.callback != null)
-                {
-                    if (p < e.at)
-                    {
-                        e.fired = false;
-                    }
-                    else if (fire && forward && !e.fired)
-                    {
-                        e.fired = true;
-                        e.callback();
-                    }
-                    continue;
-                }
                 var t = e.tween;
                 float total = t.duration * t.loops;
                 float local = p >= duration - Epsilon || p >= e.at + total - Epsilon ? total : Mathf.Max(0f, p - e.at);
@@ -352,11 +258,8 @@ namespace DG.Tweening
         {
             foreach (var e in entries)
             {
-                if (e.tween != null)
-                {
-                    e.tween.sequenceParent = null;
-                    e.tween.DoKill(false);
-                }
+                e.tween.sequenceParent = null;
+                e.tween.DoKill(false);
             }
         }
     }
@@ -370,11 +273,6 @@ namespace DG.Tweening
         public static TweenerCore<float> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
             return Add(new TweenerCore<float>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b));
-        }
-
-        public static TweenerCore<Vector2> To(DOGetter<Vector2> getter, DOSetter<Vector2> setter, Vector2 endValue, float duration)
-        {
-            return Add(new TweenerCore<Vector2>(getter, setter, endValue, duration, (a, b, t) => a + (b - a) * t, (a, b) => a + b));
         }
 
         public static TweenerCore<Vector3> To(DOGetter<Vector3> getter, DOSetter<Vector3> setter, Vector3 endValue, float duration)
@@ -411,15 +309,10 @@ namespace DG.Tweening
             return Add(new Sequence());
         }
 
-        /// <summary>Kills every tween whose target or id is targetOrId; returns how many.</summary>
+        /// <summary>Kills every tween whose target is targetOrId; returns how many.</summary>
         public static int Kill(object targetOrId, bool complete = false)
         {
             return ForEach(targetOrId, t => t.DoKill(complete));
-        }
-
-        public static int KillAll(bool complete = false)
-        {
-            return ForEach(null, t => t.DoKill(complete));
         }
 
         public static int Play(object targetOrId)
@@ -432,22 +325,12 @@ namespace DG.Tweening
             return ForEach(targetOrId, t => t.DoPause());
         }
 
-        public static int Restart(object targetOrId, bool includeDelay = true)
-        {
-            return ForEach(targetOrId, t => { t.DoRewind(includeDelay); t.DoPlay(); });
-        }
-
-        static bool Matches(Tween t, object targetOrId)
-        {
-            return targetOrId == null || Equals(t.target, targetOrId) || Equals(t.id, targetOrId);
-        }
-
         static int ForEach(object targetOrId, Action<Tween> action)
         {
             int n = 0;
             foreach (var t in tweens.ToArray())
             {
-                if (t.active && Matches(t, targetOrId))
+                if (t.active && Equals(t.target, targetOrId))
                 {
                     action(t);
                     n++;
@@ -481,7 +364,7 @@ namespace DG.Tweening
             tweens.Clear();
         }
 
-        internal static void Update(float deltaTime, float unscaledDeltaTime)
+        internal static void Update(float deltaTime)
         {
             foreach (var t in tweens.ToArray())
             {
@@ -494,108 +377,40 @@ namespace DG.Tweening
                     t.DoKill(false);
                     continue;
                 }
-                t.Step(t.isIndependentUpdate ? unscaledDeltaTime : deltaTime);
+                t.Step(deltaTime);
             }
-        }
-
-        internal static Coroutine WaitFor(Tween t)
-        {
-            return driver != null ? driver.StartCoroutine(driver.WaitForCompletion(t)) : null;
         }
     }
 
-    /// <summary>The standard ease formulas (Penner's), with DOTween's overshoot 1.70158.</summary>
+    /// <summary>The ease formulas the game uses (Penner's), with DOTween's overshoot 1.70158; others run linear.</summary>
     public static class EaseManager
     {
         const float Overshoot = 1.70158f;
 
         public static float Evaluate(Ease ease, float t)
         {
-            if (ease >= Ease.InQuad && ease <= Ease.InOutQuint)
-            {
-                int power = (ease - Ease.InQuad) / 3 + 2, kind = (ease - Ease.InQuad) % 3;
-                return kind == 0 ? Mathf.Pow(t, power) : kind == 1 ? 1f - Mathf.Pow(1f - t, power)
-                    : t < 0.5f ? 0.5f * Mathf.Pow(2f * t, power) : 1f - 0.5f * Mathf.Pow(2f - 2f * t, power);
-            }
-            float s = Overshoot, p = 0.3f;
             switch (ease)
             {
-                case Ease.Unset:
-                    return Evaluate(Ease.OutQuad, t);
                 case Ease.InSine:
                     return 1f - Mathf.Cos(t * Mathf.PI / 2f);
                 case Ease.OutSine:
                     return Mathf.Sin(t * Mathf.PI / 2f);
                 case Ease.InOutSine:
                     return -0.5f * (Mathf.Cos(Mathf.PI * t) - 1f);
-                case Ease.InExpo:
-                    return t <= 0f ? 0f : Mathf.Pow(2f, 10f * (t - 1f));
-                case Ease.OutExpo:
-                    return t >= 1f ? 1f : 1f - Mathf.Pow(2f, -10f * t);
-                case Ease.InOutExpo:
-                    return t <= 0f ? 0f : t >= 1f ? 1f : t < 0.5f ? 0.5f * Mathf.Pow(2f, 20f * t - 10f) : 1f - 0.5f * Mathf.Pow(2f, -20f * t + 10f);
-                case Ease.InCirc:
-                    return 1f - Mathf.Sqrt(1f - t * t);
-                case Ease.OutCirc:
-                    return Mathf.Sqrt(1f - (t - 1f) * (t - 1f));
-                case Ease.InOutCirc:
-                    return t < 0.5f ? 0.5f * (1f - Mathf.Sqrt(1f - 4f * t * t)) : 0.5f * (Mathf.Sqrt(1f - (2f * t - 2f) * (2f * t - 2f)) + 1f);
+                case Ease.OutQuad:
+                    return 1f - (1f - t) * (1f - t);
+                case Ease.OutQuart:
+                    return 1f - Mathf.Pow(1f - t, 4f);
                 case Ease.InElastic:
-                    return t <= 0f || t >= 1f ? t : -Mathf.Pow(2f, 10f * (t - 1f)) * Mathf.Sin((t - 1f - p / 4f) * 2f * Mathf.PI / p);
-                case Ease.OutElastic:
-                    return t <= 0f || t >= 1f ? t : Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - p / 4f) * 2f * Mathf.PI / p) + 1f;
-                case Ease.InOutElastic:
-                    p = 0.45f;
-                    if (t <= 0f || t >= 1f)
-                    {
-                        return t;
-                    }
-                    t = 2f * t - 1f;
-                    return t < 0f ? -0.5f * Mathf.Pow(2f, 10f * t) * Mathf.Sin((t - p / 4f) * 2f * Mathf.PI / p)
-                        : 0.5f * Mathf.Pow(2f, -10f * t) * Mathf.Sin((t - p / 4f) * 2f * Mathf.PI / p) + 1f;
+                    return t <= 0f || t >= 1f ? t : -Mathf.Pow(2f, 10f * (t - 1f)) * Mathf.Sin((t - 1f - 0.3f / 4f) * 2f * Mathf.PI / 0.3f);
                 case Ease.InBack:
-                    return t * t * ((s + 1f) * t - s);
+                    return t * t * ((Overshoot + 1f) * t - Overshoot);
                 case Ease.OutBack:
                     t -= 1f;
-                    return t * t * ((s + 1f) * t + s) + 1f;
-                case Ease.InOutBack:
-                    s *= 1.525f;
-                    t *= 2f;
-                    if (t < 1f)
-                    {
-                        return 0.5f * t * t * ((s + 1f) * t - s);
-                    }
-                    t -= 2f;
-                    return 0.5f * (t * t * ((s + 1f) * t + s) + 2f);
-                case Ease.InBounce:
-                    return 1f - Bounce(1f - t);
-                case Ease.OutBounce:
-                    return Bounce(t);
-                case Ease.InOutBounce:
-                    return t < 0.5f ? 0.5f * (1f - Bounce(1f - 2f * t)) : 0.5f * Bounce(2f * t - 1f) + 0.5f;
+                    return t * t * ((Overshoot + 1f) * t + Overshoot) + 1f;
                 default:
                     return t;
             }
-        }
-
-        static float Bounce(float t)
-        {
-            if (t < 1f / 2.75f)
-            {
-                return 7.5625f * t * t;
-            }
-            if (t < 2f / 2.75f)
-            {
-                t -= 1.5f / 2.75f;
-                return 7.5625f * t * t + 0.75f;
-            }
-            if (t < 2.5f / 2.75f)
-            {
-                t -= 2.25f / 2.75f;
-                return 7.5625f * t * t + 0.9375f;
-            }
-            t -= 2.625f / 2.75f;
-            return 7.5625f * t * t + 0.984375f;
         }
     }
 }
@@ -649,7 +464,7 @@ namespace DG.Tweening.Core
             float e = Evaluate(t);
             try
             {
-                setter(custom == null ? lerp(startValue, endValue, loopType == LoopType.Incremental ? e + loop : e)
+                setter(custom == null ? lerp(startValue, endValue, e)
                     : t >= 1f ? startValue : custom(startValue, e));
             }
             catch (Exception ex)
@@ -666,20 +481,12 @@ namespace DG.Tweening.Core
     {
         private void Update()
         {
-            DOTween.Update(Time.deltaTime, Time.unscaledDeltaTime);
+            DOTween.Update(Time.deltaTime);
         }
 
         private void OnDestroy()
         {
             DOTween.Clear();
-        }
-
-        internal IEnumerator WaitForCompletion(Tween t)
-        {
-            while (t.active && !t.isComplete)
-            {
-                yield return null;
-            }
         }
     }
 }

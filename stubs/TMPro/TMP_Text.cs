@@ -1,5 +1,5 @@
 // Stand-in for TextMeshPro (TMPro): texts, font assets, link info and the dropdown. Plain state, nothing is drawn;
-// the text's <link="id">...</link> tags are parsed into textInfo.linkInfo.
+// the ids of the text's <link="id">...</link> tags are parsed into textInfo.linkInfo.
 using System;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
@@ -13,29 +13,19 @@ namespace TMPro
     {
     }
 
-    /// <summary>One link of a text: its id and its shown text (tags removed).</summary>
+    /// <summary>One link of a text: its id.</summary>
     public struct TMP_LinkInfo
     {
-        public TMP_Text textComponent;
-        public int linkTextfirstCharacterIndex;
-        public int linkTextLength;
         internal string id;
-        internal string linkText;
 
         public string GetLinkID()
         {
             return id;
         }
-
-        public string GetLinkText()
-        {
-            return linkText;
-        }
     }
 
     public class TMP_TextInfo
     {
-        public TMP_Text textComponent;
         public int linkCount;
         public TMP_LinkInfo[] linkInfo = new TMP_LinkInfo[0];
     }
@@ -43,13 +33,10 @@ namespace TMPro
     /// <summary>Base of TextMeshProUGUI and TextMeshPro.</summary>
     public abstract class TMP_Text : MaskableGraphic
     {
-        static readonly Regex Tag = new Regex("<[^>]*>");
         static readonly Regex Link = new Regex("<link=(\"?)([^\">]*)\\1>(.*?)</link>", RegexOptions.Singleline);
 
         [SerializeField] protected string m_text = string.Empty;
         public TMP_FontAsset font;
-        public float fontSize = 36f;
-        public bool enableAutoSizing;
         [NonSerialized] private TMP_TextInfo m_TextInfo;
         [NonSerialized] private string m_ParsedText;
 
@@ -57,17 +44,6 @@ namespace TMPro
         {
             get { return m_text; }
             set { m_text = value; }
-        }
-
-        public float alpha
-        {
-            get { return color.a; }
-            set
-            {
-                var c = color;
-                c.a = value;
-                color = c;
-            }
         }
 
         /// <summary>The text's layout info, parsed again whenever the text changed.</summary>
@@ -83,32 +59,15 @@ namespace TMPro
             }
         }
 
-        public void SetText(string sourceText)
-        {
-            text = sourceText;
-        }
-
-        /// <summary>Reads the link tags of the text (the shown characters are counted without tags).</summary>
+        /// <summary>Reads the link tags of the text.</summary>
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
-            var source = m_text ?? string.Empty;
-            var info = new TMP_TextInfo { textComponent = this };
             var links = new List<TMP_LinkInfo>();
-            foreach (Match m in Link.Matches(source))
+            foreach (Match m in Link.Matches(m_text ?? string.Empty))
             {
-                var shown = Tag.Replace(m.Groups[3].Value, string.Empty);
-                links.Add(new TMP_LinkInfo
-                {
-                    textComponent = this,
-                    id = m.Groups[2].Value,
-                    linkText = shown,
-                    linkTextfirstCharacterIndex = Tag.Replace(source.Substring(0, m.Index), string.Empty).Length,
-                    linkTextLength = shown.Length
-                });
+                links.Add(new TMP_LinkInfo { id = m.Groups[2].Value });
             }
-            info.linkInfo = links.ToArray();
-            info.linkCount = links.Count;
-            m_TextInfo = info;
+            m_TextInfo = new TMP_TextInfo { linkInfo = links.ToArray(), linkCount = links.Count };
             m_ParsedText = m_text;
         }
     }
@@ -140,16 +99,6 @@ namespace TMPro
         public class OptionData
         {
             public string text;
-            public Sprite image;
-
-            public OptionData()
-            {
-            }
-
-            public OptionData(string text)
-            {
-                this.text = text;
-            }
         }
 
         [Serializable]
@@ -176,24 +125,14 @@ namespace TMPro
         public int value
         {
             get { return m_Value; }
-            set { Set(value, true); }
-        }
-
-        public void SetValueWithoutNotify(int input)
-        {
-            Set(input, false);
-        }
-
-        private void Set(int input, bool notify)
-        {
-            if (input == m_Value || m_Options.Count == 0)
+            set
             {
-                return;
-            }
-            m_Value = Mathf.Clamp(input, 0, m_Options.Count - 1);
-            RefreshShownValue();
-            if (notify)
-            {
+                if (value == m_Value || m_Options.Count == 0)
+                {
+                    return;
+                }
+                m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                RefreshShownValue();
                 onValueChanged.Invoke(m_Value);
             }
         }
@@ -204,28 +143,6 @@ namespace TMPro
             {
                 captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
             }
-        }
-
-        public void AddOptions(List<OptionData> options)
-        {
-            m_Options.AddRange(options);
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<string> options)
-        {
-            foreach (var text in options)
-            {
-                m_Options.Add(new OptionData(text));
-            }
-            RefreshShownValue();
-        }
-
-        public void ClearOptions()
-        {
-            m_Options.Clear();
-            m_Value = 0;
-            RefreshShownValue();
         }
     }
 }

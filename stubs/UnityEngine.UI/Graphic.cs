@@ -1,7 +1,6 @@
 // Stand-in for Unity UI (UnityEngine.UI): graphics, selectables, buttons, toggles, sliders, layout. Plain state,
 // nothing is drawn or laid out; clicks arrive through the pointer handler interfaces from the host.
 using System;
-using System.Collections.Generic;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -12,7 +11,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        public bool raycastTarget = true;
         public Material material;
 
         public virtual Color color
@@ -35,7 +33,6 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public bool preserveAspect;
         [SerializeField] private float m_FillAmount = 1f;
 
         public float fillAmount
@@ -148,11 +145,6 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetIsOnWithoutNotify(bool value)
-        {
-            m_IsOn = value;
-        }
-
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable())
@@ -180,7 +172,7 @@ namespace UnityEngine.UI
             get { return m_Value; }
             set
             {
-                var v = Clamp(value);
+                var v = Mathf.Clamp(value, minValue, maxValue);
                 if (v != m_Value)
                 {
                     m_Value = v;
@@ -189,52 +181,11 @@ namespace UnityEngine.UI
             }
         }
 
-        public void SetValueWithoutNotify(float input)
-        {
-            m_Value = Clamp(input);
-        }
-
-        private float Clamp(float v)
-        {
-            return Mathf.Clamp(v, minValue, maxValue);
-        }
     }
 
-    public abstract class LayoutGroup : MonoBehaviour
+    /// <summary>Marks a row of children; nothing is laid out.</summary>
+    public class HorizontalLayoutGroup : MonoBehaviour
     {
-    }
-
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-        public bool childControlWidth, childControlHeight, childForceExpandWidth = true, childForceExpandHeight = true;
-    }
-
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup
-    {
-    }
-
-    public class GridLayoutGroup : LayoutGroup
-    {
-        public Vector2 cellSize = new Vector2(100, 100);
-        public Vector2 spacing;
-    }
-
-    public class ContentSizeFitter : MonoBehaviour
-    {
-        public enum FitMode { Unconstrained, MinSize, PreferredSize }
-
-        public FitMode horizontalFit, verticalFit;
-    }
-
-    public class LayoutElement : MonoBehaviour
-    {
-        public bool ignoreLayout;
-        public float preferredWidth = -1, preferredHeight = -1;
     }
 
     /// <summary>No layout is computed here: rebuilding has nothing to do.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): no backend; calls are recorded and logged.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): no backend; calls are logged.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,9 +8,6 @@ namespace Facebook.Unity
 
     public static class FB
     {
-        /// <summary>What the game sent, one line per call.</summary>
-        public static readonly List<string> Sent = new List<string>();
-
         public static bool IsInitialized => Sdk.SdkLoop.Has("FB.initialized");
 
         /// <summary>Initialisation completes in the next frame of the loop, then calls back.</summary>
@@ -36,7 +33,6 @@ namespace Facebook.Unity
 
         private static void Record(string line)
         {
-            Sent.Add(line);
             Debug.Log("[FB] " + line);
         }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Firebase Unity SDK (Firebase app, Firebase.Analytics, Firebase.RemoteConfig static API):
-// no backend; analytics calls are recorded and logged, remote config answers from its defaults.
+// no backend; analytics calls are logged, remote config answers from its defaults.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,14 +28,9 @@ namespace Firebase.Analytics
 {
     public static class FirebaseAnalytics
     {
-        /// <summary>What the game sent, one line per call.</summary>
-        public static readonly List<string> Sent = new List<string>();
-
         public static void SetAnalyticsCollectionEnabled(bool enabled)
         {
-            string line = "SetAnalyticsCollectionEnabled " + enabled;
-            Sent.Add(line);
-            Debug.Log("[FirebaseAnalytics] " + line);
+            Debug.Log("[FirebaseAnalytics] SetAnalyticsCollectionEnabled " + enabled);
         }
     }
 }
@@ -51,8 +46,6 @@ namespace Firebase.RemoteConfig
         {
             this.value = value;
         }
-
-        public string StringValue => value ?? string.Empty;
 
         public long LongValue => string.IsNullOrEmpty(value) ? 0 : long.Parse(value, CultureInfo.InvariantCulture);
     }

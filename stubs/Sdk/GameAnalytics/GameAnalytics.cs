@@ -1,5 +1,4 @@
-// Stand-in for the GameAnalytics Unity SDK (GameAnalyticsSDK): no backend; events are recorded and logged.
-using System.Collections.Generic;
+// Stand-in for the GameAnalytics Unity SDK (GameAnalyticsSDK): no backend; events are logged.
 using UnityEngine;
 
 namespace GameAnalyticsSDK
@@ -14,9 +13,6 @@ namespace GameAnalyticsSDK
 
     public static class GameAnalytics
     {
-        /// <summary>What the game sent, one line per call.</summary>
-        public static readonly List<string> Sent = new List<string>();
-
         public static void Initialize()
         {
             Record("Initialize");
@@ -39,7 +35,6 @@ namespace GameAnalyticsSDK
 
         private static void Record(string line)
         {
-            Sent.Add(line);
             Debug.Log("[GameAnalytics] " + line);
         }
     }

@@ -2,12 +2,11 @@
 // every request fills, a shown rewarded ad pays out and closes, a shown interstitial is dismissed.
 //
 // API summary (real plugin names; every callback comes in a later frame of the engine loop, never inside the call):
-//   MoPub.InitializeSdk(string anyAdUnitId) / MoPub.InitializeSdk(new MoPub.SdkConfiguration { AdUnitId = id })
-//       -> MoPubManager.OnSdkInitializedEvent(adUnitId); MoPub.IsSdkInitialized
+//   MoPub.InitializeSdk(new MoPub.SdkConfiguration { AdUnitId = id }) -> MoPubManager.OnSdkInitializedEvent(adUnitId)
 //   MoPub.LoadBannerPluginsForAdUnits(string[]), LoadInterstitialPluginsForAdUnits(string[]),
 //   LoadRewardedVideoPluginsForAdUnits(string[])                   (bookkeeping only)
 //   MoPub.RequestBanner(id, MoPub.AdPosition.BottomCenter)  -> OnAdLoadedEvent(id, 50f height)
-//   MoPub.ShowBanner(id, bool), MoPub.DestroyBanner(id)
+//   MoPub.DestroyBanner(id)
 //   MoPub.RequestInterstitialAd(id)  -> OnInterstitialLoadedEvent(id);  MoPub.IsInterstitialReady(id)
 //   MoPub.ShowInterstitialAd(id)     -> OnInterstitialShownEvent(id), then OnInterstitialDismissedEvent(id)
 //   MoPub.RequestRewardedVideo(id)   -> OnRewardedVideoLoadedEvent(id);  MoPub.HasRewardedVideo(id)
@@ -16,7 +15,7 @@
 //   A shown ad is used up: request again for the next one. Showing with nothing loaded only logs a warning.
 //   Failure events (OnAdFailedEvent, OnInterstitialFailedEvent, OnRewardedVideoFailedEvent: id, error) exist for
 //   the handler's retry logic; the stand-in never raises them.
-//   Consent: MoPub.CanCollectPersonalInfo, MoPub.GrantConsent(), MoPub.RevokeConsent().
+//   Consent: MoPub.GrantConsent(), MoPub.RevokeConsent()             (recorded only)
 //   MoPub.Sent records every call, one line each.
 using System;
 using System.Collections.Generic;
@@ -43,23 +42,10 @@ public static class MoPub
     /// <summary>What the game sent, one line per call.</summary>
     public static readonly List<string> Sent = new List<string>();
 
-    public static bool IsSdkInitialized => Sdk.SdkLoop.Has("MoPub.initialized");
-
-    public static bool CanCollectPersonalInfo => Sdk.SdkLoop.Has("MoPub.consent");
-
-    public static void InitializeSdk(string anyAdUnitId)
-    {
-        InitializeSdk(new SdkConfiguration { AdUnitId = anyAdUnitId });
-    }
-
     public static void InitializeSdk(SdkConfiguration sdkConfiguration)
     {
         Record("InitializeSdk " + sdkConfiguration.AdUnitId);
-        Sdk.SdkLoop.Post(() =>
-        {
-            Sdk.SdkLoop.Set("MoPub.initialized", true);
-            MoPubManager.OnSdkInitializedEvent?.Invoke(sdkConfiguration.AdUnitId);
-        });
+        Sdk.SdkLoop.Post(() => MoPubManager.OnSdkInitializedEvent?.Invoke(sdkConfiguration.AdUnitId));
     }
 
     public static void LoadBannerPluginsForAdUnits(string[] bannerAdUnitIds)
@@ -80,13 +66,11 @@ public static class MoPub
     public static void GrantConsent()
     {
         Record("GrantConsent");
-        Sdk.SdkLoop.Set("MoPub.consent", true);
     }
 
     public static void RevokeConsent()
     {
         Record("RevokeConsent");
-        Sdk.SdkLoop.Set("MoPub.consent", false);
     }
 
     /// <summary>A standard 320x50 banner, 50 high.</summary>
@@ -94,11 +78,6 @@ public static class MoPub
     {
         Record("RequestBanner " + adUnitId + " " + position);
         Sdk.SdkLoop.Post(() => MoPubManager.OnAdLoadedEvent?.Invoke(adUnitId, 50f));
-    }
-
-    public static void ShowBanner(string adUnitId, bool shouldShow)
-    {
-        Record("ShowBanner " + adUnitId + " " + shouldShow);
     }
 
     public static void DestroyBanner(string adUnitId)

@@ -15,9 +15,7 @@ public abstract class UnityEventBase
     [NonSerialized] readonly List<Delegate> calls = new List<Delegate>();
 
     protected void Add(Delegate call) => calls.Add(call);
-    protected void Remove(Delegate call) { int i = calls.LastIndexOf(call); if (i >= 0) calls.RemoveAt(i); }
     protected Delegate[] Calls => calls.ToArray();
-    public void RemoveAllListeners() => calls.Clear();
 
     /// <summary>A new event of the same type whose listeners on objects of the copied tree call the copies.</summary>
     internal UnityEventBase CloneFor(Dictionary<Object, Object> map)
@@ -33,7 +31,6 @@ public abstract class UnityEventBase
 public class UnityEvent : UnityEventBase
 {
     public void AddListener(UnityAction call) => Add(call);
-    public void RemoveListener(UnityAction call) => Remove(call);
     public void Invoke() { foreach (UnityAction call in Calls) call(); }
 }
 
@@ -41,6 +38,5 @@ public class UnityEvent : UnityEventBase
 public class UnityEvent<T0> : UnityEventBase
 {
     public void AddListener(UnityAction<T0> call) => Add(call);
-    public void RemoveListener(UnityAction<T0> call) => Remove(call);
     public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in Calls) call(arg0); }
 }

@@ -13,7 +13,6 @@ public static class Input
     public static bool multiTouchEnabled { get; set; } = true;
     public static bool simulateMouseWithTouches { get; set; } = true;
     public static Vector3 mousePosition => pointer;
-    public static int touchCount => held || released ? 1 : 0;
     public static bool GetMouseButton(int button) => button == 0 && held;
     public static bool GetMouseButtonDown(int button) => button == 0 && pressed;
     public static bool GetMouseButtonUp(int button) => button == 0 && released;

@@ -20,9 +20,7 @@ public static class Time
     public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float time => (float)now;
     public static float unscaledTime => (float)unscaledNow;
-    public static float realtimeSinceStartup => (float)unscaledNow;
     public static float timeScale { get; set; } = 1f;
-    public static int frameCount => frames;
 }
 
 public class YieldInstruction { }
@@ -252,7 +250,6 @@ internal static partial class Engine
         overUI = false;
         Input.Reset();
         PlayerPrefs.DeleteAll();
-        Application.OpenedURLs.Clear();
         SynchronizationContext.SetSynchronizationContext(context);
     }
 }

@@ -34,7 +34,6 @@ public class Object
 
     /// <summary>At the end of the frame, or after t seconds of scaled time.</summary>
     public static void Destroy(Object obj, float t = 0f) => Engine.DestroyLater(obj, t);
-    public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
 
     public static void DontDestroyOnLoad(Object target)
     {
@@ -97,10 +96,6 @@ public class MonoBehaviour : Behaviour
         if (Engine.Method(GetType(), methodName, 0) == null) Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
         else Engine.invokes.Add((this, methodName, Time.now + time));
     }
-
-    public void CancelInvoke() => Engine.invokes.RemoveAll(i => i.owner == this);
-    public void CancelInvoke(string methodName) => Engine.invokes.RemoveAll(i => i.owner == this && i.method == methodName);
-    public bool IsInvoking(string methodName) => Engine.invokes.Exists(i => i.owner == this && i.method == methodName);
 }
 
 /// <summary>A data asset.</summary>

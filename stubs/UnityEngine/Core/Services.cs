@@ -17,10 +17,8 @@ public static class PlayerPrefs
     public static void SetInt(string key, int value) { DeleteKey(key); ints[key] = value; }
     public static void SetFloat(string key, float value) { DeleteKey(key); floats[key] = value; }
     public static void SetString(string key, string value) { DeleteKey(key); strings[key] = value; }
-    public static bool HasKey(string key) => ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key);
     public static void DeleteKey(string key) { ints.Remove(key); floats.Remove(key); strings.Remove(key); }
     public static void DeleteAll() { ints.Clear(); floats.Clear(); strings.Clear(); }
-    public static void Save() { }
 }
 
 /// <summary>Log lines to standard output.</summary>
@@ -35,22 +33,17 @@ public static class Debug
 
 public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
-/// <summary>The app's identity (settable here); OpenURL records and logs what was asked.</summary>
+/// <summary>The app's identity (settable here); OpenURL logs what was asked.</summary>
 public static class Application
 {
     public static string version { get; set; } = "1.0";
     public static string productName { get; set; } = "Game";
     public static string identifier { get; set; } = "com.example.game";
     public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
-    public static bool isEditor => false;
     public static int targetFrameRate { get; set; } = -1;
-
-    /// <summary>Every url OpenURL was asked for, oldest first.</summary>
-    public static readonly List<string> OpenedURLs = new List<string>();
 
     public static void OpenURL(string url)
     {
-        OpenedURLs.Add(url);
         Debug.Log("OpenURL: " + url);
     }
 }

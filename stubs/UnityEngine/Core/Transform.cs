@@ -78,18 +78,6 @@ public class Transform : Component, IEnumerable
         Engine.HierarchyChanged(gameObject, was);
     }
 
-    public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-
-    public void SetSiblingIndex(int index)
-    {
-        if (parentT == null) return;
-        parentT.children.Remove(this);
-        parentT.children.Insert(Math.Clamp(index, 0, parentT.children.Count), this);
-    }
-
-    public void SetAsFirstSibling() => SetSiblingIndex(0);
-    public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
     /// <summary>A child by name, or by a path of names like "A/B"; inactive ones included.</summary>
     public Transform Find(string path)
     {

@@ -1,19 +1,16 @@
 // Stand-in for the Unity engine (UnityEngine, UnityEngine.iOS, UnityEngine.SocialPlatforms): device calls.
-// Nothing reaches a device or a store: each call is recorded and logged; the leaderboard user is never signed in.
+// Nothing reaches a device or a store: each call is logged; the leaderboard user is never signed in.
 using System;
 using System.Collections.Generic;
 using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine
 {
-    /// <summary>What the game asked of the device, in order (read by the host through Host).</summary>
+    /// <summary>Logs what the game asked of the device.</summary>
     internal static class DeviceRecord
     {
-        internal static readonly List<string> Calls = new List<string>();
-
         internal static void Add(string call)
         {
-            Calls.Add(call);
             Debug.Log("[Device] " + call);
         }
     }

@@ -56,13 +56,6 @@ namespace UnityEngine
         [NonSerialized] public Vector2 velocity;
         [NonSerialized] private Vector2 force;
         [NonSerialized] private float torque;
-        [NonSerialized] private Vector2? movePosition;
-
-        public bool isKinematic
-        {
-            get { return bodyType == RigidbodyType2D.Kinematic; }
-            set { bodyType = value ? RigidbodyType2D.Kinematic : RigidbodyType2D.Dynamic; }
-        }
 
         public Vector2 position
         {
@@ -107,35 +100,40 @@ namespace UnityEngine
             else torque += t;
         }
 
-        /// <summary>Moves the body there during the next physics step.</summary>
-        public void MovePosition(Vector2 position) { movePosition = position; }
-
         internal void Step(float dt)
         {
-            Vector2 f = force, target = movePosition ?? position;
+            Vector2 f = force;
             float t = torque;
-            bool moveTo = movePosition.HasValue;
             force = Vector2.zero;
             torque = 0f;
-            movePosition = null;
             if (!simulated || bodyType == RigidbodyType2D.Static) return;
             if (bodyType == RigidbodyType2D.Dynamic)
             {
                 velocity = (velocity + (Physics2D.gravity * gravityScale + f / mass) * dt) / (1f + dt * drag);
                 angularVelocity += t / Inertia() * Mathf.Rad2Deg * dt;
             }
-            if (moveTo) position = target;
-            else if (velocity != Vector2.zero) position += velocity * dt;
+            if (velocity != Vector2.zero) position += velocity * dt;
             if (angularVelocity != 0f) transform.rotation = Quaternion.AngleAxis(angularVelocity * dt, Vector3.forward) * transform.rotation;
         }
     }
 
-    /// <summary>A collider's shape in world space: a circle, or polygons (closed paths).</summary>
+    /// <summary>A collider's shape in world space: a circle, or polygons (closed paths) with a circle holding them
+    /// all as center and radius (infinite when there is no outline).</summary>
     internal sealed class Shape2D
     {
         public Vector2 center;
         public float radius;
         public List<Vector2[]> polygons;
+
+        public static Shape2D Polygons(List<Vector2[]> polygons)
+        {
+            var s = new Shape2D { polygons = polygons, radius = float.PositiveInfinity };
+            var points = polygons.SelectMany(p => p).ToList();
+            if (points.Count == 0) return s;
+            s.center = new Vector2((points.Min(v => v.x) + points.Max(v => v.x)) / 2f, (points.Min(v => v.y) + points.Max(v => v.y)) / 2f);
+            s.radius = points.Max(v => (v - s.center).magnitude);
+            return s;
+        }
     }
 
     public abstract class Collider2D : Behaviour
@@ -154,7 +152,7 @@ namespace UnityEngine
         public ColliderDistance2D Distance(Collider2D collider)
         {
             float d = Geometry2D.Gap(WorldShape(), collider.WorldShape(), out var a, out var b);
-            return new ColliderDistance2D { distance = d, pointA = a, pointB = b, normal = (d < 0f ? a - b : b - a).normalized, isValid = true };
+            return new ColliderDistance2D { distance = d, normal = (d < 0f ? a - b : b - a).normalized };
         }
     }
 
@@ -177,7 +175,7 @@ namespace UnityEngine
         {
             var h = size / 2f;
             var corners = new[] { new Vector2(-h.x, -h.y), new Vector2(h.x, -h.y), new Vector2(h.x, h.y), new Vector2(-h.x, h.y) };
-            return new Shape2D { polygons = new List<Vector2[]> { corners.Select(c => World(c + offset)).ToArray() } };
+            return Shape2D.Polygons(new List<Vector2[]> { corners.Select(c => World(c + offset)).ToArray() });
         }
     }
 
@@ -195,7 +193,7 @@ namespace UnityEngine
 
         internal override Shape2D WorldShape()
         {
-            return new Shape2D { polygons = m_Paths.Where(p => p.Length > 1).Select(p => p.Select(c => World(c + offset)).ToArray()).ToList() };
+            return Shape2D.Polygons(m_Paths.Where(p => p.Length > 1).Select(p => p.Select(c => World(c + offset)).ToArray()).ToList());
         }
     }
 
@@ -212,17 +210,13 @@ namespace UnityEngine
     public class HingeJoint2D : Joint2D
     {
         public Vector2 anchor;
-        public Vector2 connectedAnchor;
     }
 
     public struct ColliderDistance2D
     {
         public float distance;
-        public Vector2 pointA;
-        public Vector2 pointB;
         /// <summary>Points from the first collider towards the second (apart or overlapping).</summary>
         public Vector2 normal;
-        public bool isValid;
     }
 
     public struct ContactPoint2D
@@ -242,7 +236,6 @@ namespace UnityEngine
 
         public Collider2D collider => contact.collider;
         public Collider2D otherCollider => contact.otherCollider;
-        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
@@ -269,7 +262,17 @@ namespace UnityEngine
 
         private static HashSet<(int, int)> touching = new HashSet<(int, int)>();
 
-        private static IEnumerable<Collider2D> Live() => Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled && (c.attachedRigidbody?.simulated ?? true));
+        /// <summary>The enabled colliders not on an unsimulated body, each with its attachedRigidbody.</summary>
+        private static List<(Collider2D collider, Rigidbody2D body)> Live()
+        {
+            var live = new List<(Collider2D, Rigidbody2D)>();
+            foreach (var c in Object.FindObjectsOfType<Collider2D>())
+            {
+                var rb = c.attachedRigidbody;
+                if (c.enabled && (rb?.simulated ?? true)) live.Add((c, rb));
+            }
+            return live;
+        }
 
         private static bool IsDynamic(Rigidbody2D rb) => rb != null && rb.bodyType == RigidbodyType2D.Dynamic;
         private static bool Moves(Rigidbody2D rb) => rb != null && rb.bodyType != RigidbodyType2D.Static;
@@ -281,7 +284,8 @@ namespace UnityEngine
         public static bool Simulate(float step)
         {
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>()) body.Step(step);
-            var colliders = Live().ToList();
+            var live = Live();
+            var colliders = live.Select(l => l.collider).ToList();
             var shapes = colliders.Select(c => c.WorldShape()).ToList();
             var now = new HashSet<(int, int)>();
             var begun = new List<(int, int)>();
@@ -290,7 +294,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+                    Rigidbody2D ra = live[i].body, rb = live[j].body;
                     if ((!Moves(ra) && !Moves(rb)) || (ra != null && ReferenceEquals(ra, rb))) continue;
                     if (!a.isTrigger && !b.isTrigger && !IsDynamic(ra) && !IsDynamic(rb)) continue;
                     if (!Geometry2D.Overlap(shapes[i], shapes[j])) continue;
@@ -304,29 +308,29 @@ namespace UnityEngine
             {
                 Collider2D a = colliders[i], b = colliders[j];
                 if (!a || !b) continue;
+                Rigidbody2D ra = live[i].body, rb = live[j].body;
                 if (a.isTrigger || b.isTrigger)
                 {
-                    Send(a, "OnTriggerEnter2D", b);
-                    Send(b, "OnTriggerEnter2D", a);
+                    Send(a, ra, "OnTriggerEnter2D", b);
+                    Send(b, rb, "OnTriggerEnter2D", a);
                     continue;
                 }
                 Geometry2D.Gap(shapes[i], shapes[j], out var pa, out var pb);
                 Vector2 point = (pa + pb) / 2f, normal = (pb - pa).normalized;
-                Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
                 var va = ra != null ? ra.velocity : Vector2.zero;
                 var vb = rb != null ? rb.velocity : Vector2.zero;
-                Send(a, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = normal, collider = b, otherCollider = a, relativeVelocity = vb - va } });
-                Send(b, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = -normal, collider = a, otherCollider = b, relativeVelocity = va - vb } });
+                Send(a, ra, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = normal, collider = b, otherCollider = a, relativeVelocity = vb - va } });
+                Send(b, rb, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = -normal, collider = a, otherCollider = b, relativeVelocity = va - vb } });
                 BreakJoints(ra, rb, (vb - va).magnitude, step);
             }
             return true;
         }
 
-        private static void Send(Collider2D to, string message, object arg)
+        /// <summary>To the collider's object and to its body's object when that is another.</summary>
+        private static void Send(Collider2D to, Rigidbody2D rb, string message, object arg)
         {
             if (!to) return;
             to.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
-            var rb = to.attachedRigidbody;
             if (rb != null && rb.gameObject != to.gameObject) rb.gameObject.SendMessage(message, arg, SendMessageOptions.DontRequireReceiver);
         }
 
@@ -354,7 +358,7 @@ namespace UnityEngine
         {
             var dir = direction.normalized;
             var hits = new List<RaycastHit2D>();
-            foreach (var c in Live())
+            foreach (var (c, _) in Live())
             {
                 if (!InMask(c, layerMask)) continue;
                 if (!Geometry2D.Cast(c.WorldShape(), origin, radius, dir, distance, out float t, out var point, out var normal)) continue;
@@ -380,7 +384,7 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers)
         {
             var circle = new Shape2D { center = point, radius = radius };
-            return Live().Where(c => InMask(c, layerMask) && Geometry2D.Overlap(c.WorldShape(), circle)).ToArray();
+            return Live().Select(l => l.collider).Where(c => InMask(c, layerMask) && Geometry2D.Overlap(c.WorldShape(), circle)).ToArray();
         }
 
     }
@@ -484,7 +488,11 @@ namespace UnityEngine
             return best;
         }
 
-        public static bool Overlap(Shape2D a, Shape2D b) => Gap(a, b, out _, out _) < 0f;
+        /// <summary>Shapes whose bounding circles are apart cannot overlap; only the others take the full test.</summary>
+        public static bool Overlap(Shape2D a, Shape2D b)
+        {
+            return (a.center - b.center).magnitude <= a.radius + b.radius + 1e-4f && Gap(a, b, out _, out _) < 0f;
+        }
 
         /// <summary>First contact of a circle of radius r moving from o along unit d, within max; distance 0 when it
         /// starts overlapping (point o, normal -d).</summary>

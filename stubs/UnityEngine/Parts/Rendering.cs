@@ -30,7 +30,6 @@ namespace UnityEngine
         private T Get<T>(string name, T none) => properties.TryGetValue(name, out var v) && v is T t ? t : none;
 
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return Get<Texture>("_MainTex", null); } set { properties["_MainTex"] = value; } }
 
         public void SetColor(string name, Color value) => properties[name] = value;
         public Color GetColor(string name) => Get(name, Color.white);
@@ -142,8 +141,6 @@ namespace UnityEngine
         [SerializeField] private Material[] m_Materials = new Material[1];
         [NonSerialized] private bool[] owned = new bool[1];
         public bool enabled = true;
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
 
         public Material sharedMaterial
         {
@@ -181,8 +178,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
         [SerializeField] private Vector2 m_Size;
 
         /// <summary>The size set, or the sprite's size when none was set.</summary>
@@ -221,9 +216,6 @@ namespace UnityEngine
             widthCurve = new AnimationCurve(new Keyframe(0f, start, 0f, end - start), new Keyframe(1f, end, end - start, 0f));
         }
 
-        public void SetPosition(int index, Vector3 position) => m_Positions[index] = position;
-        public Vector3 GetPosition(int index) => m_Positions[index];
-
         public void SetPositions(Vector3[] positions)
         {
             for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
@@ -241,7 +233,6 @@ namespace UnityEngine
         public float fieldOfView = 60f;
         public bool usePhysicalProperties;
         public float nearClipPlane = 0.3f;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 
         /// <summary>The enabled camera tagged "MainCamera".</summary>
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.CompareTag("MainCamera"));
@@ -287,19 +278,12 @@ namespace UnityEngine
         public const int SystemSetting = -2;
     }
 
-    /// <summary>A 1080 x 1920 portrait screen unless SetResolution changes it.</summary>
+    /// <summary>A 1080 x 1920 portrait screen.</summary>
     public static class Screen
     {
-        public static int width { get; private set; } = 1080;
-        public static int height { get; private set; } = 1920;
-        public static float dpi => 420f;
+        public static int width => 1080;
+        public static int height => 1920;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            Screen.width = width;
-            Screen.height = height;
-        }
     }
 
     /// <summary>Parameters and the state last played; nothing animates.</summary>
@@ -309,9 +293,7 @@ namespace UnityEngine
         [NonSerialized] private string state;
         public float speed = 1f;
 
-        public void SetTrigger(string name) => parameters[name] = true;
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetInteger(string name, int value) => parameters[name] = value;
         public void SetFloat(string name, float value) => parameters[name] = value;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
     }

@@ -179,13 +179,6 @@ namespace UnityEngine
         /// <summary>t wrapped into 0..length.</summary>
         public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 
-        /// <summary>t bounced back and forth between 0 and length.</summary>
-        public static float PingPong(float t, float length)
-        {
-            t = Repeat(t, length * 2f);
-            return length - Math.Abs(t - length);
-        }
-
         /// <summary>Shortest signed difference between two angles in degrees, -180..180.</summary>
         public static float DeltaAngle(float current, float target)
         {
