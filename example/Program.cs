@@ -49,7 +49,7 @@ public static class Program
                     break;
                 case "click":
                     var target = Find(words[1], words.Length > 2 ? int.Parse(words[2]) : 0);
-                    Console.WriteLine(target == null ? $"no {words[1]} on screen" : Host.Click(target) ? $"clicked {words[1]}" : $"{words[1]} did not respond");
+                    Console.WriteLine(target == null ? $"no {words[1]} on screen" : Covered(target) ? $"{words[1]} is covered" : Host.Click(target) ? $"clicked {words[1]}" : $"{words[1]} did not respond");
                     Host.Step();
                     break;
                 case "drag":
@@ -115,6 +115,15 @@ public static class Program
     {
         var found = OnScreen().Where(go => go.name == name).ToList();
         return n <= 0 ? found.LastOrDefault() : found.Skip(n - 1).FirstOrDefault();
+    }
+
+    /// <summary>Whether a popup that PopupManager showed after go's own popup (after any, for a scene object) covers go.</summary>
+    public static bool Covered(GameObject go)
+    {
+        var manager = UnityEngine.Object.FindObjectOfType<GarnoNo.Popup.PopupManager>()?.transform;
+        var shown = Enumerable.Range(0, manager?.childCount ?? 0).Select(i => manager.GetChild(i))
+            .Where(p => p.gameObject.activeInHierarchy && p.localScale.x != 0).ToList();
+        return shown.Count > shown.IndexOf(go.GetComponentInParent<GarnoNo.Popup.PopupBase>()?.transform) + 1;
     }
 
     /// <summary>Active objects not hidden by a transparent CanvasGroup or graphic or a zero scale, depth first.</summary>

@@ -337,7 +337,8 @@ public static partial class Scenes
         GameObject shine = null;
         if (boss)
         {
-            shine = Kit.Go("BossShine", root.transform, typeof(ParticleSystem));
+            shine = Kit.Go("BossShine", root.transform);
+            OneShot(shine, 2f);
             shine.AddComponent<BossShine>();
         }
         Kit.Add<LevelHandler>(root, "minBallToCompleteLevel", 2, "ballCount", 5, "bossShine", shine, "Targets", targets, "Obstacles", obstacles);

@@ -115,6 +115,9 @@ public static partial class Scenes
         return popup;
     }
 
+    /// <summary>A particle system on go that does not loop: it stops by itself after duration seconds.</summary>
+    static ParticleSystem OneShot(GameObject go, float duration) => Kit.Add<ParticleSystem>(go, "looping", false, "duration", duration);
+
     static T Pooled<T>(string name, params Type[] components) where T : Component
     {
         var root = Host.NewPrefab(name);
@@ -189,7 +192,7 @@ public static partial class Scenes
         foreach (var type in new[] { typeof(GlassShatterParticle), typeof(TargetShatterParticle), typeof(ExplosionParticleHandler) })
         {
             var root = Host.NewPrefab(type.Name);
-            root.AddComponent<ParticleSystem>();
+            OneShot(root, 1f);
             prefabs.Add((PoolableObject)root.AddComponent(type));
         }
         var score = Host.NewPrefab("HitScoreText");
@@ -422,6 +425,10 @@ public static partial class Scenes
         Text("HighScoreLabel", best.transform, "BEST");
         Kit.Add<HighScoreGroupUIHandler>(best, "highScoreText", Text("HighScoreText", best.transform, "0"));
         SettingsGroup(t);
+        foreach (var button in menu.GetComponentsInChildren<Button>(true))
+        {
+            button.gameObject.AddComponent<InputDisabler>();
+        }
 
         var banner = Ui("ConsentBanner", c, typeof(CanvasGroup), typeof(ConsentBannerHandler));
         Kit.Wire(banner.AddComponent<Button>(), banner.GetComponent<ConsentBannerHandler>(), "OnBannerTap");

@@ -117,7 +117,7 @@ public class LevelHandler : MonoSingleton<LevelHandler>
 
     public void ShowBossShine()
     {
-        bossShine.SetActive(true);
+        bossShine.GetComponent<BossShine>().Shine();
         GameManager.Instance.OnBossLevelStarted -= ShowBossShine;
     }
 

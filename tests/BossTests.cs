@@ -155,6 +155,8 @@ public class BossTests
         var offset = boss.GetTextureOffset("_MainTex");
         Play.Run("wait 0.5");
         Assert.NotEqual(offset, boss.GetTextureOffset("_MainTex"));
+        Play.Run("wait 1.6");
+        Assert.False(Play.Shows("BossShine"));
         Play.NoErrors();
     }
 

@@ -95,6 +95,11 @@ public class LevelTests
 
         Until(() => Play.Shows("NextButton"));
         Assert.NotEqual(at, moving.position);
+        // The one-shot effects have stopped and are back in the pool, which hands them out again.
+        var shatters = UnityEngine.Object.FindObjectsOfType<GlassShatterParticle>(true);
+        Assert.True(shatters.Length > 0 && shatters.All(e => !e.gameObject.activeSelf));
+        GlassShatterParticle.ShatterParticleAt(Vector3.zero);
+        Assert.Equal(shatters.Length, UnityEngine.Object.FindObjectsOfType<GlassShatterParticle>(true).Length);
         Assert.Equal("NEW BEST !", Text("ScoreLabel"));
         Assert.Equal("430", Text("CompletedScoreText")); // + 4 balls left x 100
         Assert.Equal("LEVEL 1", Text("CompletedLevelText"));

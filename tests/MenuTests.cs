@@ -158,6 +158,9 @@ public class MenuTests
         Assert.Contains("Social.Authenticate", Play.Log.ToString());
         Assert.DoesNotContain("ShowLeaderboardUI", Play.Log.ToString());
 
+        // The tap holds back the next one for 0.35 s.
+        Play.Run("click PlayButton", "wait 0.25", "click PlayButton", "wait 0.1");
+        Assert.Equal(2, Play.Log.ToString().Split("PlayButton is covered").Length - 1);
         Play.Click("PlayButton");
         Play.Run("wait 0.2");
         Assert.True(Play.Shows("LoadingText"));
@@ -178,13 +181,16 @@ public class MenuTests
         Assert.False(Play.Shows("ConsentButton"));
 
         Play.Click("SoundButton");
+        Play.Run("wait 0.4");
         Play.Click("HapticButton");
         Assert.Contains("[SoundButton SoundOff]", Program.Show());
         Assert.Contains("[HapticButton HapticOff]", Program.Show());
         Assert.Equal(0f, AudioListener.volume);
+        Play.Run("wait 0.4");
         Play.Click("RestorePurchasesButton");
         Assert.Contains("Restore purchases is not supported", Play.Log.ToString());
 
+        Play.Run("wait 0.4");
         Play.Click("SettingsButton");
         Play.Run("wait 0.5");
         Assert.False(Play.Shows("SoundButton"));

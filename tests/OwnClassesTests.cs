@@ -106,6 +106,9 @@ public class OwnClassesTests
         Assert.Same(PopupManager.Instance.transform, market.transform.parent);
         Play.Run("wait 0.3");
         Assert.Equal(1f, market.transform.localScale.x, 3);
+        Play.Run("click PlayButton", "wait 1");
+        Assert.Contains("PlayButton is covered", Play.Log.ToString());
+        Assert.Null(Object.FindObjectOfType<LevelHandler>());
         var cells = Object.FindObjectsOfType<BallMarketItem>().ToList();
         PopupBase closed = null;
         market.OnClose += p => closed = p;

@@ -67,6 +67,7 @@ public static class Play
     {
         var target = Program.Find(name);
         Assert.True(target != null, $"{name} is not on screen:\n{Program.Show()}");
+        Assert.False(Program.Covered(target), $"{name} is covered");
         Assert.True(Host.Click(target), $"{name} did not respond");
         Host.Step();
     }

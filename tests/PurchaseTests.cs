@@ -142,6 +142,7 @@ public class PurchaseTests
     {
         OpenStore();
         Play.Click("CloseButton");
+        Play.Run("wait 0.4");
         Play.Click("ShopButton");
         Assert.Contains("[PremiumButton]", Screen);
         ElteFen.OnPurchaseComplete(Pack, false);
@@ -156,6 +157,7 @@ public class PurchaseTests
         Assert.True(ElteFen.IsPremium());
         Assert.Equal(1, Count("VerifyPurchaseAndroid " + Pack));
         Assert.Equal(0, Count("VerifyPurchaseAndroid " + NoAds));
+        Play.Click("CloseButton");
         Play.Click("IapMarketButton");
         Assert.Contains("[PremiumBuyButton -]", Screen);
         Assert.Contains("[NoAdsButton -]", Screen);

@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine): particle systems. State only: a system plays until stopped (looping,
-// the engine's default); no particles are simulated.
+// Stand-in for the Unity engine (UnityEngine): particle systems. State only: a looping system (the engine's default)
+// plays until stopped, another stops by itself once its duration has passed in scaled time; no particles are simulated.
 using System;
 
 namespace UnityEngine
@@ -9,9 +9,12 @@ namespace UnityEngine
         [SerializeField] private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
         [SerializeField] private MinMaxCurve m_StartDelay = new MinMaxCurve(0f);
         [SerializeField] private float m_ShapeRadius = 1f;
+        [SerializeField] private bool looping = true;
+        [SerializeField] private float duration = 5f;
         [NonSerialized] private bool playing;
+        [NonSerialized] private float playedAt;
 
-        public bool isPlaying => playing && gameObject.activeInHierarchy;
+        public bool isPlaying => playing && gameObject.activeInHierarchy && (looping || Time.time < playedAt + duration);
 
         public MainModule main => new MainModule(this);
         public ShapeModule shape => new ShapeModule(this);
@@ -23,6 +26,7 @@ namespace UnityEngine
             foreach (var ps in Systems(withChildren))
             {
                 ps.playing = true;
+                ps.playedAt = Time.time;
             }
         }
 
