@@ -7,10 +7,8 @@ using UnityEngine;
 
 namespace DG.Tweening.Core
 {
-    public enum DOTweenAnimationType
-    {
-        None, Scale = 5   // values as DOTween's
-    }
+    /// <summary>None (the default) builds nothing.</summary>
+    public enum DOTweenAnimationType { None, Scale }
 }
 
 namespace DG.Tweening

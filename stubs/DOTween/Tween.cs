@@ -13,13 +13,8 @@ namespace DG.Tweening
 
     public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
 
-    public enum Ease
-    {
-        Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InQuart, OutQuart, InOutQuart, InQuint, OutQuint, InOutQuint, InExpo, OutExpo, InOutExpo, InCirc, OutCirc,
-        InOutCirc, InElastic, OutElastic, InOutElastic, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce,
-        Flash, InFlash, OutFlash, InOutFlash, INTERNAL_Zero, INTERNAL_Custom
-    }
+    /// <summary>The eases the game uses.</summary>
+    public enum Ease { Linear, InSine, OutSine, InOutSine, OutQuad, OutQuart, InElastic, InBack, OutBack }
 
     /// <summary>
     /// A tween or sequence. Time runs after the delay; the first step captures the start values (Startup), then
@@ -382,7 +377,7 @@ namespace DG.Tweening
         }
     }
 
-    /// <summary>The ease formulas the game uses (Penner's), with DOTween's overshoot 1.70158; others run linear.</summary>
+    /// <summary>The ease formulas (Penner's), with DOTween's overshoot 1.70158; Linear is the default case.</summary>
     public static class EaseManager
     {
         const float Overshoot = 1.70158f;

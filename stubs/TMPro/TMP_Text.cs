@@ -31,7 +31,7 @@ namespace TMPro
     }
 
     /// <summary>Base of TextMeshProUGUI and TextMeshPro.</summary>
-    public abstract class TMP_Text : MaskableGraphic
+    public abstract class TMP_Text : Graphic
     {
         static readonly Regex Link = new Regex("<link=(\"?)([^\">]*)\\1>(.*?)</link>", RegexOptions.Singleline);
 

@@ -1,6 +1,5 @@
 // Stand-in for Unity UI (UnityEngine.UI): graphics, selectables, buttons, toggles, sliders, layout. Plain state,
 // nothing is drawn or laid out; clicks arrive through the pointer handler interfaces from the host.
-using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -11,7 +10,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : MonoBehaviour
     {
         [SerializeField] private Color m_Color = Color.white;
-        public Material material;
 
         public virtual Color color
         {
@@ -25,12 +23,8 @@ namespace UnityEngine.UI
         public Canvas canvas => GetComponentInParent<Canvas>();
     }
 
-    public abstract class MaskableGraphic : Graphic
-    {
-    }
-
     /// <summary>A sprite, optionally filled to fillAmount.</summary>
-    public class Image : MaskableGraphic
+    public class Image : Graphic
     {
         public Sprite sprite;
         [SerializeField] private float m_FillAmount = 1f;
@@ -45,20 +39,14 @@ namespace UnityEngine.UI
     /// <summary>Base of the UI controls: interactable unless a parent CanvasGroup forbids it.</summary>
     public class Selectable : MonoBehaviour
     {
-        [SerializeField] private bool m_Interactable = true;
-        [SerializeField] private Graphic m_TargetGraphic;
-
-        public bool interactable
-        {
-            get { return m_Interactable; }
-            set { m_Interactable = value; }
-        }
+        public bool interactable = true;
+        [SerializeField] private Graphic graphic;
 
         /// <summary>Falls back to the object's own Graphic, as Selectable.Awake does in Unity.</summary>
         public Graphic targetGraphic
         {
-            get { return m_TargetGraphic != null ? m_TargetGraphic : (m_TargetGraphic = GetComponent<Graphic>()); }
-            set { m_TargetGraphic = value; }
+            get { return graphic != null ? graphic : (graphic = GetComponent<Graphic>()); }
+            set { graphic = value; }
         }
 
         public Image image
@@ -74,7 +62,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            if (!m_Interactable)
+            if (!interactable)
             {
                 return false;
             }
@@ -99,37 +87,21 @@ namespace UnityEngine.UI
 
     public class Button : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ButtonClickedEvent : UnityEvent
-        {
-        }
-
-        [SerializeField] private ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return m_OnClick; }
-            set { m_OnClick = value; }
-        }
+        public UnityEvent onClick = new UnityEvent();
 
         public virtual void OnPointerClick(PointerEventData eventData)
         {
             if (IsActive() && IsInteractable())
             {
-                m_OnClick.Invoke();
+                onClick.Invoke();
             }
         }
     }
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
-        }
-
         [SerializeField] private bool m_IsOn;
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         /// <summary>Raises onValueChanged when the value changes.</summary>
         public bool isOn
@@ -156,15 +128,10 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [Serializable]
-        public class SliderEvent : UnityEvent<float>
-        {
-        }
-
         public float minValue;
         public float maxValue = 1f;
         [SerializeField] private float m_Value;
-        public SliderEvent onValueChanged = new SliderEvent();
+        public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
         /// <summary>Clamped to [minValue, maxValue]; raises onValueChanged when it changes.</summary>
         public float value

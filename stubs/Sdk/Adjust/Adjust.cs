@@ -8,7 +8,6 @@ namespace com.adjust.sdk
 {
     public enum AdjustEnvironment
     {
-        Sandbox,
         Production
     }
 
@@ -79,15 +78,12 @@ namespace com.adjust.sdk.purchase
     public enum ADJPVerificationState
     {
         ADJPVerificationStatePassed,
-        ADJPVerificationStateFailed,
-        ADJPVerificationStateUnknown,
-        ADJPVerificationStateNotVerified
+        ADJPVerificationStateFailed
     }
 
     public class ADJPVerificationInfo
     {
         public ADJPVerificationState? VerificationState { get; set; }
-        public string Message { get; set; }
     }
 
     public static class AdjustPurchase
@@ -101,8 +97,7 @@ namespace com.adjust.sdk.purchase
             com.adjust.sdk.Adjust.Record("VerifyPurchaseAndroid " + itemSku);
             ADJPVerificationInfo info = new ADJPVerificationInfo
             {
-                VerificationState = ADJPVerificationState.ADJPVerificationStateFailed,
-                Message = "No verification server"
+                VerificationState = ADJPVerificationState.ADJPVerificationStateFailed
             };
             Sdk.SdkLoop.Post(() => verificationInfoCallback(info));
         }

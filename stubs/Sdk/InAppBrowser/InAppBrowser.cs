@@ -19,11 +19,6 @@ public static class InAppBrowser
     /// <summary>Every script executed, in order.</summary>
     public static readonly List<string> ExecutedScripts = new List<string>();
 
-    public static void OpenURL(string URL)
-    {
-        OpenURL(URL, new DisplayOptions());
-    }
-
     public static void OpenURL(string URL, DisplayOptions displayOptions)
     {
         OpenedUrls.Add(URL);

@@ -25,13 +25,7 @@ public static class MoPub
 {
     public enum AdPosition
     {
-        TopLeft,
-        TopCenter,
-        TopRight,
-        Centered,
-        BottomLeft,
-        BottomCenter,
-        BottomRight
+        BottomCenter
     }
 
     public struct SdkConfiguration

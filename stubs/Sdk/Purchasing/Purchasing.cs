@@ -9,33 +9,24 @@ namespace UnityEngine.Purchasing
     public enum ProductType
     {
         Consumable,
-        NonConsumable,
-        Subscription
+        NonConsumable
     }
 
     public enum InitializationFailureReason
     {
-        PurchasingUnavailable,
-        NoProductsAvailable,
-        AppNotKnown
+        NoProductsAvailable
     }
 
     public enum PurchaseFailureReason
     {
-        PurchasingUnavailable,
-        ExistingPurchasePending,
         ProductUnavailable,
         SignatureInvalid,
-        UserCancelled,
-        PaymentDeclined,
-        DuplicateTransaction,
-        Unknown
+        PaymentDeclined
     }
 
     public enum PurchaseProcessingResult
     {
-        Complete,
-        Pending
+        Complete
     }
 
     public class ProductDefinition
@@ -66,12 +57,10 @@ namespace UnityEngine.Purchasing
 
     public class Product
     {
-        public Product(ProductDefinition definition, ProductMetadata metadata, string receipt = null, string transactionID = null)
+        public Product(ProductDefinition definition, ProductMetadata metadata)
         {
             this.definition = definition;
             this.metadata = metadata;
-            this.receipt = receipt;
-            this.transactionID = transactionID;
             availableToPurchase = true;
         }
 
@@ -91,8 +80,6 @@ namespace UnityEngine.Purchasing
             this.products = products;
         }
 
-        public Product[] all => products;
-
         public Product WithID(string id)
         {
             return Array.Find(products, p => p.definition.id == id);
@@ -101,11 +88,6 @@ namespace UnityEngine.Purchasing
 
     public class PurchaseEventArgs
     {
-        public PurchaseEventArgs(Product purchasedProduct)
-        {
-            this.purchasedProduct = purchasedProduct;
-        }
-
         public Product purchasedProduct { get; private set; }
     }
 

@@ -13,8 +13,6 @@ namespace UnityEngine.Purchasing.Security
 
     public interface IPurchaseReceipt
     {
-        string productID { get; }
-        string transactionID { get; }
     }
 
     public class CrossPlatformValidator

@@ -171,7 +171,7 @@ internal static partial class Engine
     }
 
     /// <summary>Instantiate: a deep copy of the whole tree (or of the asset), then Awake/OnEnable.</summary>
-    internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+    internal static Object Clone(Object original, Transform parent, bool worldSpace)
     {
         if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
         var map = new Dictionary<Object, Object>();
@@ -199,8 +199,6 @@ internal static partial class Engine
                 dst.rotation = src.transform.rotation;
             }
             dst.SetParent(parent, worldSpace);
-            if (position.HasValue) dst.position = position.Value;
-            if (rotation.HasValue) dst.rotation = rotation.Value;
             return map[original];
         }
         finally { EndDefer(); }

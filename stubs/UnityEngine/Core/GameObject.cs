@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): GameObject.
 using System;
 using System.Collections.Generic;
-using UnityEngine.SceneManagement;
 
 namespace UnityEngine;
 
@@ -28,7 +27,6 @@ public sealed class GameObject : Object
     public GameObject gameObject => this;
     public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-    public Scene scene => new Scene(transform.root.gameObject.home);
     public bool CompareTag(string tag) => this.tag == tag;
 
     public void SetActive(bool value)
@@ -125,8 +123,6 @@ public sealed class GameObject : Object
         }
         if (!received && options == 0) Debug.LogError($"SendMessage {method} has no receiver!");
     }
-
-    public void SendMessage(string method, SendMessageOptions options) => SendMessage(method, null, options);
 
     /// <summary>The first active scene object of that name, or the end of a path like "A/B".</summary>
     public static GameObject Find(string name)

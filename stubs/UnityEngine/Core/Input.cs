@@ -42,9 +42,5 @@ public static class Input
     }
 }
 
-/// <summary>Key codes, with the engine's values.</summary>
-public enum KeyCode
-{
-    None = 0, Return = 13, Escape = 27, Space = 32,
-    A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-}
+/// <summary>The keys the game reads.</summary>
+public enum KeyCode { F, G, U }

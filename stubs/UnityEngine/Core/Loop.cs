@@ -29,7 +29,6 @@ public class YieldInstruction { }
 public sealed class Coroutine : YieldInstruction
 {
     internal MonoBehaviour owner;
-    internal IEnumerator root;
     internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
     internal object wait;
     internal double until;
@@ -123,10 +122,10 @@ internal static partial class Engine
         if (routine == null) throw new NullReferenceException("routine is null");
         if (!owner.gameObject.activeInHierarchy)
         {
-            Debug.LogError($"Coroutine couldn't be started because the the game object '{owner.name}' is inactive!");
+            Debug.LogError($"StartCoroutine on '{owner.name}' refused: its object is not active.");
             return null;
         }
-        var c = new Coroutine { owner = owner, root = routine };
+        var c = new Coroutine { owner = owner };
         c.stack.Push(routine);
         routines.Add(c);
         Advance(c);

@@ -27,10 +27,8 @@ public class Object
     public override int GetHashCode() => id;
     public override string ToString() => Alive(this) ? $"{name} ({GetType().FullName})" : "null";
 
-    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false, null, null);
-    public static T Instantiate<T>(T original, Transform parent, bool worldSpace = false) where T : Object => (T)Engine.Clone(original, parent, worldSpace, null, null);
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent = null) where T : Object
-        => (T)Engine.Clone(original, parent, false, position, rotation);
+    public static T Instantiate<T>(T original) where T : Object => (T)Engine.Clone(original, null, false);
+    public static T Instantiate<T>(T original, Transform parent, bool worldSpace = false) where T : Object => (T)Engine.Clone(original, parent, worldSpace);
 
     /// <summary>At the end of the frame, or after t seconds of scaled time.</summary>
     public static void Destroy(Object obj, float t = 0f) => Engine.DestroyLater(obj, t);
@@ -58,12 +56,10 @@ public class Component : Object
     public bool CompareTag(string tag) => go.CompareTag(tag);
     public T GetComponent<T>() => go.GetComponent<T>();
     public Component GetComponent(Type type) => go.GetComponent(type);
-    public T[] GetComponents<T>() => go.GetComponents<T>();
     public T GetComponentInChildren<T>(bool includeInactive = false) => go.GetComponentInChildren<T>(includeInactive);
     public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
     public T GetComponentInParent<T>(bool includeInactive = false) => go.GetComponentInParent<T>(includeInactive);
     public void SendMessage(string method, object value = null, SendMessageOptions options = 0) => go.SendMessage(method, value, options);
-    public void SendMessage(string method, SendMessageOptions options) => go.SendMessage(method, null, options);
 }
 
 /// <summary>A component that can be enabled; a MonoBehaviour gets OnEnable/OnDisable on toggling.</summary>
@@ -86,7 +82,6 @@ public class MonoBehaviour : Behaviour
     [NonSerialized] internal bool awoken, onEnabled, started;
 
     public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
-    public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.root == routine);
     public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
     public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
 

@@ -12,7 +12,6 @@ public static class PlayerPrefs
     internal static Dictionary<string, string> strings = new Dictionary<string, string>();
 
     public static int GetInt(string key, int defaultValue = 0) => ints.GetValueOrDefault(key, defaultValue);
-    public static float GetFloat(string key, float defaultValue = 0f) => floats.GetValueOrDefault(key, defaultValue);
     public static string GetString(string key, string defaultValue = "") => strings.GetValueOrDefault(key, defaultValue);
     public static void SetInt(string key, int value) { DeleteKey(key); ints[key] = value; }
     public static void SetFloat(string key, float value) { DeleteKey(key); floats[key] = value; }
@@ -31,7 +30,7 @@ public static class Debug
     public static void LogException(Exception exception) => Log("Exception: " + exception);
 }
 
-public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+public enum RuntimePlatform { IPhonePlayer, LinuxPlayer }
 
 /// <summary>The app's identity (settable here); OpenURL logs what was asked.</summary>
 public static class Application

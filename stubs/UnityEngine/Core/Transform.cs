@@ -1,12 +1,11 @@
 // Stand-in for the Unity engine (UnityEngine): Transform and RectTransform.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine;
 
 /// <summary>Position, rotation and scale local to the parent; world values go through the parent chain.</summary>
-public class Transform : Component, IEnumerable
+public class Transform : Component
 {
     [NonSerialized] internal Transform parentT;
     [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
@@ -33,9 +32,7 @@ public class Transform : Component, IEnumerable
 
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
     public Vector3 lossyScale => parentT == null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale);
-    public Vector3 right => rotation * Vector3.right;
     public Vector3 up => rotation * Vector3.up;
-    public Vector3 forward => rotation * Vector3.forward;
 
     public Vector3 TransformPoint(Vector3 point)
     {
@@ -85,8 +82,6 @@ public class Transform : Component, IEnumerable
         foreach (var part in path.Split('/')) if ((t = t?.children.Find(c => c.name == part)) == null) return null;
         return t;
     }
-
-    public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 }
 
 /// <summary>A Transform of a UI element, plain state; anchoredPosition is the local position's x and y.</summary>

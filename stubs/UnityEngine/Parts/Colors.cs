@@ -19,7 +19,6 @@ namespace UnityEngine
         public static Color black => new Color(0f, 0f, 0f, 1f);
         public static Color red => new Color(1f, 0f, 0f, 1f);
         public static Color yellow => new Color(1f, 0.921568632f, 0.0156862754f, 1f);
-        public static Color clear => new Color(0f, 0f, 0f, 0f);
 
         public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
         public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
@@ -66,9 +65,7 @@ namespace UnityEngine
 
         public static Color operator +(Color x, Color y) => new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
         public static Color operator -(Color x, Color y) => new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        public static Color operator *(Color x, Color y) => new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
         public static Color operator *(Color x, float d) => new Color(x.r * d, x.g * d, x.b * d, x.a * d);
-        public static Color operator *(float d, Color x) => x * d;
 
         public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
@@ -164,12 +161,12 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Xorshift128 generator shared by the whole game: the same seed gives the same sequence. Unseeded (from the
-    /// clock) at start and on Host.Reset.
+    /// The one generator of the whole game, a System.Random: the same seed gives the same sequence. Seeded from
+    /// the clock at start and on Host.Reset.
     /// </summary>
     public static class Random
     {
-        private static uint s0, s1, s2, s3;
+        private static System.Random generator;
         private static int lastSeed;
 
         static Random() { Reset(); }
@@ -180,10 +177,7 @@ namespace UnityEngine
         public static void InitState(int seed)
         {
             lastSeed = seed;
-            s0 = (uint)seed;
-            s1 = s0 * 1812433253u + 1u;
-            s2 = s1 * 1812433253u + 1u;
-            s3 = s2 * 1812433253u + 1u;
+            generator = new System.Random(seed);
         }
 
         [Obsolete("Use InitState")]
@@ -193,27 +187,14 @@ namespace UnityEngine
             set { InitState(value); }
         }
 
-        private static uint Next()
-        {
-            uint t = s0 ^ (s0 << 11);
-            (s0, s1, s2) = (s1, s2, s3);
-            return s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8);
-        }
-
-        /// <summary>0..1, both ends included.</summary>
-        public static float value => (Next() & 0x7FFFFFu) / 8388607f;
+        /// <summary>0..1, both ends included (2^24 even steps).</summary>
+        public static float value => generator.Next(0x1000001) / (float)0x1000000;
 
         /// <summary>min..max, both ends included.</summary>
         public static float Range(float min, float max) => min + (max - min) * value;
 
-        /// <summary>min..max-1 (max excluded); min when they are equal.</summary>
-        public static int Range(int min, int max)
-        {
-            if (min == max) return min;
-            long span = (long)max - min;
-            long r = (long)(Next() % (ulong)Math.Abs(span));
-            return (int)(span > 0 ? min + r : min - r);
-        }
+        /// <summary>min..max-1 (max excluded); min when they are equal; max+1..min when min is the larger.</summary>
+        public static int Range(int min, int max) => min <= max ? generator.Next(min, max) : min - generator.Next(min - max);
 
         public static Vector2 insideUnitCircle
         {

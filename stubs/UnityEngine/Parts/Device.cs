@@ -27,12 +27,10 @@ namespace UnityEngine
         {
             public bool authenticated => false;
 
-            public void Authenticate(Action<bool> callback) => Authenticate((ok, error) => callback?.Invoke(ok));
-
-            public void Authenticate(Action<bool, string> callback)
+            public void Authenticate(Action<bool> callback)
             {
                 DeviceRecord.Add("Social.Authenticate");
-                callback?.Invoke(false, "not signed in");
+                callback?.Invoke(false);
             }
         }
 
@@ -54,7 +52,6 @@ namespace UnityEngine.SocialPlatforms
     {
         bool authenticated { get; }
         void Authenticate(Action<bool> callback);
-        void Authenticate(Action<bool, string> callback);
     }
 }
 
@@ -71,7 +68,7 @@ namespace UnityEngine.iOS
     }
 
     [Flags]
-    public enum NotificationType { None = 0, Badge = 1, Sound = 2, Alert = 4 }
+    public enum NotificationType { Badge = 1, Sound = 2, Alert = 4 }
 
     public sealed class LocalNotification
     {

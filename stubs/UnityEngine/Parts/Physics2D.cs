@@ -63,13 +63,6 @@ namespace UnityEngine
             set { transform.position = new Vector3(value.x, value.y, transform.position.z); }
         }
 
-        /// <summary>The Z angle in degrees.</summary>
-        public float rotation
-        {
-            get { return transform.eulerAngles.z; }
-            set { transform.rotation = Quaternion.AngleAxis(Mathf.DeltaAngle(rotation, value), Vector3.forward) * transform.rotation; }
-        }
-
         /// <summary>Of a disc of the body's circle collider (radius 1 when there is none).</summary>
         private float Inertia()
         {
@@ -207,11 +200,6 @@ namespace UnityEngine
         public Rigidbody2D attachedRigidbody => GetComponent<Rigidbody2D>();
     }
 
-    public class HingeJoint2D : Joint2D
-    {
-        public Vector2 anchor;
-    }
-
     public struct ColliderDistance2D
     {
         public float distance;
@@ -224,7 +212,6 @@ namespace UnityEngine
         public Vector2 point;
         /// <summary>Points from `collider` (the other object's) towards `otherCollider` (the receiver's).</summary>
         public Vector2 normal;
-        public Vector2 relativeVelocity;
         public Collider2D collider;
         public Collider2D otherCollider;
     }
@@ -238,8 +225,6 @@ namespace UnityEngine
         public Collider2D otherCollider => contact.otherCollider;
         public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Vector2 relativeVelocity => contact.relativeVelocity;
         public ContactPoint2D[] contacts => new[] { contact };
     }
 
@@ -249,9 +234,6 @@ namespace UnityEngine
         public Vector2 normal;
         public float distance;
         public Collider2D collider;
-        public Transform transform => collider ? collider.transform : null;
-
-        public static implicit operator bool(RaycastHit2D hit) => hit.collider != null;
     }
 
     public static class Physics2D
@@ -319,8 +301,8 @@ namespace UnityEngine
                 Vector2 point = (pa + pb) / 2f, normal = (pb - pa).normalized;
                 var va = ra != null ? ra.velocity : Vector2.zero;
                 var vb = rb != null ? rb.velocity : Vector2.zero;
-                Send(a, ra, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = normal, collider = b, otherCollider = a, relativeVelocity = vb - va } });
-                Send(b, rb, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = -normal, collider = a, otherCollider = b, relativeVelocity = va - vb } });
+                Send(a, ra, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = normal, collider = b, otherCollider = a } });
+                Send(b, rb, "OnCollisionEnter2D", new Collision2D { contact = new ContactPoint2D { point = point, normal = -normal, collider = a, otherCollider = b } });
                 BreakJoints(ra, rb, (vb - va).magnitude, step);
             }
             return true;

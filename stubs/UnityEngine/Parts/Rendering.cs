@@ -6,24 +6,16 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public class Shader : Object
-    {
-    }
-
     /// <summary>Named shader properties. Colours never set read white, as most shaders' defaults do.</summary>
     public class Material : Object
     {
         [NonSerialized] private Dictionary<string, object> properties = new Dictionary<string, object>();
 
-        public Shader shader;
-
         private Material() { }
-        public Material(Shader shader) { this.shader = shader; }
 
         public Material(Material source)
         {
             name = source.name;
-            shader = source.shader;
             properties = new Dictionary<string, object>(source.properties);
         }
 
@@ -41,19 +33,9 @@ namespace UnityEngine
         public Vector2 GetTextureOffset(string name) => Get(name + "_Offset", Vector2.zero);
     }
 
-    public class Texture : Object
-    {
-        [SerializeField] protected int m_Width;
-        [SerializeField] protected int m_Height;
-
-        public int width => m_Width;
-        public int height => m_Height;
-    }
-
-    public class Texture2D : Texture
+    public class Texture2D : Object
     {
         private Texture2D() { }
-        public Texture2D(int width, int height) { m_Width = width; m_Height = height; }
     }
 
     /// <summary>A part of a texture; its outline (the rect) is its physics shape.</summary>
@@ -61,18 +43,11 @@ namespace UnityEngine
     {
         private Sprite() { }
 
-        public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
         /// <summary>The pivot in pixels from the rect's corner.</summary>
         public Vector2 pivot { get; private set; }
         public float pixelsPerUnit { get; private set; } = 100f;
         public Bounds bounds => new Bounds((rect.size / 2f - pivot) / pixelsPerUnit, rect.size / pixelsPerUnit);
-
-        /// <summary>pivot is relative to the rect (0..1).</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-        {
-            return new Sprite { texture = texture, rect = rect, pivot = Vector2.Scale(pivot, rect.size), pixelsPerUnit = pixelsPerUnit };
-        }
 
         public int GetPhysicsShapeCount() => 1;
 
@@ -138,36 +113,7 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        [SerializeField] private Material[] m_Materials = new Material[1];
-        [NonSerialized] private bool[] owned = new bool[1];
-        public bool enabled = true;
-
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { if (m_Materials.Length == 0) m_Materials = new Material[1]; m_Materials[0] = value; Own(0, false); }
-        }
-
-        /// <summary>This renderer's own copy of the shared material, made on first access.</summary>
-        public Material material
-        {
-            get { return m_Materials.Length > 0 ? Own(0, true) : null; }
-            set { sharedMaterial = value; }
-        }
-
-        public Material[] materials
-        {
-            get { return Enumerable.Range(0, m_Materials.Length).Select(i => Own(i, true)).ToArray(); }
-            set { m_Materials = (Material[])value.Clone(); owned = Enumerable.Repeat(true, value.Length).ToArray(); }
-        }
-
-        private Material Own(int i, bool copy)
-        {
-            if (owned.Length != m_Materials.Length) owned = new bool[m_Materials.Length];
-            if (copy && !owned[i] && m_Materials[i] != null) m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
-            owned[i] = copy;
-            return m_Materials[i];
-        }
+        public Material sharedMaterial;
     }
 
     public class MeshRenderer : Renderer
@@ -176,16 +122,7 @@ namespace UnityEngine
 
     public sealed class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
-        [SerializeField] private Vector2 m_Size;
-
-        /// <summary>The size set, or the sprite's size when none was set.</summary>
-        public Vector2 size
-        {
-            get { return m_Size != Vector2.zero || sprite == null ? m_Size : (Vector2)sprite.bounds.size; }
-            set { m_Size = value; }
-        }
     }
 
     /// <summary>Points of a line, its end colours and its width along it (widthCurve times widthMultiplier).</summary>
@@ -291,10 +228,8 @@ namespace UnityEngine
     {
         [NonSerialized] private readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         [NonSerialized] private string state;
-        public float speed = 1f;
 
         public void SetBool(string name, bool value) => parameters[name] = value;
-        public void SetFloat(string name, float value) => parameters[name] = value;
         public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) => state = stateName;
     }
 
