@@ -35,15 +35,15 @@ namespace TMPro
     {
         static readonly Regex Link = new Regex("<link=(\"?)([^\">]*)\\1>(.*?)</link>", RegexOptions.Singleline);
 
-        [SerializeField] protected string m_text = string.Empty;
+        [SerializeField] protected string _text = string.Empty;
         public TMP_FontAsset font;
-        [NonSerialized] private TMP_TextInfo m_TextInfo;
-        [NonSerialized] private string m_ParsedText;
+        [NonSerialized] private TMP_TextInfo _textInfo;
+        [NonSerialized] private string _parsedText;
 
         public virtual string text
         {
-            get { return m_text; }
-            set { m_text = value; }
+            get { return _text; }
+            set { _text = value; }
         }
 
         /// <summary>The text's layout info, parsed again whenever the text changed.</summary>
@@ -51,11 +51,11 @@ namespace TMPro
         {
             get
             {
-                if (m_TextInfo == null || m_ParsedText != m_text)
+                if (_textInfo == null || _parsedText != _text)
                 {
                     ForceMeshUpdate();
                 }
-                return m_TextInfo;
+                return _textInfo;
             }
         }
 
@@ -63,12 +63,12 @@ namespace TMPro
         public void ForceMeshUpdate(bool ignoreActiveState = false, bool forceTextReparsing = false)
         {
             var links = new List<TMP_LinkInfo>();
-            foreach (Match m in Link.Matches(m_text ?? string.Empty))
+            foreach (Match m in Link.Matches(_text ?? string.Empty))
             {
                 links.Add(new TMP_LinkInfo { id = m.Groups[2].Value });
             }
-            m_TextInfo = new TMP_TextInfo { linkInfo = links.ToArray(), linkCount = links.Count };
-            m_ParsedText = m_text;
+            _textInfo = new TMP_TextInfo { linkInfo = links.ToArray(), linkCount = links.Count };
+            _parsedText = _text;
         }
     }
 
@@ -107,16 +107,16 @@ namespace TMPro
         }
 
         public TMP_Text captionText;
-        [SerializeField] private List<OptionData> m_Options = new List<OptionData>();
-        [SerializeField] private int m_Value;
+        [SerializeField] private List<OptionData> _options = new List<OptionData>();
+        [SerializeField] private int _value;
         public DropdownEvent onValueChanged = new DropdownEvent();
 
         public List<OptionData> options
         {
-            get { return m_Options; }
+            get { return _options; }
             set
             {
-                m_Options = value;
+                _options = value;
                 RefreshShownValue();
             }
         }
@@ -124,16 +124,16 @@ namespace TMPro
         /// <summary>Clamped to the options; raises onValueChanged when it changes (not while there are none).</summary>
         public int value
         {
-            get { return m_Value; }
+            get { return _value; }
             set
             {
-                if (value == m_Value || m_Options.Count == 0)
+                if (value == _value || _options.Count == 0)
                 {
                     return;
                 }
-                m_Value = Mathf.Clamp(value, 0, m_Options.Count - 1);
+                _value = Mathf.Clamp(value, 0, _options.Count - 1);
                 RefreshShownValue();
-                onValueChanged.Invoke(m_Value);
+                onValueChanged.Invoke(_value);
             }
         }
 
@@ -141,7 +141,7 @@ namespace TMPro
         {
             if (captionText != null)
             {
-                captionText.text = m_Value >= 0 && m_Value < m_Options.Count ? m_Options[m_Value].text ?? string.Empty : string.Empty;
+                captionText.text = _value >= 0 && _value < _options.Count ? _options[_value].text ?? string.Empty : string.Empty;
             }
         }
     }

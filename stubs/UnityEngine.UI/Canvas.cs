@@ -29,15 +29,15 @@ namespace UnityEngine
     /// <summary>Alpha and input switches for a UI subtree (Selectable honours interactable).</summary>
     public class CanvasGroup : Behaviour
     {
-        [SerializeField] private float m_Alpha = 1f;
+        [SerializeField] private float _alpha = 1f;
         public bool interactable = true;
         public bool blocksRaycasts = true;
         public bool ignoreParentGroups;
 
         public float alpha
         {
-            get { return m_Alpha; }
-            set { m_Alpha = Mathf.Clamp01(value); }
+            get { return _alpha; }
+            set { _alpha = Mathf.Clamp01(value); }
         }
     }
 }

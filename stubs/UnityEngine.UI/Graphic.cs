@@ -9,12 +9,12 @@ namespace UnityEngine.UI
     [RequireComponent(typeof(RectTransform))]
     public abstract class Graphic : MonoBehaviour
     {
-        [SerializeField] private Color m_Color = Color.white;
+        [SerializeField] private Color _color = Color.white;
 
         public virtual Color color
         {
-            get { return m_Color; }
-            set { m_Color = value; }
+            get { return _color; }
+            set { _color = value; }
         }
 
         public RectTransform rectTransform => transform as RectTransform;
@@ -27,12 +27,12 @@ namespace UnityEngine.UI
     public class Image : Graphic
     {
         public Sprite sprite;
-        [SerializeField] private float m_FillAmount = 1f;
+        [SerializeField] private float _fillAmount = 1f;
 
         public float fillAmount
         {
-            get { return m_FillAmount; }
-            set { m_FillAmount = Mathf.Clamp01(value); }
+            get { return _fillAmount; }
+            set { _fillAmount = Mathf.Clamp01(value); }
         }
     }
 
@@ -100,18 +100,18 @@ namespace UnityEngine.UI
 
     public class Toggle : Selectable, IPointerClickHandler
     {
-        [SerializeField] private bool m_IsOn;
+        [SerializeField] private bool _isOn;
         public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         /// <summary>Raises onValueChanged when the value changes.</summary>
         public bool isOn
         {
-            get { return m_IsOn; }
+            get { return _isOn; }
             set
             {
-                if (m_IsOn != value)
+                if (_isOn != value)
                 {
-                    m_IsOn = value;
+                    _isOn = value;
                     onValueChanged.Invoke(value);
                 }
             }
@@ -130,19 +130,19 @@ namespace UnityEngine.UI
     {
         public float minValue;
         public float maxValue = 1f;
-        [SerializeField] private float m_Value;
+        [SerializeField] private float _value;
         public UnityEvent<float> onValueChanged = new UnityEvent<float>();
 
         /// <summary>Clamped to [minValue, maxValue]; raises onValueChanged when it changes.</summary>
         public float value
         {
-            get { return m_Value; }
+            get { return _value; }
             set
             {
                 var v = Mathf.Clamp(value, minValue, maxValue);
-                if (v != m_Value)
+                if (v != _value)
                 {
-                    m_Value = v;
+                    _value = v;
                     onValueChanged.Invoke(v);
                 }
             }

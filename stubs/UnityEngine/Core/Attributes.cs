@@ -12,8 +12,8 @@ public sealed class SerializeField : Attribute { }
 [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 public sealed class RequireComponent : Attribute
 {
-    public Type m_Type0, m_Type1, m_Type2;
-    public RequireComponent(Type type0, Type type1 = null, Type type2 = null) { (m_Type0, m_Type1, m_Type2) = (type0, type1, type2); }
+    internal readonly Type[] types;
+    public RequireComponent(Type type0, Type type1 = null, Type type2 = null) { types = new[] { type0, type1, type2 }; }
 }
 
 [AttributeUsage(AttributeTargets.Field, AllowMultiple = true)]

@@ -144,7 +144,7 @@ internal static partial class Engine
         if (!Object.Alive(obj)) return;
         if (obj is Transform)
         {
-            Debug.LogError("Destroying the transform component is not permitted.");
+            Debug.LogError("Destroy: a Transform goes only with its GameObject.");
             return;
         }
         var go = obj as GameObject;
@@ -173,7 +173,7 @@ internal static partial class Engine
     /// <summary>Instantiate: a deep copy of the whole tree (or of the asset), then Awake/OnEnable.</summary>
     internal static Object Clone(Object original, Transform parent, bool worldSpace)
     {
-        if (!Object.Alive(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+        if (!Object.Alive(original)) throw new ArgumentException("Instantiate: the original is null or destroyed.");
         var map = new Dictionary<Object, Object>();
         var src = original as GameObject ?? (original as Component)?.gameObject;
         if (src == null)

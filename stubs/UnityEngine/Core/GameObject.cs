@@ -43,7 +43,7 @@ public sealed class GameObject : Object
     public Component AddComponent(Type type)
     {
         foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-            foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
+            foreach (var req in r.types)
                 if (req != null && GetComponent(req) == null) AddComponent(req);
         if (type != typeof(RectTransform) || transform is RectTransform) return AddRaw(type);
         var old = transform;
@@ -121,7 +121,7 @@ public sealed class GameObject : Object
             received = true;
             Engine.Call(c, mi, mi.GetParameters().Length == 1 ? new[] { value } : null);
         }
-        if (!received && options == 0) Debug.LogError($"SendMessage {method} has no receiver!");
+        if (!received && options == 0) Debug.LogError($"SendMessage: no script on {name} has a method {method}.");
     }
 
     /// <summary>The first active scene object of that name, or the end of a path like "A/B".</summary>

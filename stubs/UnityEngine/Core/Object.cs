@@ -36,7 +36,7 @@ public class Object
     public static void DontDestroyOnLoad(Object target)
     {
         var go = target as GameObject ?? (target as Component)?.gameObject;
-        if (go?.transform.parent != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects.");
+        if (go?.transform.parent != null) Debug.LogWarning($"DontDestroyOnLoad: {go.name} has a parent, so it is left in its scene.");
         else if (go != null) go.home = Engine.Ddol;
     }
 
@@ -88,7 +88,7 @@ public class MonoBehaviour : Behaviour
     /// <summary>Calls the named method (private included) after time seconds of scaled time.</summary>
     public void Invoke(string methodName, float time)
     {
-        if (Engine.Method(GetType(), methodName, 0) == null) Debug.LogError($"Trying to Invoke method: {GetType().Name}.{methodName} couldn't be called.");
+        if (Engine.Method(GetType(), methodName, 0) == null) Debug.LogError($"Invoke: {GetType().Name} has no method {methodName} without parameters.");
         else Engine.invokes.Add((this, methodName, Time.now + time));
     }
 }

@@ -17,13 +17,13 @@ public struct Scene
 public static class SceneManager
 {
     public static int sceneCount => Engine.scenes.Count;
-    public static Scene GetSceneAt(int index) => new Scene(index >= 0 && index < sceneCount ? Engine.scenes[index] : throw new ArgumentException("Invalid scene index"));
+    public static Scene GetSceneAt(int index) => new Scene(index >= 0 && index < sceneCount ? Engine.scenes[index] : throw new ArgumentException($"GetSceneAt: no loaded scene {index}"));
 
     public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
     {
         if (!Host.builders.TryGetValue(sceneName, out var build))
         {
-            Debug.LogError($"Scene '{sceneName}' couldn't be loaded because it has not been added to the build settings.");
+            Debug.LogError($"LoadScene: no scene named '{sceneName}' is registered.");
             return;
         }
         if (mode == LoadSceneMode.Single) Engine.scenes.ToList().ForEach(Unload);
@@ -47,7 +47,7 @@ public static class SceneManager
     /// <summary>Unloads the oldest loaded scene of that name.</summary>
     public static AsyncOperation UnloadSceneAsync(string sceneName)
     {
-        Unload(Engine.scenes.FirstOrDefault(s => s.name == sceneName) ?? throw new ArgumentException("Scene to unload is invalid"));
+        Unload(Engine.scenes.FirstOrDefault(s => s.name == sceneName) ?? throw new ArgumentException($"UnloadSceneAsync: {sceneName} is not loaded"));
         return new AsyncOperation();
     }
 

@@ -9,41 +9,41 @@ public class Transform : Component
 {
     [NonSerialized] internal Transform parentT;
     [NonSerialized] internal readonly List<Transform> children = new List<Transform>();
-    Vector3 m_LocalPosition;
-    Quaternion m_LocalRotation = Quaternion.identity;
-    Vector3 m_LocalScale = Vector3.one;
+    Vector3 _localPosition;
+    Quaternion _localRotation = Quaternion.identity;
+    Vector3 _localScale = Vector3.one;
 
-    public Vector3 localPosition { get => m_LocalPosition; set => m_LocalPosition = value; }
-    public Quaternion localRotation { get => m_LocalRotation; set => m_LocalRotation = value; }
-    public Vector3 localScale { get => m_LocalScale; set => m_LocalScale = value; }
-    public Vector3 localEulerAngles { get => m_LocalRotation.eulerAngles; set => m_LocalRotation = Quaternion.Euler(value); }
+    public Vector3 localPosition { get => _localPosition; set => _localPosition = value; }
+    public Quaternion localRotation { get => _localRotation; set => _localRotation = value; }
+    public Vector3 localScale { get => _localScale; set => _localScale = value; }
+    public Vector3 localEulerAngles { get => _localRotation.eulerAngles; set => _localRotation = Quaternion.Euler(value); }
 
     public Vector3 position
     {
-        get => parentT == null ? m_LocalPosition : parentT.TransformPoint(m_LocalPosition);
-        set => m_LocalPosition = parentT == null ? value : parentT.InverseTransformPoint(value);
+        get => parentT == null ? _localPosition : parentT.TransformPoint(_localPosition);
+        set => _localPosition = parentT == null ? value : parentT.InverseTransformPoint(value);
     }
 
     public Quaternion rotation
     {
-        get => parentT == null ? m_LocalRotation : parentT.rotation * m_LocalRotation;
-        set => m_LocalRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
+        get => parentT == null ? _localRotation : parentT.rotation * _localRotation;
+        set => _localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
     }
 
     public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-    public Vector3 lossyScale => parentT == null ? m_LocalScale : Vector3.Scale(parentT.lossyScale, m_LocalScale);
+    public Vector3 lossyScale => parentT == null ? _localScale : Vector3.Scale(parentT.lossyScale, _localScale);
     public Vector3 up => rotation * Vector3.up;
 
     public Vector3 TransformPoint(Vector3 point)
     {
-        var p = m_LocalPosition + m_LocalRotation * Vector3.Scale(m_LocalScale, point);
+        var p = _localPosition + _localRotation * Vector3.Scale(_localScale, point);
         return parentT == null ? p : parentT.TransformPoint(p);
     }
 
     public Vector3 InverseTransformPoint(Vector3 point)
     {
-        var p = Quaternion.Inverse(m_LocalRotation) * ((parentT == null ? point : parentT.InverseTransformPoint(point)) - m_LocalPosition);
-        return Div(p, m_LocalScale);
+        var p = Quaternion.Inverse(_localRotation) * ((parentT == null ? point : parentT.InverseTransformPoint(point)) - _localPosition);
+        return Div(p, _localScale);
     }
 
     static Vector3 Div(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
@@ -59,7 +59,7 @@ public class Transform : Component
     {
         if (ReferenceEquals(p, parentT)) return;
         for (var t = p; t != null; t = t.parentT)
-            if (t == this) { Debug.LogError("Cannot parent a Transform under itself or its children."); return; }
+            if (t == this) { Debug.LogError($"SetParent: {name} would sit under itself; left where it was."); return; }
         Vector3 wp = position, ws = lossyScale;
         Quaternion wr = rotation;
         bool was = gameObject.activeInHierarchy;

@@ -119,39 +119,39 @@ namespace UnityEngine
     [Serializable]
     public class AnimationCurve
     {
-        [SerializeField] private List<Keyframe> m_Keys = new List<Keyframe>();
+        [SerializeField] private List<Keyframe> _keys = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         public Keyframe[] keys
         {
-            get { return m_Keys.ToArray(); }
-            set { m_Keys = new List<Keyframe>(); foreach (var k in value ?? new Keyframe[0]) AddKey(k); }
+            get { return _keys.ToArray(); }
+            set { _keys = new List<Keyframe>(); foreach (var k in value ?? new Keyframe[0]) AddKey(k); }
         }
 
-        public Keyframe this[int index] => m_Keys[index];
+        public Keyframe this[int index] => _keys[index];
 
         /// <summary>Inserts the key in time order; -1 when a key already has that time.</summary>
         public int AddKey(Keyframe key)
         {
             int i = 0;
-            while (i < m_Keys.Count && m_Keys[i].time < key.time) i++;
-            if (i < m_Keys.Count && m_Keys[i].time == key.time) return -1;
-            m_Keys.Insert(i, key);
+            while (i < _keys.Count && _keys[i].time < key.time) i++;
+            if (i < _keys.Count && _keys[i].time == key.time) return -1;
+            _keys.Insert(i, key);
             return i;
         }
 
         public float Evaluate(float time)
         {
-            int n = m_Keys.Count;
+            int n = _keys.Count;
             if (n == 0) return 0f;
-            if (time <= m_Keys[0].time) return m_Keys[0].value;
-            if (time >= m_Keys[n - 1].time) return m_Keys[n - 1].value;
+            if (time <= _keys[0].time) return _keys[0].value;
+            if (time >= _keys[n - 1].time) return _keys[n - 1].value;
             int i = 1;
-            while (m_Keys[i].time < time) i++;
-            var k0 = m_Keys[i - 1];
-            var k1 = m_Keys[i];
+            while (_keys[i].time < time) i++;
+            var k0 = _keys[i - 1];
+            var k1 = _keys[i];
             float dt = k1.time - k0.time;
             if (float.IsInfinity(k0.outTangent) || float.IsInfinity(k1.inTangent)) return k0.value;
             float t = (time - k0.time) / dt, t2 = t * t, t3 = t2 * t;

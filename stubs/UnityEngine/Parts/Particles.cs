@@ -6,9 +6,9 @@ namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
-        [SerializeField] private MinMaxGradient m_StartColor = new MinMaxGradient(Color.white);
-        [SerializeField] private MinMaxCurve m_StartDelay = new MinMaxCurve(0f);
-        [SerializeField] private float m_ShapeRadius = 1f;
+        [SerializeField] private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
+        [SerializeField] private MinMaxCurve _startDelay = new MinMaxCurve(0f);
+        [SerializeField] private float _shapeRadius = 1f;
         [SerializeField] private bool looping = true;
         [SerializeField] private float duration = 5f;
         [NonSerialized] private bool playing;
@@ -40,8 +40,8 @@ namespace UnityEngine
             private readonly ParticleSystem ps;
             internal MainModule(ParticleSystem ps) { this.ps = ps; }
 
-            public MinMaxGradient startColor { get { return ps.m_StartColor; } set { ps.m_StartColor = value; } }
-            public MinMaxCurve startDelay { get { return ps.m_StartDelay; } set { ps.m_StartDelay = value; } }
+            public MinMaxGradient startColor { get { return ps._startColor; } set { ps._startColor = value; } }
+            public MinMaxCurve startDelay { get { return ps._startDelay; } set { ps._startDelay = value; } }
         }
 
         public struct ShapeModule
@@ -49,7 +49,7 @@ namespace UnityEngine
             private readonly ParticleSystem ps;
             internal ShapeModule(ParticleSystem ps) { this.ps = ps; }
 
-            public float radius { get { return ps.m_ShapeRadius; } set { ps.m_ShapeRadius = value; } }
+            public float radius { get { return ps._shapeRadius; } set { ps._shapeRadius = value; } }
         }
 
         [Serializable]

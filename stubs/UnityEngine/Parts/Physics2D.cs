@@ -174,19 +174,19 @@ namespace UnityEngine
 
     public class PolygonCollider2D : Collider2D
     {
-        [SerializeField] private List<Vector2[]> m_Paths = new List<Vector2[]>();
+        [SerializeField] private List<Vector2[]> _paths = new List<Vector2[]>();
 
         public int pathCount
         {
-            get { return m_Paths.Count; }
-            set { m_Paths = Enumerable.Range(0, value).Select(i => i < m_Paths.Count ? m_Paths[i] : new Vector2[0]).ToList(); }
+            get { return _paths.Count; }
+            set { _paths = Enumerable.Range(0, value).Select(i => i < _paths.Count ? _paths[i] : new Vector2[0]).ToList(); }
         }
 
-        public void SetPath(int index, Vector2[] points) => m_Paths[index] = (Vector2[])points.Clone();
+        public void SetPath(int index, Vector2[] points) => _paths[index] = (Vector2[])points.Clone();
 
         internal override Shape2D WorldShape()
         {
-            return Shape2D.Polygons(m_Paths.Where(p => p.Length > 1).Select(p => p.Select(c => World(c + offset)).ToArray()).ToList());
+            return Shape2D.Polygons(_paths.Where(p => p.Length > 1).Select(p => p.Select(c => World(c + offset)).ToArray()).ToList());
         }
     }
 

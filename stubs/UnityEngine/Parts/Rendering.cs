@@ -63,51 +63,51 @@ namespace UnityEngine
     /// <summary>Vertex data; the arrays read are copies. Colours must be one per vertex (or none).</summary>
     public sealed class Mesh : Object
     {
-        private Vector3[] m_Vertices = new Vector3[0];
-        private Color[] m_Colors = new Color[0];
+        private Vector3[] _vertices = new Vector3[0];
+        private Color[] _colors = new Color[0];
 
         public Vector3[] vertices
         {
-            get { return (Vector3[])m_Vertices.Clone(); }
+            get { return (Vector3[])_vertices.Clone(); }
             set
             {
-                m_Vertices = (Vector3[])value.Clone();
-                if (m_Colors.Length != m_Vertices.Length) m_Colors = new Color[0];
+                _vertices = (Vector3[])value.Clone();
+                if (_colors.Length != _vertices.Length) _colors = new Color[0];
             }
         }
 
         public Color[] colors
         {
-            get { return (Color[])m_Colors.Clone(); }
+            get { return (Color[])_colors.Clone(); }
             set
             {
-                if (value.Length != 0 && value.Length != m_Vertices.Length)
-                    Debug.LogError("Mesh.colors is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+                if (value.Length != 0 && value.Length != _vertices.Length)
+                    Debug.LogError($"Mesh.colors: {value.Length} colours for {_vertices.Length} vertices; the colours are left as they were.");
                 else
-                    m_Colors = (Color[])value.Clone();
+                    _colors = (Color[])value.Clone();
             }
         }
 
-        internal Mesh Copy() => new Mesh { name = name + " Instance", m_Vertices = m_Vertices, m_Colors = m_Colors };
+        internal Mesh Copy() => new Mesh { name = name + " Instance", _vertices = _vertices, _colors = _colors };
     }
 
     public class MeshFilter : Component
     {
-        [SerializeField] private Mesh m_Mesh;
+        [SerializeField] private Mesh _mesh;
         [NonSerialized] private bool owned;
 
-        public Mesh sharedMesh { get { return m_Mesh; } set { m_Mesh = value; owned = false; } }
+        public Mesh sharedMesh { get { return _mesh; } set { _mesh = value; owned = false; } }
 
         /// <summary>This filter's own copy of the shared mesh, made on first access.</summary>
         public Mesh mesh
         {
             get
             {
-                if (!owned && m_Mesh != null) m_Mesh = m_Mesh.Copy();
+                if (!owned && _mesh != null) _mesh = _mesh.Copy();
                 owned = true;
-                return m_Mesh;
+                return _mesh;
             }
-            set { m_Mesh = value; owned = true; }
+            set { _mesh = value; owned = true; }
         }
     }
 
@@ -128,7 +128,7 @@ namespace UnityEngine
     /// <summary>Points of a line, its end colours and its width along it (widthCurve times widthMultiplier).</summary>
     public sealed class LineRenderer : Renderer
     {
-        [SerializeField] private List<Vector3> m_Positions = new List<Vector3>();
+        [SerializeField] private List<Vector3> _positions = new List<Vector3>();
         public Color startColor = Color.white;
         public Color endColor = Color.white;
         public AnimationCurve widthCurve = new AnimationCurve(new Keyframe(0f, 1f));
@@ -136,11 +136,11 @@ namespace UnityEngine
 
         public int positionCount
         {
-            get { return m_Positions.Count; }
+            get { return _positions.Count; }
             set
             {
-                while (m_Positions.Count > value) m_Positions.RemoveAt(m_Positions.Count - 1);
-                while (m_Positions.Count < value) m_Positions.Add(Vector3.zero);
+                while (_positions.Count > value) _positions.RemoveAt(_positions.Count - 1);
+                while (_positions.Count < value) _positions.Add(Vector3.zero);
             }
         }
 
@@ -155,7 +155,7 @@ namespace UnityEngine
 
         public void SetPositions(Vector3[] positions)
         {
-            for (int i = 0; i < positions.Length && i < m_Positions.Count; i++) m_Positions[i] = positions[i];
+            for (int i = 0; i < positions.Length && i < _positions.Count; i++) _positions[i] = positions[i];
         }
     }
 

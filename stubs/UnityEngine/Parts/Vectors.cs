@@ -195,12 +195,12 @@ namespace UnityEngine
     /// <summary>A half-line; the direction is kept at unit length.</summary>
     public struct Ray
     {
-        private Vector3 m_Direction;
+        private Vector3 _direction;
 
-        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; m_Direction = direction.normalized; }
+        public Ray(Vector3 origin, Vector3 direction) { this.origin = origin; _direction = direction.normalized; }
 
         public Vector3 origin { get; set; }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 direction { get { return _direction; } set { _direction = value.normalized; } }
     }
 
     [Serializable]
