@@ -1,4 +1,6 @@
 // Stand-in for Unity's UI module (UnityEngine): Canvas and CanvasGroup. Plain state, nothing is drawn.
+using System;
+
 namespace UnityEngine
 {
     /// <summary>The root of a UI tree; screen-space overlay unless worldCamera is set.</summary>
@@ -38,6 +40,21 @@ namespace UnityEngine
         {
             get { return _alpha; }
             set { _alpha = Mathf.Clamp01(value); }
+        }
+
+        /// <summary>Whether every enabled group over t allows it, up to the first that ignores its parents.</summary>
+        internal static bool Allow(Transform t, Func<CanvasGroup, bool> allows)
+        {
+            for (; t != null; t = t.parent)
+            {
+                var group = t.GetComponent<CanvasGroup>();
+                if (group != null && group.enabled)
+                {
+                    if (!allows(group)) return false;
+                    if (group.ignoreParentGroups) break;
+                }
+            }
+            return true;
         }
     }
 }

@@ -62,26 +62,7 @@ namespace UnityEngine.UI
 
         public virtual bool IsInteractable()
         {
-            if (!interactable)
-            {
-                return false;
-            }
-            for (var t = transform; t != null; t = t.parent)
-            {
-                var group = t.GetComponent<CanvasGroup>();
-                if (group != null && group.enabled)
-                {
-                    if (!group.interactable)
-                    {
-                        return false;
-                    }
-                    if (group.ignoreParentGroups)
-                    {
-                        break;
-                    }
-                }
-            }
-            return true;
+            return interactable && CanvasGroup.Allow(transform, g => g.interactable);
         }
     }
 

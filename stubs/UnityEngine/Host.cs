@@ -46,11 +46,11 @@ public static class Host
     public static void PressKey(KeyCode key) => Input.PressKey(key);
 
     /// <summary>Pointer down, up and click on go (or its nearest parent handling each), as the event system sends
-    /// them, unless a CanvasGroup above go blocks no raycasts; the pointer is over a UI object meanwhile. Returns
+    /// them, unless a CanvasGroup over go blocks no raycasts; the pointer is over a UI object meanwhile. Returns
     /// whether any handler ran.</summary>
     public static bool Click(GameObject go)
     {
-        if (go == null || !go.activeInHierarchy || BlocksNoRaycasts(go)) return false;
+        if (go == null || !go.activeInHierarchy || !CanvasGroup.Allow(go.transform, g => g.blocksRaycasts)) return false;
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
         Engine.overUI = true;
         try
@@ -61,13 +61,6 @@ public static class Host
             return n + (press == Handler<IPointerClickHandler>(go) ? Send<IPointerClickHandler>(press, h => h.OnPointerClick(data)) : 0) > 0;
         }
         finally { Engine.overUI = false; }
-    }
-
-    static bool BlocksNoRaycasts(GameObject go)
-    {
-        for (var t = go.transform; t != null; t = t.parent)
-            if (t.GetComponent<CanvasGroup>() is CanvasGroup g && g.enabled && !g.blocksRaycasts) return true;
-        return false;
     }
 
     static bool Handles<T>(Component c) => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled);

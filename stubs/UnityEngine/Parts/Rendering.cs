@@ -38,24 +38,18 @@ namespace UnityEngine
         private Texture2D() { }
     }
 
-    /// <summary>A part of a texture; its outline (the rect) is its physics shape.</summary>
+    /// <summary>A blank sprite (the host's placeholder art): no pixels, so its one physics shape is an outline of
+    /// four corners at its pivot.</summary>
     public sealed class Sprite : Object
     {
         private Sprite() { }
-
-        public Rect rect { get; private set; }
-        /// <summary>The pivot in pixels from the rect's corner.</summary>
-        public Vector2 pivot { get; private set; }
-        public float pixelsPerUnit { get; private set; } = 100f;
-        public Bounds bounds => new Bounds((rect.size / 2f - pivot) / pixelsPerUnit, rect.size / pixelsPerUnit);
 
         public int GetPhysicsShapeCount() => 1;
 
         public int GetPhysicsShape(int shapeIdx, List<Vector2> physicsShape)
         {
-            Vector2 lo = bounds.min, hi = bounds.max;
             physicsShape.Clear();
-            physicsShape.AddRange(new[] { lo, new Vector2(hi.x, lo.y), hi, new Vector2(lo.x, hi.y) });
+            physicsShape.AddRange(new Vector2[4]);
             return physicsShape.Count;
         }
     }

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): vectors, Rect, Bounds, Ray, Pose. Plain value types with Unity's maths.
+// Stand-in for the Unity engine (UnityEngine): vectors, Rect, Ray, Pose. Plain value types with Unity's maths.
 using System;
 
 namespace UnityEngine
@@ -180,18 +180,6 @@ namespace UnityEngine
 
     /// <summary>An axis-aligned box from its centre and extents (half its size).</summary>
     [Serializable]
-    public struct Bounds
-    {
-        public Vector3 center;
-        public Vector3 extents;
-
-        public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-        public Vector3 min => center - extents;
-        public Vector3 max => center + extents;
-
-    }
-
     /// <summary>A half-line; the direction is kept at unit length.</summary>
     public struct Ray
     {
