@@ -27,7 +27,6 @@ public static class JsonUtility
 
     public static object FromJson(string json, Type type)
     {
-        if (typeof(Object).IsAssignableFrom(type)) throw new ArgumentException($"Cannot deserialize JSON to new instances of type '{type.Name}.'");
         if (string.IsNullOrEmpty(json)) return type.IsValueType ? Activator.CreateInstance(type) : null;
         using var doc = Parse(json);
         return Read(doc.RootElement, type, null);

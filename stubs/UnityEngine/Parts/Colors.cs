@@ -23,20 +23,18 @@ namespace UnityEngine
         public static Color Lerp(Color x, Color y, float t) => LerpUnclamped(x, y, Mathf.Clamp01(t));
         public static Color LerpUnclamped(Color x, Color y, float t) => new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t);
 
-        /// <summary>Hue, saturation and value, each 0..1, of an RGB colour (Unity's algorithm).</summary>
+        /// <summary>Hue, saturation and value, each 0..1, of an RGB colour; a grey has hue 0 and black has value 0.</summary>
         public static void RGBToHSV(Color rgb, out float H, out float S, out float V)
         {
-            if (rgb.b > rgb.g && rgb.b > rgb.r) ToHSV(4f, rgb.b, rgb.r, rgb.g, out H, out S, out V);
-            else if (rgb.g > rgb.r) ToHSV(2f, rgb.g, rgb.b, rgb.r, out H, out S, out V);
-            else ToHSV(0f, rgb.r, rgb.g, rgb.b, out H, out S, out V);
-        }
-
-        private static void ToHSV(float offset, float dominant, float c1, float c2, out float H, out float S, out float V)
-        {
-            V = dominant;
-            float diff = V - Math.Min(c1, c2);
-            S = V != 0f && diff != 0f ? diff / V : 0f;
-            H = V == 0f ? 0f : (offset + (diff != 0f ? (c1 - c2) / diff : c1 - c2)) / 6f;
+            float max = Math.Max(rgb.r, Math.Max(rgb.g, rgb.b));
+            float span = max - Math.Min(rgb.r, Math.Min(rgb.g, rgb.b));
+            V = max;
+            S = max > 0f ? span / max : 0f;
+            if (span == 0f) H = 0f;
+            else if (max == rgb.r) H = (rgb.g - rgb.b) / span;
+            else if (max == rgb.g) H = 2f + (rgb.b - rgb.r) / span;
+            else H = 4f + (rgb.r - rgb.g) / span;
+            H /= 6f;
             if (H < 0f) H += 1f;
         }
 
