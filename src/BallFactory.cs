@@ -174,6 +174,7 @@ public class BallFactory : RGMonoBehaviour
             // Gun balls skip the grow-in and are fired at once.
             currentBall.transform.localScale = Vector3.one;
             currentBall.FireBall(currentAutoModeAim * SettingsManager.Settings.AutoModeFirePower);
+            currentBall.transform.SetParent(null);
         }
 
         MonoSingleton<UserDataManager>.Instance.AutoModePower = 0;

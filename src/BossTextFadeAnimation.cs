@@ -17,8 +17,8 @@ public class BossTextFadeAnimation : RGMonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        DOTween.ToAlpha(() => swords.color, x => swords.color = x, minAlpha, duration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
-        DOTween.ToAlpha(() => bossText.color, x => bossText.color = x, minAlpha, duration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine);
+        DOTween.ToAlpha(() => swords.color, x => swords.color = x, minAlpha, duration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetTarget(swords);
+        DOTween.ToAlpha(() => bossText.color, x => bossText.color = x, minAlpha, duration).SetLoops(-1, LoopType.Yoyo).SetEase(Ease.InOutSine).SetTarget(bossText);
     }
 
     private void OnDisable()

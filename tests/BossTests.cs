@@ -110,6 +110,7 @@ public class BossTests
 
         Play.Run("tap 0 1200", "wait 0.25");
         var ball = Object.FindObjectsOfType<PlayerHandler>().Single(b => b.gameObject.activeInHierarchy && b.IsThrown);
+        Assert.Null(ball.transform.parent);
         var velocity = ball.GetComponent<Rigidbody2D>().velocity;
         Assert.InRange(Vector2.Dot(velocity.normalized, new Vector2(-1, 0.5f).normalized), 0.99f, 1.001f);
         var run = Until(() => !game.IsAutoModeActive);
@@ -147,6 +148,12 @@ public class BossTests
         Assert.True(Play.Shows("BossLevelText"));
         Assert.False(Play.Shows("LevelDots"));
         Assert.False(Play.Shows("BossShine"));
+        var bossText = Program.Find("BossLevelText").GetComponent<TextMeshProUGUI>();
+        Play.Run("wait 0.3");
+        Program.Find("BossLevelField").SetActive(false);
+        Play.Run("wait 0.3");
+        Assert.Equal(1f, bossText.color.a);
+        bossText.transform.parent.gameObject.SetActive(true);
         Play.Run("tap 540 900");
         Assert.True(Play.Shows("BossShine"));
         var palettes = LevelColorManager.Instance.ColorDetails.ColorPalette.List;
