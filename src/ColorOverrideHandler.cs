@@ -189,9 +189,9 @@ public class ColorOverrideHandler : RGMonoBehaviour
     {
         colorPicker.CurrentColor = colorBackground.color;
         // The lambda reads ColorOverridePalette when the color is applied, not when it is
-        // subscribed. If the dropdown changes in between, the color goes into the newly selected
+        // set. If the dropdown changes in between, the color goes into the newly selected
         // palette.
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBackground, color);
             ColorOverridePalette.BackgroundColor = color;
@@ -202,7 +202,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnBossStarColorClick()
     {
         colorPicker.CurrentColor = colorBossStar.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBossStar, color);
             ColorOverridePalette.BossStarColor = color;
@@ -213,7 +213,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnBarColorClick()
     {
         colorPicker.CurrentColor = colorBar.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBar, color);
             ColorOverridePalette.BarColor = color;
@@ -224,7 +224,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnUIColorClick()
     {
         colorPicker.CurrentColor = colorUI.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorUI, color);
             ColorOverridePalette.UIColor = color;
@@ -235,7 +235,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnTarget1ColorClick()
     {
         colorPicker.CurrentColor = colorTarget1.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorTarget1, color);
             // This repeats the padding from UpdateAllColors. The lambda can run after a palette
@@ -250,7 +250,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnTarget2ColorClick()
     {
         colorPicker.CurrentColor = colorTarget2.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorTarget2, color);
             // If the list is empty, this adds only one entry, so the [1] write below would throw.
@@ -265,7 +265,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelBarCurrentColorClick()
     {
         colorPicker.CurrentColor = colorLevelBarCurrent.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelBarCurrent, color);
             // The null check is repeated for the same reason as the target padding: the palette
@@ -280,7 +280,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelBarNextColorClick()
     {
         colorPicker.CurrentColor = colorLevelBarNext.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelBarNext, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -293,7 +293,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelBarBGColorClick()
     {
         colorPicker.CurrentColor = colorLevelBarBG.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelBarBG, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -306,7 +306,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelDotsPassedColorClick()
     {
         colorPicker.CurrentColor = colorLevelDotsPassed.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelDotsPassed, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -319,7 +319,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelDotsCurrentColorClick()
     {
         colorPicker.CurrentColor = colorLevelDotsCurrent.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelDotsCurrent, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -332,7 +332,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnLevelDotsNextColorClick()
     {
         colorPicker.CurrentColor = colorLevelDotsNext.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorLevelDotsNext, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -345,7 +345,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnBossProgressBarColorClick()
     {
         colorPicker.CurrentColor = colorBossProgressBar.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBossProgressBar, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -358,7 +358,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnBossPopupBGColorClick()
     {
         colorPicker.CurrentColor = colorBossPopupBG.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBossPopupBG, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -371,7 +371,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnBossPopupTextColorClick()
     {
         colorPicker.CurrentColor = colorBossPopupText.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorBossPopupText, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -384,7 +384,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnAimBlobColorClick()
     {
         colorPicker.CurrentColor = colorAimBlob.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorAimBlob, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -397,7 +397,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnAimDotsColorClick()
     {
         colorPicker.CurrentColor = colorAimDots.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorAimDots, color);
             if (ColorOverridePalette.UIColorss == null)
@@ -410,7 +410,7 @@ public class ColorOverrideHandler : RGMonoBehaviour
     public void OnAimHighlightClick()
     {
         colorPicker.CurrentColor = colorAimHighlight.color;
-        colorPicker.OnColorApplied += (Color color) =>
+        colorPicker.OnColorApplied = (Color color) =>
         {
             OnColorChanged(colorAimHighlight, color);
             if (ColorOverridePalette.UIColorss == null)

@@ -48,6 +48,7 @@ public class ContinueUIHandler : BaseUIHandler
 
 	private int currentLevelNumber;
 	private bool isAdInProgress;
+	private Coroutine countdownRoutine;
 
 	private MenuFadeHandler menuFade
 	{
@@ -99,9 +100,8 @@ public class ContinueUIHandler : BaseUIHandler
 			noThanksButton.interactable = true;
 		});
 
-		// Each OnContinueAppear starts a new countdown coroutine. Nothing shown here stops an
-		// earlier one.
-		StartCoroutine(BeginCountdown());
+		// Each OnContinueAppear starts a new countdown coroutine; continuing or declining stops it.
+		countdownRoutine = StartCoroutine(BeginCountdown());
 
 		EventsHandler.Instance.SaveElapsedSeconds();
 	}
@@ -109,6 +109,7 @@ public class ContinueUIHandler : BaseUIHandler
 	public void NoThanksButtonTap()
 	{
 		SoundManager.PlaySound(AudioTypes.ButtonClick, 2f);
+		StopCoroutine(countdownRoutine);
 		uiHandler.Transition(UIHandlerType.Continue, UIHandlerType.InGame);
 		GameManager.Instance.GameOver();
 	}
@@ -117,12 +118,15 @@ public class ContinueUIHandler : BaseUIHandler
 	{
 		SoundManager.PlaySound(AudioTypes.ButtonClick, 2f);
 		// While this flag is set, the countdown stops advancing, so the timer cannot expire while
-		// the video is playing. A failed video clears it; a completed one leaves it set.
+		// the video is playing. A failed video clears it; a completed one clears it and stops the
+		// countdown.
 		isAdInProgress = true;
         ElteFen.ShowRewardedVideo((bool completed) =>
         {
             if (completed)
             {   
+                isAdInProgress = false;
+                StopCoroutine(countdownRoutine);
                 // Three extra balls are added one at a time, and the custom event is tracked once
                 // per ball.
                 for (int i = 0; i < 3; i++)
@@ -150,6 +154,7 @@ public class ContinueUIHandler : BaseUIHandler
 		// The count is taken without a check. This relies on AppearStarted showing this button
 		// only when HeartCount > 0.
 		UserDataManager.Instance.HeartCount--;
+		StopCoroutine(countdownRoutine);
 		SoundManager.PlaySound(AudioTypes.ButtonClick, 2f);
 		SoundManager.PlaySound(AudioTypes.UseRevive);
 		for (int i = 0; i < 3; i++)

@@ -70,10 +70,13 @@ public class ContinueTests
         RunOut(5);
         Assert.True(Play.Shows("UseHeartButton"));
         Assert.False(Play.Shows("WatchAdButton"));
+        // Late in the countdown: it must not run out while the screen fades away.
+        WaitFor(() => Program.Find("CountdownFill").GetComponent<Image>().fillAmount < 0.04f, "the countdown's end");
         Play.Click("UseHeartButton");
         Play.Run("wait 1");
         Assert.Equal(1, Data.HeartCount);
         Assert.False(Play.Shows("Continue"));
+        Assert.False(Play.Shows("GameOverText"));
         Assert.Equal("x3", Text("BallsLeftText"));
         Fire(Hit);
         Play.Run("wait 3.6");

@@ -65,9 +65,10 @@ public class ToolsTests
         Assert.Equal(palettes[0].BackgroundColor, Swatch("Background"));
         Play.Click("BarSwatch");
         Assert.Equal(original, Program.Find("ColorPicker").GetComponent<ColorPicker>().CurrentColor);
-        Play.Click("ApplyColorButton");
+        // Another swatch while the picker is open takes it over; the first keeps its colour.
         Paint("Background", 1, 0, 0);
         Paint("Target2", 0, 0, 1);
+        Assert.Equal(original, Swatch("Bar"));
         Assert.Equal(Color.red, Swatch("Background"));
         Assert.Equal(new Color(0, 0, 1, 1), Swatch("Target2"));
         Assert.Equal(original, palettes[0].BarColor);
