@@ -16,6 +16,7 @@ public class DragTutorialHandler : MonoBehaviour
 
     public void FadeIn()
     {
+        fading = false;
         gameObject.SetActive(true);
         Appear();
     }
@@ -54,8 +55,7 @@ public class DragTutorialHandler : MonoBehaviour
     }
 
     /// <summary>
-    /// The flag is cleared only here, so a FadeIn during a fade-out kills that tween and leaves
-    /// FadeOut blocked.
+    /// Clears the flag, as a FadeIn does when it kills a running fade-out.
     /// </summary>
     private void OnTutorialFadeOutComplete()
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using GarnoNo;
 using UnityEngine;
 
@@ -16,7 +17,7 @@ public class FreeSpinCountdownManager : MonoSingleton<FreeSpinCountdownManager>
         {
             // With no stored value, the current time is used, so a free spin is available
             // immediately.
-            return PlayerPrefs.GetString(nextFreeSpinAvailableAtKey, DateTime.Now.ToString());
+            return PlayerPrefs.GetString(nextFreeSpinAvailableAtKey, DateTime.Now.ToString(CultureInfo.InvariantCulture));
         }
         set
         {
@@ -34,24 +35,24 @@ public class FreeSpinCountdownManager : MonoSingleton<FreeSpinCountdownManager>
 
     public void SetNextFreeSpinTime()
     {
-        // Stored with the local culture format and parsed back with DateTime.Parse, so both must
-        // use the same culture.
-        NextFreeSpinAvailableAt = (DateTime.Now + TimeSpan.FromSeconds(SettingsManager.Settings.FreeSpinCooldown)).ToString();
+        // Stored and parsed back in the invariant culture, so a change of the device's culture
+        // reads the same time.
+        NextFreeSpinAvailableAt = (DateTime.Now + TimeSpan.FromSeconds(SettingsManager.Settings.FreeSpinCooldown)).ToString(CultureInfo.InvariantCulture);
     }
 
     public bool IsFreeSpinAvailable()
     {
-        return DateTime.Parse(NextFreeSpinAvailableAt) <= DateTime.Now;
+        return DateTime.Parse(NextFreeSpinAvailableAt, CultureInfo.InvariantCulture) <= DateTime.Now;
     }
 
     public TimeSpan TimeUntilFreeSpin()
     {
-        return IsFreeSpinAvailable() ? TimeSpan.FromSeconds(0) : DateTime.Parse(NextFreeSpinAvailableAt) - DateTime.Now;
+        return IsFreeSpinAvailable() ? TimeSpan.FromSeconds(0) : DateTime.Parse(NextFreeSpinAvailableAt, CultureInfo.InvariantCulture) - DateTime.Now;
     }
 
     public int TimeUntilFreeSpinAsSeconds()
     {
-        return IsFreeSpinAvailable() ? 0 : (int)(DateTime.Parse(NextFreeSpinAvailableAt) - DateTime.Now).TotalSeconds;
+        return IsFreeSpinAvailable() ? 0 : (int)(DateTime.Parse(NextFreeSpinAvailableAt, CultureInfo.InvariantCulture) - DateTime.Now).TotalSeconds;
     }
 
     void OnApplicationPause(bool pause)
@@ -61,7 +62,7 @@ public class FreeSpinCountdownManager : MonoSingleton<FreeSpinCountdownManager>
             string title = SettingsManager.NotificationSettings.GetDailyNotificationTitle();
             string description = SettingsManager.NotificationSettings.GetDailyDescription();
             // Schedules the free-spin reminder at local time, while the three below use UTC.
-            NotificationManager.ScheduleNotification(title, description, DateTime.Parse(NextFreeSpinAvailableAt));
+            NotificationManager.ScheduleNotification(title, description, DateTime.Parse(NextFreeSpinAvailableAt, CultureInfo.InvariantCulture));
 
             SettingsManager.NotificationSettings.Initialize();
 

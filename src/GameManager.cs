@@ -484,7 +484,7 @@ public class GameManager : MonoSingleton<GameManager>
         yield return new WaitForSeconds(waitTime);
         if (loadingNextLevel)
         {
-            yield return null;
+            yield break;
         }
 
         loadingNextLevel = true;

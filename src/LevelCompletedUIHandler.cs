@@ -74,8 +74,7 @@ public class LevelCompletedUIHandler : BaseUIHandler
 
     public override void AppearStarted()
     {
-        // This calls the base completion step when the appearance starts, not the start step.
-        base.AppearCompleted();
+        base.AppearStarted();
     }
 
     public override void AppearCompleted()

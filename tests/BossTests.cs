@@ -124,6 +124,16 @@ public class BossTests
         Play.Run("wait 0.6");
         Assert.True(Play.Shows("VideoFillButton"));
         Assert.False(Play.Shows("AutoModeButton"));
+
+        // A fade-in that cuts a fade-out short leaves the tip able to fade out again.
+        var tip = (DragTutorialHandler)Kit.Get(Object.FindObjectOfType<InGameUIHandler>(), "autoModeTutorial");
+        tip.FadeIn();
+        tip.FadeOut();
+        tip.FadeIn();
+        Play.Run("wait 0.6");
+        tip.FadeOut();
+        Play.Run("wait 0.6");
+        Assert.False(tip.gameObject.activeSelf);
         Play.NoErrors();
     }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using DG.Tweening;
 using GarnoNo;
@@ -37,7 +38,19 @@ public class WheelTests
         Play.Start();
         Assert.True(Play.Shows("SpinReady"));
         OpenWheel(0);
-        Play.Click("SpinButton");
+        // The time saved under one culture reads the same under another.
+        var culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            Play.Click("SpinButton");
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            Assert.InRange(FreeSpinCountdownManager.Instance.TimeUntilFreeSpin().TotalHours, 17.9, 18);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
         Play.Run("wait 0.5");
         Assert.False(Play.Shows("CloseButton"));
         Assert.False(Play.Shows("ClaimButton"));
@@ -65,7 +78,7 @@ public class WheelTests
     public void PauseSchedulesTheRemindersAndResumeClearsThem()
     {
         var freeSpin = DateTime.Now.AddHours(5);
-        Play.Start((NextFreeSpinKey, freeSpin.ToString()));
+        Play.Start((NextFreeSpinKey, freeSpin.ToString(CultureInfo.InvariantCulture)));
         Play.Run("pause");
         var reminders = NotificationServices.scheduledLocalNotifications;
         Assert.Equal(4, reminders.Length);
@@ -170,7 +183,7 @@ public class WheelTests
     [Fact]
     public void FreeSpinOnlyWhenItsTimeHasComeOtherwiseSpinNowWithARewardedAd()
     {
-        Play.Start((NextFreeSpinKey, DateTime.Now.AddHours(2).AddMinutes(3).ToString()));
+        Play.Start((NextFreeSpinKey, DateTime.Now.AddHours(2).AddMinutes(3).ToString(CultureInfo.InvariantCulture)));
         Play.Run("wait 0.5");
         Assert.False(Play.Shows("SpinReady"));
         OpenWheel(2);
@@ -185,7 +198,7 @@ public class WheelTests
         Play.Click("ClaimButton");
         Assert.InRange(FreeSpinCountdownManager.Instance.TimeUntilFreeSpin().TotalMinutes, 121, 124);
 
-        Play.Start((NextFreeSpinKey, DateTime.Now.AddMinutes(-1).ToString()));
+        Play.Start((NextFreeSpinKey, DateTime.Now.AddMinutes(-1).ToString(CultureInfo.InvariantCulture)));
         Play.Run("wait 0.5");
         Assert.True(Play.Shows("SpinReady"));
         OpenWheel(2);
