@@ -370,6 +370,7 @@ public class BallFactory : RGMonoBehaviour
                 // The bottom wall does not bounce the preview; the path passes through it.
                 if (raycast.collider == null || raycast.collider.tag == "BottomWall")
                 {
+                    hitBottomWall |= raycast.collider != null;
                     Vector3 newPos = prevPos + frameDistance.xy0();
                     newAimPoint = newPos;
                     break;

@@ -29,7 +29,6 @@ public class BreakableTarget : TargetHandler
 
         if (!isTnt)
         {
-            RubyHapticManager.Haptic(HapticTypes.Selection);
             GlassShatterParticle.ShatterParticleAt(transform.position);
             // Pitch is random between 1 and 2 so repeated breaks sound different.
             SoundManager.PlaySound(AudioTypes.GlassBreak, Random.value + 1);

@@ -9,8 +9,12 @@ public class HeadShotController : RGMonoBehaviour
 {
     [SerializeField] TextMeshProUGUI text;
 
+    // Each banner starts where the first began, since the slide-out leaves it off screen.
+    Vector3 startPosition;
+
     void Start()
     {
+        startPosition = rectTransform.position;
         transform.localScale = Vector3.zero;
         gameObject.SetActive(false);
         // Plain assignment replaces any other OnHeadShot or OnBullsEye listeners, so only this
@@ -22,6 +26,7 @@ public class HeadShotController : RGMonoBehaviour
     public void ShowPerfectPlay()
     {
         text.text = "PERFECT PLAY!";
+        rectTransform.position = startPosition;
         
         // Starts at 5x size and fully transparent, then shrinks in and fades up over 0.25s.
         transform.localScale = Vector3.one * 5f;
@@ -39,6 +44,7 @@ public class HeadShotController : RGMonoBehaviour
         text.text = "BULLSEYE!";
         // The alpha starts at 0 so the DOFade below fades it in.
         text.color = new Color32(94,255,40,0);
+        rectTransform.position = startPosition;
 
         transform.localScale = Vector3.one * 5f;
         gameObject.SetActive(true);

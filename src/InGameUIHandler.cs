@@ -57,9 +57,6 @@ public class InGameUIHandler : BaseUIHandler
         GameManager.Instance.OnScoreChange += UpdateScore;
         GameManager.Instance.OnTargetsLeftChange += UpdateProgressBar;
         GameManager.Instance.OnExtraBallBonus += ExtraBallBonusAppear;
-        // This handler is added twice, so each extra-ball bonus shows two score popups and plays
-        // the sound twice.
-        GameManager.Instance.OnExtraBallBonus += ExtraBallBonusAppear;
         GameManager.Instance.OnInitialTouch += HideTutorial;
         GameManager.Instance.OnPinataStarted += OnPinataStarted;
         GameManager.Instance.OnFinalizeLevel += OnFinalizeLevel;

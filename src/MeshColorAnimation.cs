@@ -26,8 +26,14 @@ public class MeshColorAnimation : RGMonoBehaviour
     public void StartColorFade()
     {
         // The getter reads the mesh's current colour, so the start colour is whatever it is when
-        // the fade begins.
-        DOTween.To(HandleDOGetter, HandleDOSetter, colorToFade, time).SetLoops(-1, LoopType.Yoyo).SetEase(easeType).SetDelay(delay);
+        // the fade begins. A fade already running is killed first.
+        this.DOKill();
+        DOTween.To(HandleDOGetter, HandleDOSetter, colorToFade, time).SetLoops(-1, LoopType.Yoyo).SetEase(easeType).SetDelay(delay).SetTarget(this);
+    }
+
+    void OnDestroy()
+    {
+        this.DOKill();
     }
 
 

@@ -75,7 +75,10 @@ public class SettingsHandler : RGMonoBehaviour
     hapticButtonImage.gameObject.SetActive(true);
     soundButtonImage.gameObject.SetActive(true);
 
-    // Scale is reset before tweening, so a tap in the middle of an animation starts clean.
+    // Scale is reset before tweening, so a tap in the middle of an animation starts clean; a
+    // running close is killed so its completion does not hide the buttons.
+    hapticButtonImage.transform.DOKill();
+    soundButtonImage.transform.DOKill();
     hapticButtonImage.transform.localScale = Vector3.zero;
     soundButtonImage.transform.localScale = Vector3.zero;
 
@@ -98,7 +101,7 @@ public class SettingsHandler : RGMonoBehaviour
     soundButtonImage.transform.localScale = Vector3.one;
 
     // Main button animation
-    settingsButtonTransform.DORotate(Vector3.forward * 20f, animDuration);
+    settingsButtonTransform.DORotate(Vector3.zero, animDuration);
 
     // Close half of the circle
     soundButtonImage.transform.DOScale(Vector3.zero, animDuration).SetEase(Ease.InBack).OnComplete(() => soundButtonImage.gameObject.SetActive(false));
