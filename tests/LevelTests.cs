@@ -184,6 +184,24 @@ public class LevelTests
     }
 
     [Fact]
+    public void AHitKnocksAnUnbreakableLooseByTheMassRatio()
+    {
+        var speeds = new List<float>();
+        foreach (var mass in new[] { 1f, 2f })
+        {
+            StartLevel();
+            GameManager.Instance.SpawnedBalls[0].GetComponent<Rigidbody2D>().mass = mass;
+            var bodies = UnityEngine.Object.FindObjectsOfType<UnbreakableTarget>().Select(t => t.GetComponent<Rigidbody2D>()).ToList();
+            Play.Run("drag 540 1200 460 600");
+            Until(() => bodies.Any(b => b.bodyType == RigidbodyType2D.Dynamic));
+            Host.Step();
+            speeds.Add(bodies.First(b => b.bodyType == RigidbodyType2D.Dynamic).velocity.x);
+        }
+        Assert.InRange(speeds[1] / speeds[0], 1.9f, 2.1f); // twice the ball's mass against the same target: twice the push
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void PullShorterThanTheCancelDistanceFiresNothing()
     {
         StartLevel();

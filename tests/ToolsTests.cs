@@ -167,6 +167,7 @@ public class ToolsTests
         Assert.Equal(2, doubled.GetTargetPowerMultiplierIndex(1));
         Assert.Equal(100 + 100 * 2 * 8, doubled.GetCurrentPower());
         Assert.Equal(100 + 100 * 4 * 9, doubled.GetNextPower());
+        Assert.Equal(100 + 100 * 4 * 10, doubled.GetMaxPower()); // the max level's own multiplier
         Assert.False(doubled.IsCompleted);
         doubled.IncreaseLevel();
         Assert.True(doubled.IsCompleted);

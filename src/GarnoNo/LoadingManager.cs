@@ -40,7 +40,7 @@ namespace GarnoNo
         protected void Start()
         {
             Initialize();
-            LoadPermanentScenes();
+            if (WillLoadPermanentScenes) LoadPermanentScenes();
         }
 
         protected virtual void Initialize()

@@ -873,11 +873,11 @@ namespace GarnoNo
             Vector3 baseForce = dir.normalized * (wearoff <= 0f ? 0f : explosionForce) * wearoff;
             body.AddForce(baseForce);
 
-            // The uplift does not depend on distance or on the radius check. It uses
-            // upliftModifier against the radius, so bodies outside the blast are lifted too, and
-            // an upliftModifier above the radius pushes downward.
+            // The uplift falls off with distance like the base force, and bodies outside the blast
+            // get none. It uses upliftModifier against the radius, so an upliftModifier above the
+            // radius pushes downward.
             float upliftWearoff = 1.0f - (upliftModifier / explosionRadius);
-            Vector3 upliftForce = (Vector3)(Vector2.up * explosionForce * upliftWearoff);
+            Vector3 upliftForce = (Vector3)(Vector2.up * (wearoff <= 0f ? 0f : explosionForce) * wearoff * upliftWearoff);
             body.AddForce(upliftForce);
         }
         #endregion

@@ -135,7 +135,7 @@ namespace GarnoNo
             restorePurchasesButton.interactable = false;
             restorePurchasesButton.transform.DOScale(0, durationStep).SetDelay(2 * durationStep).SetEase(Ease.InBack).Play();
 
-            consentButton.transform.DOScale(0, durationStep).SetDelay(durationStep).SetEase(Ease.OutBack).Play();
+            consentButton.transform.DOScale(0, durationStep).SetDelay(durationStep).SetEase(Ease.InBack).Play();
 
             settingsButton.transform.DORotate(Vector3.zero, extendDuration).SetEase(Ease.InOutSine).Play();
         }

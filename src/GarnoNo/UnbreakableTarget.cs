@@ -32,9 +32,7 @@ namespace GarnoNo
                 {
                     Vector2 collisionVelocity = lastVelocityDetector.LastVelocity;
 
-                    // This is otherRigidbody, which in Unity's Collision2D is this target's own
-                    // body rather than the hitting object's.
-                    var objectMass = collision.otherRigidbody.mass;
+                    var objectMass = collision.rigidbody.mass;
                     rigidbody2d.bodyType = RigidbodyType2D.Dynamic;
                     rigidbody2d.gravityScale = 1;
                     rigidbody2d.AddForceAtPosition(75 * collisionVelocity * objectMass / rigidbody2d.mass, collision.contacts[0].point);

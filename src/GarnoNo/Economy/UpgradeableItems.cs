@@ -130,7 +130,7 @@ namespace GarnoNo.Economy {
 			if(isDirtyMaxPower) {
 				int multiplier = 1;
 				if(Setup.PowerMultiplierLevels.Count > 0) {
-					int index = GetTargetPowerMultiplierIndex();
+					int index = GetTargetPowerMultiplierIndex(Setup.MaxLevel - CurrentLevel);
 					multiplier = (int)Mathf.Pow(2, index);
 				}
 				maxPower = Setup.PowerBaseValue + (Setup.PowerIncreaseValue * multiplier * Mathf.Max(Setup.MaxLevel, 0));
@@ -178,6 +178,7 @@ namespace GarnoNo.Economy {
 			}
 			isDirtyPower = true;
 			isDirtyPrice = true;
+			isDirtyNextPower = true;
 		}
 
 		/// <summary>
@@ -188,6 +189,7 @@ namespace GarnoNo.Economy {
 			isLoaded = true;
 			isDirtyPower = true;
 			isDirtyPrice = true;
+			isDirtyNextPower = true;
 		}
 	}
 

@@ -132,8 +132,8 @@ namespace GarnoNo.Framework
             // Add necessary custom scripts for the framework, allows updating them
             Instance.gameObject.AddComponent<ExponentialBackoff>();
 
-            // Settings always come from androidSettings, whatever the platform.
-            Settings = androidSettings;
+            // iPhone builds take iosSettings; every other platform takes androidSettings.
+            Settings = Application.platform == RuntimePlatform.IPhonePlayer ? iosSettings : androidSettings;
             
             // Every service property below depends on this registration having run.
             RubyServiceLocator.Locate(Settings);

@@ -68,9 +68,10 @@ namespace GarnoNo.Popup
                 }
                 else
                 {
-                    // Subscribes to availability changes so the watch button re-enables when a
+                    // Subscribes once to availability changes so the watch button re-enables when a
                     // video loads; Close unsubscribes using the flag set next.
                     watchButton.interactable = ElteFen.HasRewardedVideo();
+                    ElteFen.OnRewardedAvailabilityChanged -= EnableWatchButton;
                     ElteFen.OnRewardedAvailabilityChanged += EnableWatchButton;
                     isTrackingEvents = true;
 

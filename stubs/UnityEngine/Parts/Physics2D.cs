@@ -223,6 +223,7 @@ namespace UnityEngine
 
         public Collider2D collider => contact.collider;
         public Collider2D otherCollider => contact.otherCollider;
+        public Rigidbody2D rigidbody => collider.attachedRigidbody;
         public Rigidbody2D otherRigidbody => otherCollider.attachedRigidbody;
         public GameObject gameObject => collider.gameObject;
         public ContactPoint2D[] contacts => new[] { contact };
