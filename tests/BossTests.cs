@@ -159,11 +159,12 @@ public class BossTests
         Assert.False(Play.Shows("LevelDots"));
         Assert.False(Play.Shows("BossShine"));
         var bossText = Program.Find("BossLevelText").GetComponent<TextMeshProUGUI>();
+        var bossField = Program.Find("BossLevelField");
         Play.Run("wait 0.3");
-        Program.Find("BossLevelField").SetActive(false);
+        bossField.SetActive(false);
         Play.Run("wait 0.3");
         Assert.Equal(1f, bossText.color.a);
-        bossText.transform.parent.gameObject.SetActive(true);
+        bossField.SetActive(true);
         Play.Run("tap 540 900");
         Assert.True(Play.Shows("BossShine"));
         var palettes = LevelColorManager.Instance.ColorDetails.ColorPalette.List;
