@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 namespace GarnoNo
 {
-    public static class RaldeNo
+    public static class Extensions
     {
         #region TRANSFORM EXTENSIONS
         /// <summary>
@@ -288,7 +288,7 @@ namespace GarnoNo
             // Rotates about Z. Positive degrees turn anticlockwise, so (1, 0) rotated by 90 gives
             // about (0, 1).
             var rotMatrix = Matrix4x4.Rotate(Quaternion.Euler(0, 0, degrees));
-            var circ = (Vector3)(rotMatrix * (Vector4)(v.xy0()));
+            var circ = (Vector3)(rotMatrix * v.xy0());
             return circ.xy();
         }
         #endregion
@@ -877,7 +877,7 @@ namespace GarnoNo
             // get none. It uses upliftModifier against the radius, so an upliftModifier above the
             // radius pushes downward.
             float upliftWearoff = 1.0f - (upliftModifier / explosionRadius);
-            Vector3 upliftForce = (Vector3)(Vector2.up * (wearoff <= 0f ? 0f : explosionForce) * wearoff * upliftWearoff);
+            Vector3 upliftForce = Vector2.up * (wearoff <= 0f ? 0f : explosionForce) * wearoff * upliftWearoff;
             body.AddForce(upliftForce);
         }
         #endregion
