@@ -34,7 +34,7 @@ namespace GarnoNo
 
         private void FillSlices()
         {
-            slices = MonoSingleton<RewardManager>.Instance.PopulateFortuneWheelSlices(sliceIcons.Length);
+            slices = RewardManager.Instance.PopulateFortuneWheelSlices(sliceIcons.Length);
             for (int i = 0; i < sliceIcons.Length; i++)
             {
                 bool hasReward = i < slices.Count;

@@ -57,7 +57,7 @@ namespace GarnoNo
         /// </summary>
         public static TimeSpan CurrentTimeSpan()
         {
-            return DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+            return DateTime.UtcNow - DateTime.UnixEpoch;
         }
 
         /// <summary>

@@ -92,27 +92,21 @@ namespace GarnoNo
             // already open at index 1 is adopted as the current one.
             if (SceneManager.sceneCount == 1)
             {
-                if (!MonoSingleton<LoadingManager>.Instance.LoadAsync)
+                if (!Instance.LoadAsync)
                 {
-                    SceneManager.LoadScene(
-                        MonoSingleton<LoadingManager>.Instance.InitialScene,
-                        LoadSceneMode.Additive);
+                    SceneManager.LoadScene(Instance.InitialScene, LoadSceneMode.Additive);
                 }
                 else
                 {
-                    MonoSingleton<LoadingManager>.Instance.StartCoroutine(
-                        MonoSingleton<LoadingManager>.Instance.LoadSceneAsync(
-                            MonoSingleton<LoadingManager>.Instance
-                                .InitialScene));
+                    Instance.StartCoroutine(Instance.LoadSceneAsync(Instance.InitialScene));
                 }
 
                 // Set immediately, even while an async load is still in progress.
-                MonoSingleton<LoadingManager>.Instance.PreviousScene =
-                    MonoSingleton<LoadingManager>.Instance.InitialScene;
+                Instance.PreviousScene = Instance.InitialScene;
             }
             else
             {
-                MonoSingleton<LoadingManager>.Instance.PreviousScene = SceneManager.GetSceneAt(1).name;
+                Instance.PreviousScene = SceneManager.GetSceneAt(1).name;
             }
         }
 

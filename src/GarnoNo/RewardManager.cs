@@ -164,8 +164,7 @@ namespace GarnoNo
                     break;
             }
 
-            UnityAction onApplyHandler = MonoSingleton<RewardManager>.Instance.OnApplyReward;
-            if (onApplyHandler != null) onApplyHandler();
+            Instance.OnApplyReward?.Invoke();
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace GarnoNo
         {
             if (camTransform == null)
             {
-                camTransform = GetComponent(typeof(Transform)) as Transform;
+                camTransform = GetComponent<Transform>();
             }
         }
 

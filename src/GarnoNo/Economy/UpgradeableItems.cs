@@ -143,9 +143,7 @@ namespace GarnoNo.Economy {
 		/// An exponential result is never lower than the level number itself.
 		/// </summary>
 		protected double GetValue(double baseValue, double multiplier, int level) {
-			double result = 0;
-
-			result = FormulaHelper.CalculateValue(baseValue, multiplier, level);
+			double result = FormulaHelper.CalculateValue(baseValue, multiplier, level);
 
 			result = result < level ? level : result;
 

@@ -82,7 +82,7 @@ namespace GarnoNo.Framework
         private static RubyRemoteConfig _remoteService;
 
         /// <summary>
-        /// Set in Awake before the services are located. Start and OnGPDRResult read it.
+        /// Set in Awake before the services are located. Start and OnGDPRResult read it.
         /// </summary>
         internal static ElteFenSettings Settings;
 
@@ -212,15 +212,15 @@ namespace GarnoNo.Framework
 
             Instance.isStarted = true;
             
-            // Ads and analytics start only in OnGPDRResult, once the consent flow reports a
+            // Ads and analytics start only in OnGDPRResult, once the consent flow reports a
             // result.
-            gdprService.Init(MonoSingleton<ElteFen>.Instance.OnGPDRResult, MonoSingleton<ElteFen>.Instance.gdprPopupTemplate);
+            gdprService.Init(Instance.OnGDPRResult, Instance.gdprPopupTemplate);
             
             // Start the first ad ever to load MUCH MUCH faster.
             ShowBanner();
         }
         
-        private void OnGPDRResult(bool adsConsent, bool analyticsConsent)
+        private void OnGDPRResult(bool adsConsent, bool analyticsConsent)
         {
             // The consent values received here are not passed on. Later changes arrive through
             // OnGDPRConsentUpdate.
@@ -502,7 +502,7 @@ namespace GarnoNo.Framework
         {
             // Runs on the singleton, so the delay stops if that GameObject is disabled or
             // destroyed.
-            MonoSingleton<ElteFen>.Instance.StartCoroutine(MonoSingleton<ElteFen>.Instance.InvokeAfterCoroutine(methodToCall, duration));
+            Instance.StartCoroutine(Instance.InvokeAfterCoroutine(methodToCall, duration));
         }
 
         /// <summary>

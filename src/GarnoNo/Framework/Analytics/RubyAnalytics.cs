@@ -27,7 +27,6 @@ namespace GarnoNo.Framework.Analytics
 
         internal virtual void OnGameFinished(bool levelComplete, float score, Dictionary<string, object> eventProperties)
         {
-            int gameCount = PlayerPrefs.GetInt(PrefsGameCount);
         }
 
         internal virtual void OnInterstitialShown()

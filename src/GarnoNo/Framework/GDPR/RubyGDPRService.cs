@@ -161,7 +161,7 @@ namespace GarnoNo.Framework.GDPR
 
         internal void ShowConsentDialog(UnityAction<bool, bool> onConsentResultCallback, bool isInitialShow = false)
         {
-            var popup = MonoSingleton<GarnoNo.Popup.PopupManager>.Instance.Show(gdprPopupTemplate) as CustomConsentDialogPopup;
+            var popup = GarnoNo.Popup.PopupManager.Instance.Show(gdprPopupTemplate) as CustomConsentDialogPopup;
 
             // Listeners on OnGDPRUpdate, such as the banner, hear first and the caller's callback
             // second. Both receive consent as read at close time.

@@ -40,7 +40,7 @@ namespace GarnoNo.Framework.Ads.Mopub
         {
             get
             {
-                ElteFen elteFen = MonoSingleton<ElteFen>.Instance;
+                ElteFen elteFen = ElteFen.Instance;
                 return elteFen != null ? elteFen.GetComponent<ExponentialBackoff>() : null;
             }
         }
