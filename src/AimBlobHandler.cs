@@ -65,7 +65,7 @@ public class AimBlobHandler : GarnoNo.RGMonoBehaviour
         line.transform.localScale = new Vector3(1f, Mathf.Lerp(minScale, maxScale, t), 1f);
 
         // Whitens up to 30% at full pull.
-        Color col = Color.Lerp(GarnoNo.MonoSingleton<LevelColorManager>.Instance.GetAimBlobColor(), Color.white, t*0.3f);
+        Color col = Color.Lerp(LevelColorManager.Instance.GetAimBlobColor(), Color.white, t*0.3f);
         line.endColor = line.startColor = col;
 
         // At t 0 the ball holder is scaled to nothing.

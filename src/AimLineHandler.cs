@@ -26,8 +26,8 @@ public class AimLineHandler : RGMonoBehaviour
 
     private List<Vector3> aimPoints;
 
-    private Color hittingColor => MonoSingleton<LevelColorManager>.Instance.GetAimDotLightedColor();
-    private Color nonHittingColor => MonoSingleton<LevelColorManager>.Instance.GetAimDotColor();
+    private Color hittingColor => LevelColorManager.Instance.GetAimDotLightedColor();
+    private Color nonHittingColor => LevelColorManager.Instance.GetAimDotColor();
 
 
 

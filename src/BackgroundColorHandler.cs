@@ -8,6 +8,6 @@ public class BackgroundColorHandler : RGMonoBehaviour
     void Start()
     {
         // Set once at Start; later palette changes are not picked up.
-        spriteRenderer.color = MonoSingleton<LevelColorManager>.Instance.GetBackgroundColor();
+        spriteRenderer.color = LevelColorManager.Instance.GetBackgroundColor();
     }
 }

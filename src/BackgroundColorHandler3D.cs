@@ -9,6 +9,6 @@ public class BackgroundColorHandler3D : RGMonoBehaviour
     void Start()
     {
         // Changes the shared material, so every renderer using it gets this colour.
-        meshRenderer.sharedMaterial.color = MonoSingleton<LevelColorManager>.Instance.GetBackgroundColor();
+        meshRenderer.sharedMaterial.color = LevelColorManager.Instance.GetBackgroundColor();
     }
 }

@@ -25,28 +25,28 @@ public class BackgroundMoveHandler : RGMonoBehaviour
 
     private void Start()
     {
-        MonoSingleton<GameManager>.Instance.OnGameStarted += OnGameStarted;
-        MonoSingleton<GameManager>.Instance.OnBossLevelStarted += OnBossLevelStarted;
-        MonoSingleton<GameManager>.Instance.OnLevelComplete += SpeedUp;
+        GameManager.Instance.OnGameStarted += OnGameStarted;
+        GameManager.Instance.OnBossLevelStarted += OnBossLevelStarted;
+        GameManager.Instance.OnLevelComplete += SpeedUp;
 
         // The material is shared, so its color is reset here on every load; non-boss levels get a
         // fully transparent tint.
-        if (!MonoSingleton<LevelManager>.Instance.IsBossLevel)
+        if (!LevelManager.Instance.IsBossLevel)
             bossMaterial.SetColor("_Color", Color.white.ChangeAlpha(0f));
         else
-            bossMaterial.SetColor("_Color", MonoSingleton<LevelColorManager>.Instance.GetBossStarColor());
+            bossMaterial.SetColor("_Color", LevelColorManager.Instance.GetBossStarColor());
     }
 
     private void OnGameStarted()
     {
-        if (MonoSingleton<LevelManager>.Instance.IsBossLevel)
+        if (LevelManager.Instance.IsBossLevel)
         {
             isMoving = true;
             Invoke("SlowDown", 1f);
         }
 
         // Unsubscribes after the first call so later game starts do not restart the scroll.
-        MonoSingleton<GameManager>.Instance.OnGameStarted -= OnGameStarted;
+        GameManager.Instance.OnGameStarted -= OnGameStarted;
     }
 
     private void OnBossLevelStarted()
@@ -54,7 +54,7 @@ public class BackgroundMoveHandler : RGMonoBehaviour
         isMoving = true;
         Invoke("SlowDown", 1f);
 
-        MonoSingleton<GameManager>.Instance.OnBossLevelStarted -= OnBossLevelStarted;
+        GameManager.Instance.OnBossLevelStarted -= OnBossLevelStarted;
     }
 
     private void Update()

@@ -98,12 +98,12 @@ public class BallFactory : RGMonoBehaviour
     {
         CurrentState = BallState.NotReady;
 
-        currentBall = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<PlayerHandler>(MonoSingleton<MarketManager>.Instance.CurrentBallDetails.Key);
+        currentBall = ObjectPooler.Instance.GetPooledObject<PlayerHandler>(MarketManager.Instance.CurrentBallDetails.Key);
         currentBall.transform.SetParent(transform);
         // Starts at zero scale; ShowBall grows it and only then marks it Ready.
         currentBall.transform.localScale = Vector3.zero;
         currentBall.transform.position = transform.position;
-        currentBall.PlayerMaterial = MonoSingleton<GameManager>.Instance.IsAutoModeActive ? fireBallMat : normalBallMat;
+        currentBall.PlayerMaterial = GameManager.Instance.IsAutoModeActive ? fireBallMat : normalBallMat;
 
         ShowBall(delay);
 
@@ -112,9 +112,9 @@ public class BallFactory : RGMonoBehaviour
 
     private void Start()
     {
-        MonoSingleton<GameManager>.Instance.OnAutoModeEnter += OnAutoModeEnter;
+        GameManager.Instance.OnAutoModeEnter += OnAutoModeEnter;
 
-        var cannonColor = new ColorHSV(MonoSingleton<LevelColorManager>.Instance.GetAimBlobColor());
+        var cannonColor = new ColorHSV(LevelColorManager.Instance.GetAimBlobColor());
         cannonMat.color = cannonColor;
         fireBallMat.color = cannonColor;
         // Emission uses the same hue at half brightness.
@@ -126,21 +126,21 @@ public class BallFactory : RGMonoBehaviour
     {
         SoundManager.PlaySound(AudioTypes.GunReady);
 
-        MonoSingleton<GameManager>.Instance.IsAutoModeActive = true;
+        GameManager.Instance.IsAutoModeActive = true;
         StartCoroutine(AutoModeRoutine());
     }
 
     private void Update()
     {
-        if (MonoSingleton<GameManager>.Instance.CurrentState == GameStates.Gameplay ||
-            MonoSingleton<GameManager>.Instance.CurrentState == GameStates.Pinata)
+        if (GameManager.Instance.CurrentState == GameStates.Gameplay ||
+            GameManager.Instance.CurrentState == GameStates.Pinata)
         {
             if (currentBall != null)
                 HandleInput();
         }
 
         // With tap-for-pinata on, the launcher switches itself off in the pinata state.
-        if (MonoSingleton<GameManager>.Instance.CurrentState == GameStates.Pinata && gameObject.activeSelf && SettingsManager.Settings.IsUsingTapForPinata)
+        if (GameManager.Instance.CurrentState == GameStates.Pinata && gameObject.activeSelf && SettingsManager.Settings.IsUsingTapForPinata)
             gameObject.SetActive(false);
     }
 
@@ -156,19 +156,19 @@ public class BallFactory : RGMonoBehaviour
         yield return ChangeToAutoFire();
         yield return new WaitUntil(() => InputManager.ScreenTouching);
 
-        MonoSingleton<GameManager>.Instance.OnAutoModeStart?.Invoke();
+        GameManager.Instance.OnAutoModeStart?.Invoke();
 
         var currentTimer = 0f;
         var endTime = SettingsManager.Settings.AutoModeTime;
         // Spreads the shots evenly, e.g. 5 seconds and 20 balls fire every 0.25 seconds.
         var shootTime = endTime / SettingsManager.Settings.AutoModeBallCount;
 
-        while (currentTimer < endTime && !MonoSingleton<GameManager>.Instance.IsFinalTargetHit)
+        while (currentTimer < endTime && !GameManager.Instance.IsFinalTargetHit)
         {
             yield return new WaitForSeconds(shootTime);
             currentTimer += shootTime;
             // Power falls linearly from the maximum to 0 over the mode's duration.
-            MonoSingleton<UserDataManager>.Instance.AutoModePower =
+            UserDataManager.Instance.AutoModePower =
                 Mathf.RoundToInt(Mathf.Lerp(SettingsManager.Settings.AutoModeMaxPower, 0, currentTimer / endTime));
             SpawnBall();
             // Gun balls skip the grow-in and are fired at once.
@@ -177,11 +177,11 @@ public class BallFactory : RGMonoBehaviour
             currentBall.transform.SetParent(null);
         }
 
-        MonoSingleton<UserDataManager>.Instance.AutoModePower = 0;
+        UserDataManager.Instance.AutoModePower = 0;
         yield return ChangeToNormalFire();
 
-        MonoSingleton<GameManager>.Instance.IsAutoModeActive = false;
-        MonoSingleton<GameManager>.Instance.OnAutoModeEnd?.Invoke();
+        GameManager.Instance.IsAutoModeActive = false;
+        GameManager.Instance.OnAutoModeEnd?.Invoke();
 
         currentBall = prevBall;
     }
@@ -213,10 +213,10 @@ public class BallFactory : RGMonoBehaviour
 
     private void HandleInput()
     {
-        if (MonoSingleton<GameManager>.Instance.IsAutoModeActive)
+        if (GameManager.Instance.IsAutoModeActive)
         {
             if (InputManager.ScreenTouchDown)
-                MonoSingleton<GameManager>.Instance.ScreenTouchedOnGameplay();
+                GameManager.Instance.ScreenTouchedOnGameplay();
 
             var percent = autoModeInput.x;
             // Screen x maps to 0..1 across the width to blend between the two aim limits.
@@ -239,7 +239,7 @@ public class BallFactory : RGMonoBehaviour
                         CurrentState = BallState.Aiming;
 
                         sling.PlayerBall = circleCollider;
-                        MonoSingleton<GameManager>.Instance.ScreenTouchedOnGameplay();
+                        GameManager.Instance.ScreenTouchedOnGameplay();
                     }
 
                     break;
@@ -252,7 +252,7 @@ public class BallFactory : RGMonoBehaviour
                         if (HandleThrow())
                         {
                             aimLine.gameObject.SetActive(false);
-                            MonoSingleton<GameManager>.Instance.BallFired();
+                            GameManager.Instance.BallFired();
                             CurrentState = BallState.Thrown;
 
                             sling.PlayerBall = null;

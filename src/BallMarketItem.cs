@@ -100,7 +100,7 @@ public class BallMarketItem : MarketItem
     public void OnUnlockedClick()
     {
         SoundManager.PlaySound(AudioTypes.ButtonClick,2f);
-        MonoSingleton<MarketManager>.Instance.SelectBall(Details.Id);
+        MarketManager.Instance.SelectBall(Details.Id);
         RefreshMarket();
     }
 
@@ -108,7 +108,7 @@ public class BallMarketItem : MarketItem
     {
         if(Details.CanAfford)
         {
-            var confirmation = MonoSingleton<PopupManager>.Instance.Show<PopupBallConfirmation>(0,false);
+            var confirmation = PopupManager.Instance.Show<PopupBallConfirmation>(0,false);
             confirmation.Icon = Details.MarketIcon;
             confirmation.Price = Details.Price;
             confirmation.OnConfirm += OnBuy;
@@ -128,7 +128,7 @@ public class BallMarketItem : MarketItem
         {
             // Price is deducted before unlocking, and selecting the ball right away also refreshes
             // the market.
-            MonoSingleton<UserDataManager>.Instance.AddCurrency(-Details.Price,false);
+            UserDataManager.Instance.AddCurrency(-Details.Price,false);
             PlayUnlockSound();
             Details.UnlockBall();
             OnUnlockedClick();
@@ -188,7 +188,7 @@ public class BallMarketItem : MarketItem
 
     public void OnPremiumClick()
     {
-        var popup = MonoSingleton<PopupManager>.Instance.Show<PopupIapMarket>(0,false);
+        var popup = PopupManager.Instance.Show<PopupIapMarket>(0,false);
         popup.Init();
     }
 

@@ -10,13 +10,13 @@ public class BarColorHandler : RGMonoBehaviour
     private void Start()
     {
         if (spriteRenderer != null)
-            spriteRenderer.color = MonoSingleton<LevelColorManager>.Instance.GetBarColor();
+            spriteRenderer.color = LevelColorManager.Instance.GetBarColor();
 
         if (image != null)
-            image.color = MonoSingleton<LevelColorManager>.Instance.GetBarColor();
+            image.color = LevelColorManager.Instance.GetBarColor();
 
         // Setting sharedMaterial changes every object that uses that material.
         if (meshRenderer != null)
-            meshRenderer.sharedMaterial.color = MonoSingleton<LevelColorManager>.Instance.GetBarColor();
+            meshRenderer.sharedMaterial.color = LevelColorManager.Instance.GetBarColor();
     }
 }

@@ -9,7 +9,7 @@ public class MarketNewIconHandler : RGMonoBehaviour
 {
     private void Start()
     {
-        MonoSingleton<GarnoNo.UserDataManager>.Instance.OnCurrencyUpdate += OnCurrencyUpdate;
+        UserDataManager.Instance.OnCurrencyUpdate += OnCurrencyUpdate;
         // Runs the handler once so the marker is correct before the first currency change arrives;
         // the argument values are ignored.
         OnCurrencyUpdate(0, true);
@@ -17,13 +17,13 @@ public class MarketNewIconHandler : RGMonoBehaviour
 
     private void OnCurrencyUpdate(double currency, bool isInstant)
     {
-        gameObject.SetActive(MonoSingleton<MarketManager>.Instance.CanAffordAnything);
+        gameObject.SetActive(MarketManager.Instance.CanAffordAnything);
     }
 
     private void OnDestroy()
     {
         // The singleton may already be gone during scene teardown, so unsubscribing is guarded.
-        if (MonoSingleton<GarnoNo.UserDataManager>.Instance != null)
-            MonoSingleton<GarnoNo.UserDataManager>.Instance.OnCurrencyUpdate -= OnCurrencyUpdate;
+        if (UserDataManager.Instance != null)
+            UserDataManager.Instance.OnCurrencyUpdate -= OnCurrencyUpdate;
     }
 }

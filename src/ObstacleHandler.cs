@@ -24,7 +24,7 @@ public class ObstacleHandler : BaseItemHandler
         // Scale and position are captured first, so they are kept even without a child mesh.
         if(childMesh == null) return;
 
-        childMesh.ChangeMeshColor(MonoSingleton<LevelColorManager>.Instance.GetBarColor());
+        childMesh.ChangeMeshColor(LevelColorManager.Instance.GetBarColor());
         
     }
 

@@ -64,7 +64,7 @@ public class PatternMarketItem : MarketItem
                 rubyAmountText.text = Details.Price.ToString();
                 // The buy button stays visible when the player is short; the overlay only signals
                 // it, and OnBuyClick routes to the shake feedback.
-                if (Details.Price > MonoSingleton<GarnoNo.UserDataManager>.Instance.Currency)
+                if (Details.Price > UserDataManager.Instance.Currency)
                 {
                     cannotAffordObj.gameObject.SetActive(true);
                 }
@@ -100,7 +100,7 @@ public class PatternMarketItem : MarketItem
     public void OnUnlockedClick()
     {
         SoundManager.PlaySound(AudioTypes.ButtonClick, 2);
-        MonoSingleton<MarketManager>.Instance.SelectPattern(Details.Id);
+        MarketManager.Instance.SelectPattern(Details.Id);
         RefreshMarket();
     }
 
@@ -110,7 +110,7 @@ public class PatternMarketItem : MarketItem
         // confirmation popup is open.
         if (Details.CanAfford)
         {
-            var popup = MonoSingleton<GarnoNo.Popup.PopupManager>.Instance.Show<PopupPatternConfirmation>();
+            var popup = PopupManager.Instance.Show<PopupPatternConfirmation>();
             popup.Icon = Details.MarketIcon;
             popup.Price = Details.Price;
             popup.OnConfirm += OnBuy;
@@ -128,7 +128,7 @@ public class PatternMarketItem : MarketItem
         {
             // Currency is deducted before unlocking; the negative amount spends the price through
             // AddCurrency.
-            MonoSingleton<GarnoNo.UserDataManager>.Instance.AddCurrency(-Details.Price);
+            UserDataManager.Instance.AddCurrency(-Details.Price);
             PlayUnlockSound();
             Details.UnlockPattern();
             OnUnlockedClick();

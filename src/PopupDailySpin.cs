@@ -41,7 +41,7 @@ public class PopupDailySpin : PopupBase
         fortuneWheel.OnSpinEnded += OnSpinEnded;
         UpdateTimeText();
 
-        var isAvailable = MonoSingleton<FreeSpinCountdownManager>.Instance.IsFreeSpinAvailable();
+        var isAvailable = FreeSpinCountdownManager.Instance.IsFreeSpinAvailable();
         // Exactly one of the free spin button or the countdown with video spin button is shown.
         timeRemaining.gameObject.SetActive(!isAvailable);
         spinButton.gameObject.SetActive(isAvailable);
@@ -101,7 +101,7 @@ public class PopupDailySpin : PopupBase
         // Close is hidden during a spin and only comes back here, once the wheel has stopped.
         ShowElement(closeButton, 0f);
 
-        if (MonoSingleton<FreeSpinCountdownManager>.Instance.IsFreeSpinAvailable())
+        if (FreeSpinCountdownManager.Instance.IsFreeSpinAvailable())
         {
             ShowElement(spinButton.gameObject, 0f);
         }
@@ -123,7 +123,7 @@ public class PopupDailySpin : PopupBase
             UpdateTimeText();
             // Swaps to the free spin UI only on the tick where availability turns true, and never
             // mid-spin; ready stops it repeating every 0.2 s.
-            if (!ready && MonoSingleton<FreeSpinCountdownManager>.Instance.IsFreeSpinAvailable() &&
+            if (!ready && FreeSpinCountdownManager.Instance.IsFreeSpinAvailable() &&
                 !fortuneWheel.SpinInProgress)
             {
                 HideElement(timeRemaining.gameObject, 0);
@@ -134,13 +134,13 @@ public class PopupDailySpin : PopupBase
                 }
             }
 
-            ready = MonoSingleton<FreeSpinCountdownManager>.Instance.IsFreeSpinAvailable();
+            ready = FreeSpinCountdownManager.Instance.IsFreeSpinAvailable();
         }
     }
 
     void UpdateTimeText()
     {
-        remainingTime = MonoSingleton<FreeSpinCountdownManager>.Instance.TimeUntilFreeSpin();
+        remainingTime = FreeSpinCountdownManager.Instance.TimeUntilFreeSpin();
         // Hours are shown without days, so a wait of 25 h would read "01 : 00 : 00".
         timeRemaining.text = remainingTime.Hours.ToString("D2") + " : " + remainingTime.Minutes.ToString("D2") + " : " +
                              remainingTime.Seconds.ToString("D2");
@@ -153,8 +153,8 @@ public class PopupDailySpin : PopupBase
             HideElement(closeButton, 0f);
             fortuneWheel.Spin();
             // The next free spin is scheduled as soon as the spin starts, not when it ends.
-            MonoSingleton<FreeSpinCountdownManager>.Instance.SetNextFreeSpinTime();
-            MonoSingleton<FreeSpinCountdownManager>.Instance.OnFreeSpinUsed?.Invoke();
+            FreeSpinCountdownManager.Instance.SetNextFreeSpinTime();
+            FreeSpinCountdownManager.Instance.OnFreeSpinUsed?.Invoke();
             HideElement(spinButton.gameObject, 0f);
             HideElement(timeRemaining.gameObject, 0);
             HideElement(spinNowButton.gameObject, delayStep);
@@ -183,7 +183,7 @@ public class PopupDailySpin : PopupBase
                 else
                 {
                     ShowElement(closeButton, 0f);
-                    var isAvailable = MonoSingleton<FreeSpinCountdownManager>.Instance.IsFreeSpinAvailable();
+                    var isAvailable = FreeSpinCountdownManager.Instance.IsFreeSpinAvailable();
                     // On a failed or skipped video the button layout is rebuilt from the current
                     // availability, as in Start.
                     timeRemaining.gameObject.SetActive(!isAvailable);

@@ -24,7 +24,7 @@ public class PopupIapMarket : PopupBase
 
     public void Init()
     {
-        MonoSingleton<PurchaseManager>.Instance.OnPurchaseComplete += OnPurchaseComplete;
+        PurchaseManager.Instance.OnPurchaseComplete += OnPurchaseComplete;
         RefreshPrices();
         RefreshNoAdsButton();
         RefreshPremiumPackButton();
@@ -127,12 +127,12 @@ public class PopupIapMarket : PopupBase
     private void RewardRubies()
     {
         // A finished rewarded video grants a fixed 75 currency.
-        MonoSingleton<UserDataManager>.Instance.AddCurrency(75);
+        UserDataManager.Instance.AddCurrency(75);
     }
 
     public override void Close(float delay = 0)
     {
-        MonoSingleton<PurchaseManager>.Instance.OnPurchaseComplete -= OnPurchaseComplete;
+        PurchaseManager.Instance.OnPurchaseComplete -= OnPurchaseComplete;
         base.Close(delay);
     }
 }

@@ -26,13 +26,13 @@ public class PopupMarket : PopupBase
 
     public void Init()
     {
-        MonoSingleton<PurchaseManager>.Instance.OnPurchaseComplete += OnPurchaseComplete;
+        PurchaseManager.Instance.OnPurchaseComplete += OnPurchaseComplete;
         ElteFen.OnRewardedAvailabilityChanged += OnRewardedAvailabilityChanged;
         ballMarketItems = new List<BallMarketItem>();
-        var balls = MonoSingleton<MarketManager>.Instance.GetAllBalls();
+        var balls = MarketManager.Instance.GetAllBalls();
         foreach (var ball in balls)
         {
-            var item = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<BallMarketItem>();
+            var item = ObjectPooler.Instance.GetPooledObject<BallMarketItem>();
             item.Market = this;
             item.Initialize(ball);
             ballMarketItems.Add(item);
@@ -43,12 +43,12 @@ public class PopupMarket : PopupBase
         patternMarketItems = new List<PatternMarketItem>();
         // Secret patterns are listed first and only once unlocked; regular patterns follow, always
         // listed.
-        var patterns = MonoSingleton<MarketManager>.Instance.GetSecretPatterns();
+        var patterns = MarketManager.Instance.GetSecretPatterns();
         foreach (var pattern in patterns)
         {
             if (pattern.IsUnlocked)
             {
-                var item = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<PatternMarketItem>();
+                var item = ObjectPooler.Instance.GetPooledObject<PatternMarketItem>();
                 item.Market = this;
                 item.Initialize(pattern);
                 patternMarketItems.Add(item);
@@ -59,10 +59,10 @@ public class PopupMarket : PopupBase
 
         }
 
-        patterns = MonoSingleton<MarketManager>.Instance.GetRegularPatterns();
+        patterns = MarketManager.Instance.GetRegularPatterns();
         foreach (var pattern in patterns)
         {
-            var item = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<PatternMarketItem>();
+            var item = ObjectPooler.Instance.GetPooledObject<PatternMarketItem>();
             item.Market = this;
             item.Initialize(pattern);
             patternMarketItems.Add(item);
@@ -115,13 +115,13 @@ public class PopupMarket : PopupBase
         foreach (var item in ballMarketItems)
         {
             // Cells are reparented to the pooler before deactivation so they outlive this popup.
-            item.transform.SetParent(MonoSingleton<ObjectPooler>.Instance.transform);
+            item.transform.SetParent(ObjectPooler.Instance.transform);
             item.Deactivate();
         }
 
         foreach (var item in patternMarketItems)
         {
-            item.transform.SetParent(MonoSingleton<ObjectPooler>.Instance.transform);
+            item.transform.SetParent(ObjectPooler.Instance.transform);
             item.Deactivate();
         }
         Close();
@@ -155,7 +155,7 @@ public class PopupMarket : PopupBase
     public override void Close(float delay = 0f)
     {
         // Unsubscribes here rather than on destroy, since Init subscribes on every opening.
-        MonoSingleton<PurchaseManager>.Instance.OnPurchaseComplete -= OnPurchaseComplete;
+        PurchaseManager.Instance.OnPurchaseComplete -= OnPurchaseComplete;
         ElteFen.OnRewardedAvailabilityChanged -= OnRewardedAvailabilityChanged;
         base.Close(delay);
     }

@@ -10,7 +10,7 @@ public class RewardDetails : ScriptableObject
     [SerializeField] int amount;
     public WinChanceGroup WinChanceGroup;
 
-    public virtual Sprite Sprite => MonoSingleton<RewardManager>.Instance.SpriteOf(RewardType);
+    public virtual Sprite Sprite => RewardManager.Instance.SpriteOf(RewardType);
 
     /// <summary>
     /// Calculates amount.

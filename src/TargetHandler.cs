@@ -32,7 +32,7 @@ public class TargetHandler : BaseItemHandler
         if ((UserDataManager.Instance.CurrentLevel + 1) % (SettingsManager.Settings.LevelsPerBoss + 1) == 0)
             return;
       
-        childMesh.ChangeMeshColor(MonoSingleton<LevelColorManager>.Instance.GetNewTargetColor());
+        childMesh.ChangeMeshColor(LevelColorManager.Instance.GetNewTargetColor());
     }
         
     public virtual void Intervened()

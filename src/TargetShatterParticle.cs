@@ -10,7 +10,7 @@ public class TargetShatterParticle : PoolableObject
     /// </summary>
     public static void ShatterParticleAt(Vector3 pos, Color color)
     {
-        var shatter = MonoSingleton<ObjectPooler>.Instance.GetPooledObject<TargetShatterParticle>(string.Empty);
+        var shatter = ObjectPooler.Instance.GetPooledObject<TargetShatterParticle>(string.Empty);
         shatter.transform.position = pos + Vector3.up* 0.15f + Vector3.back * 0.1f;
         var main = shatter.particleSystem.main;
         main.startColor = color;
