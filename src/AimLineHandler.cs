@@ -92,12 +92,10 @@ public class AimLineHandler : RGMonoBehaviour
         {
             SpriteRenderer aimBall = aimBalls[i];
 
-            int adjustedIdx = i;
-
             // Count and ElementAt may walk the sequence on every pass; a list keeps this cheap.
-            if (adjustedIdx < path.Count())
+            if (i < path.Count())
             {
-                AimPathPoint p = path.ElementAt(adjustedIdx);
+                AimPathPoint p = path.ElementAt(i);
 
                 aimBall.transform.position = p;
                 // The first three points stay hidden so dots begin away from the ball.

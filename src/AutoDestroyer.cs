@@ -10,9 +10,9 @@ public class AutoDestroyer : RGMonoBehaviour
     /// <summary>
     /// Two watchers run together: one for a ball that stops moving, one fixed five-second limit.
     /// </summary>
-    public void AutoDestroy(UnityAction OnDestroyAction)
+    public void AutoDestroy(UnityAction onDestroy)
     {
-        onDestroyAction = OnDestroyAction;
+        onDestroyAction = onDestroy;
         StartCoroutine(AutoDestroyRoutine());
         StartCoroutine(AutoDestroyTimerRoutine(5f));
     }

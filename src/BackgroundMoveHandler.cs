@@ -93,10 +93,9 @@ public class BackgroundMoveHandler : RGMonoBehaviour
         prevRoutine = StartCoroutine(SpeedModifierChangeRoutine(val));
     }
 
-    private IEnumerator SpeedModifierChangeRoutine(float val)
+    private IEnumerator SpeedModifierChangeRoutine(float to)
     {
         var from = speedModifier;
-        var to = val;
         var timer = 0f;
         var animTime = 1f;
         while (timer < animTime)

@@ -218,9 +218,9 @@ public class BallFactory : RGMonoBehaviour
             if (InputManager.ScreenTouchDown)
                 GameManager.Instance.ScreenTouchedOnGameplay();
 
-            var percent = autoModeInput.x;
+            var touchX = autoModeInput.x;
             // Screen x maps to 0..1 across the width to blend between the two aim limits.
-            currentAutoModeAim = Vector2.Lerp(minAim, maxAim, percent / Screen.width).normalized;
+            currentAutoModeAim = Vector2.Lerp(minAim, maxAim, touchX / Screen.width).normalized;
 
             // Subtracts 90 because the gun model points up at zero rotation.
             machineGun.rotation = Quaternion.Euler(0, 0, currentAutoModeAim.DirectionToDegree() - 90f);
@@ -278,11 +278,11 @@ public class BallFactory : RGMonoBehaviour
     {
         var settings = SettingsManager.Settings;
         var pixelPerUnit = settings.InputPixelPerUnit;
-        var f_max = settings.MaximumThrowSpeed;
+        var maxThrowSpeed = settings.MaximumThrowSpeed;
         // Pixels become launch speed, capped at the maximum throw speed.
         var aim = rawAim / pixelPerUnit;
-        if (aim.magnitude > f_max)
-            aim = aim.normalized * f_max;
+        if (aim.magnitude > maxThrowSpeed)
+            aim = aim.normalized * maxThrowSpeed;
 
         if (currentBall != null && aim.magnitude > settings.CancelMinDistance)
         {
@@ -308,9 +308,9 @@ public class BallFactory : RGMonoBehaviour
 
         var power = aim.magnitude / maxDraggingPower;
 
-        var angle_for_aimline = aim.normalized.DirectionToDegree() - 90;
+        var aimLineAngle = aim.normalized.DirectionToDegree() - 90;
 
-        sling.UpdateLine(angle_for_aimline, power);
+        sling.UpdateLine(aimLineAngle, power);
 
         // Increase aimline opacity if passing cancel threshold
         var a = Mathf.InverseLerp(settings.CancelMinDistance, settings.CancelMinDistance + settings.CancelThreshold,
@@ -371,8 +371,7 @@ public class BallFactory : RGMonoBehaviour
                 if (raycast.collider == null || raycast.collider.tag == "BottomWall")
                 {
                     hitBottomWall |= raycast.collider != null;
-                    Vector3 newPos = prevPos + frameDistance.xy0();
-                    newAimPoint = newPos;
+                    newAimPoint = prevPos + frameDistance.xy0();
                     break;
                 }
 
@@ -402,7 +401,6 @@ public class BallFactory : RGMonoBehaviour
 
                 // The leftover step length is reflected too, so a bounce keeps the step's full
                 // distance.
-                var remainingDistance = frameDistance.magnitude - raycast.distance;
                 var remainingFrameDistance = frameDistance - frameDistance.normalized * raycast.distance;
                 remainingFrameDistance = Vector2.Reflect(remainingFrameDistance, wallNormal);
                 t1 = wallNormal * Vector2.Dot(wallNormal, remainingFrameDistance);

@@ -178,9 +178,9 @@ public class ContinueUIHandler : BaseUIHandler
 	/// </summary>
 	private IEnumerator BeginCountdown()
 	{
-		float a = 0f;
+		float progress = 0f;
 		float t = 0f;
-		float duration = 5f;
+		float duration = countdown;
 
 		// Starting at 0.38 of a 0.61s period, the first tick comes about 0.23s in. Ticks then
 		// alternate between pitch 2 and pitch 1.5.
@@ -201,7 +201,7 @@ public class ContinueUIHandler : BaseUIHandler
 				int t1 = Mathf.FloorToInt(t);
 				countdownText.text = (countdown - t1).ToString();
 				t += TimeManager.DeltaTime;
-				a = t / duration;
+				progress = t / duration;
 
 				soundTimer += TimeManager.DeltaTime;
 			}
@@ -222,16 +222,15 @@ public class ContinueUIHandler : BaseUIHandler
 				highpitch = !highpitch;
 			}
 
-			countdownFill.fillAmount = 1 - a;
+			countdownFill.fillAmount = 1 - progress;
 
-			// At fill 1 or fill 0, shapeRadius is 1 and the radius is sin(0)=0. At fill 0.5 it is
+			// At fill 1 or fill 0, distanceFromHalf is 1 and the radius is sin(0)=0. At fill 0.5 it is
 			// sin(90°), so the radius peaks at startX*0.005, tracing a circle's width.
-			float shapeRadius = (countdownFill.fillAmount - .5f) * 2;
-			shapeRadius = Mathf.Abs(shapeRadius);
-			float y = Mathf.Sin(Mathf.Lerp(90 * Mathf.Deg2Rad, 0, shapeRadius)) * startX * .01f * .5f;
-			shape.radius = y;
+			float distanceFromHalf = (countdownFill.fillAmount - .5f) * 2;
+			distanceFromHalf = Mathf.Abs(distanceFromHalf);
+			shape.radius = Mathf.Sin(Mathf.Lerp(90 * Mathf.Deg2Rad, 0, distanceFromHalf)) * startX * .01f * .5f;
 
-			countDownParticle.transform.localPosition = new Vector3(0, Mathf.Lerp(startY, -startY, a), 0);
+			countDownParticle.transform.localPosition = new Vector3(0, Mathf.Lerp(startY, -startY, progress), 0);
 
 			yield return null;
 		}

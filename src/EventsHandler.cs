@@ -22,9 +22,8 @@ public class EventsHandler : MonoSingleton<EventsHandler>
     {
         get
         {
-            double subtract = Helper.CurrentTimeSpan().TotalMilliseconds / 1000 - levelStartTime;
-            double result = subtract > 0 ? subtract : 0;
-            return Convert.ToInt32(result);
+            double elapsed = Helper.CurrentTimeSpan().TotalMilliseconds / 1000 - levelStartTime;
+            return Convert.ToInt32(elapsed > 0 ? elapsed : 0);
         }
     }
     

@@ -13,10 +13,10 @@ public class ExtraBallBonus : PoolableObject
     /// <summary>
     /// Starts at zero scale at the parent's origin so the pop-in grows from the anchor point.
     /// </summary>
-    public static void ScoreTextAt(Transform pos, int score)
+    public static void ScoreTextAt(Transform parent, int score)
     {
         ExtraBallBonus bonus = ObjectPooler.Instance.GetPooledObject<ExtraBallBonus>();
-        bonus.transform.SetParent(pos, false);
+        bonus.transform.SetParent(parent, false);
         bonus.transform.localPosition = Vector3.zero;
         bonus.transform.localScale = Vector3.zero;
         bonus.scoreText.text = $"+{score}";

@@ -12,8 +12,7 @@ public class HeartsDisplayHandler : RGMonoBehaviour
 
     private void Start()
     {
-        PurchaseManager purchaseManager = PurchaseManager.Instance;
-        purchaseManager.OnPurchaseComplete += OnPurchaseComplete;
+        PurchaseManager.Instance.OnPurchaseComplete += OnPurchaseComplete;
 
         RewardManager.Instance.OnApplyReward += UpdateHeartsCount;
 
@@ -41,8 +40,7 @@ public class HeartsDisplayHandler : RGMonoBehaviour
         // against null during scene or application teardown.
         if (PurchaseManager.Instance != null)
         {
-            PurchaseManager purchaseManager = PurchaseManager.Instance;
-            purchaseManager.OnPurchaseComplete -= OnPurchaseComplete;
+            PurchaseManager.Instance.OnPurchaseComplete -= OnPurchaseComplete;
 
             RewardManager.Instance.OnApplyReward -= UpdateHeartsCount;
         }

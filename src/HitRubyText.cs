@@ -12,10 +12,10 @@ public class HitRubyText : PoolableObject
     
     public static void RubyTextAt(Vector3 pos, int score)
     {
-        HitRubyText hitScoreText = ObjectPooler.Instance.GetPooledObject<HitRubyText>(string.Empty);
-        hitScoreText.scoreText.text = $"+{score}";
-        hitScoreText.transform.position = pos;
-        hitScoreText.Initialize();
+        HitRubyText hitRubyText = ObjectPooler.Instance.GetPooledObject<HitRubyText>(string.Empty);
+        hitRubyText.scoreText.text = $"+{score}";
+        hitRubyText.transform.position = pos;
+        hitRubyText.Initialize();
     }
 
     void Initialize()

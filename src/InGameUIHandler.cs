@@ -98,14 +98,14 @@ public class InGameUIHandler : BaseUIHandler
             {
                 Image levelDot = Instantiate(levelDotTemplate, levelDotsRoot);
                 
-                int prevBosses = LevelManager.Instance.SegmentIndex;
+                int segmentIndex = LevelManager.Instance.SegmentIndex;
 
-                if (prevBosses > i)
+                if (segmentIndex > i)
                 {
                     levelDot.sprite = levelDotSmall;
                     levelDot.color = LevelColorManager.Instance.GetLevelDotsPassedColor();
                 }
-                else if (prevBosses == i)
+                else if (segmentIndex == i)
                 {
                     levelDot.sprite = levelDotBig;
                     levelDot.color = LevelColorManager.Instance.GetLevelDotsCurrentColor();

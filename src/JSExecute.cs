@@ -10,9 +10,9 @@ public class JSExecute : MonoBehaviour
     private void Start()
     {
         // Find existing InAppBrowserBridge object as present on the scene
-        InAppBrowserBridge inAppBrowserBridgeExample = FindObjectOfType<InAppBrowserBridge>();
+        InAppBrowserBridge inAppBrowserBridge = FindObjectOfType<InAppBrowserBridge>();
         // Listen to messages from the javascript code
-        inAppBrowserBridgeExample.onJSCallback.AddListener(OnMessageFromJS);
+        inAppBrowserBridge.onJSCallback.AddListener(OnMessageFromJS);
     }
 
     private void OnMessageFromJS(string jsMessage)

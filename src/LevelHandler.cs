@@ -155,13 +155,13 @@ public class LevelHandler : MonoSingleton<LevelHandler>
                         centerPoint));
 
                 // Example: an object halfway to the farthest one gets delay 0.125 s; at timer
-                // 0.375 it is at first = 0.5.
+                // 0.375 it is at progress = 0.5.
                 float delay = Mathf.Lerp(0, delayTime, normalized);
                 float timeStep = timer - delay;
-                float first = Mathf.Clamp01(timeStep / animTime);
-                float second = EaseFunctionHelper.EaseOutBack(0, 1, first);
+                float progress = Mathf.Clamp01(timeStep / animTime);
+                float easedProgress = EaseFunctionHelper.EaseOutBack(0, 1, progress);
 
-                target.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, target.InitialScale, second);
+                target.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, target.InitialScale, easedProgress);
             }
 
             foreach (ObstacleHandler obstacle in Obstacles)
@@ -171,10 +171,10 @@ public class LevelHandler : MonoSingleton<LevelHandler>
                         centerPoint));
                 float delay = Mathf.Lerp(0, delayTime, normalized);
                 float timeStep = timer - delay;
-                float first = Mathf.Clamp01(timeStep / animTime);
-                float second = EaseFunctionHelper.EaseOutBack(0, 1, first);
+                float progress = Mathf.Clamp01(timeStep / animTime);
+                float easedProgress = EaseFunctionHelper.EaseOutBack(0, 1, progress);
 
-                obstacle.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, obstacle.InitialScale, second);
+                obstacle.transform.localScale = Vector3.LerpUnclamped(Vector3.zero, obstacle.InitialScale, easedProgress);
             }
 
             yield return null;
@@ -262,9 +262,9 @@ public class LevelHandler : MonoSingleton<LevelHandler>
         return res;
     }
 
-    private void TargetHit(TargetHandler obstacle)
+    private void TargetHit(TargetHandler target)
     {
-        if (obstacle.Type == ObjectTargetType.Normal)
+        if (target.Type == ObjectTargetType.Normal)
         {
             TargetsLeftUnhit -= 1;
 
@@ -278,17 +278,17 @@ public class LevelHandler : MonoSingleton<LevelHandler>
     /// <summary>
     /// Every dropped target charges auto mode while it is inactive, including non-Normal types.
     /// </summary>
-    private void TargetDrop(TargetHandler obstacle)
+    private void TargetDrop(TargetHandler target)
     {
         if (!GameManager.Instance.IsAutoModeActive)
         {
             UserDataManager.Instance.AutoModePower += 1;
         }
 
-        if (obstacle.Type == ObjectTargetType.Normal)
+        if (target.Type == ObjectTargetType.Normal)
         {
             TargetsLeft -= 1;
-            GameManager.Instance.TargetHit(obstacle);
+            GameManager.Instance.TargetHit(target);
             GameManager.Instance.TargetsLeftChanged(TargetsLeft);
 
             // LevelCompleted fires before TargetShatter for the last target.
@@ -297,11 +297,11 @@ public class LevelHandler : MonoSingleton<LevelHandler>
                 GameManager.Instance.LevelCompleted();
             }
 
-            GameManager.Instance.TargetShatter(obstacle);
+            GameManager.Instance.TargetShatter(target);
         }
 
         // Removed from the list while GameManager callbacks may still reference it.
-        Targets.Remove(obstacle);
+        Targets.Remove(target);
     }
 
     public IEnumerator GameOverCheckRoutine()
@@ -367,12 +367,12 @@ public class LevelHandler : MonoSingleton<LevelHandler>
     {
         get
         {
-            bool noTargetsInScene = !Targets.Any(o => o != null && o.Type == ObjectTargetType.Normal
+            bool allTargetsStuck = !Targets.Any(o => o != null && o.Type == ObjectTargetType.Normal
                                                                && (o.IsSleeping == true || o.IsStuck == false));
-            bool noBallsInScene =
+            bool allBallsStuck =
                 !GameManager.Instance.SpawnedBalls.Any(o => o != null && o.IsThrown && o.IsStuck == false);
 
-            return noTargetsInScene && noBallsInScene;
+            return allTargetsStuck && allBallsStuck;
         }
     }
 

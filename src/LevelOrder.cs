@@ -24,33 +24,33 @@ public class LevelOrder : ScriptableObject
             number -= Levels.List.Count;
 
             // Constructing an order for repeatebale levels
-            List<SceneField> RepeatableLevels = Levels.List.Where(p => p.CanRepeat).ToList();
+            List<SceneField> repeatableLevels = Levels.List.Where(p => p.CanRepeat).ToList();
 
-            List<SceneField> RepeatableLevels2 = new List<SceneField>();
+            List<SceneField> orderedLevels = new List<SceneField>();
 
             // Repeatable levels are split into two halves, each shuffled on its own, so first-half
             // levels always come before second-half ones.
-            int i = 2;
-            // e.g. 7 repeatable levels give iOrder 3 and rest 1: chunks of 3 and 4.
-            int iOrder = RepeatableLevels.Count / i;
-            int rest = RepeatableLevels.Count % i;
+            int chunkCount = 2;
+            // e.g. 7 repeatable levels give chunkSize 3 and rest 1: chunks of 3 and 4.
+            int chunkSize = repeatableLevels.Count / chunkCount;
+            int rest = repeatableLevels.Count % chunkCount;
 
             // Same seed for a whole pass, so every number in one pass sees the same order; the
             // next pass gets a new shuffle. Throws if no level can repeat.
-            UnityEngine.Random.seed = number / RepeatableLevels.Count;
+            UnityEngine.Random.seed = number / repeatableLevels.Count;
 
-            for (int j = 0; j < i; j++)
+            for (int j = 0; j < chunkCount; j++)
             {
-                List<SceneField> chunk = RepeatableLevels.GetRange(j * iOrder, iOrder + (j == i - 1 ? rest : 0));
+                List<SceneField> chunk = repeatableLevels.GetRange(j * chunkSize, chunkSize + (j == chunkCount - 1 ? rest : 0));
                 chunk.Shuffle();
 
-                RepeatableLevels2.AddRange(chunk);
+                orderedLevels.AddRange(chunk);
             }
 
             // Reseeds from the clock so other random use is not left predictable.
             UnityEngine.Random.seed = Environment.TickCount;
 
-            return RepeatableLevels2.ElementAt(number % RepeatableLevels2.Count);
+            return orderedLevels.ElementAt(number % orderedLevels.Count);
         }
         else
         {

@@ -27,7 +27,7 @@ public class MarketBallItemImageController : RGMonoBehaviour
         
         StopAnimation();
         
-        currentTween = base.transform.DOScale(1.08f, 0.15f)
+        currentTween = transform.DOScale(1.08f, 0.15f)
             .SetDelay(1.3f)
             .SetEase(Ease.OutQuad)
             .OnComplete(OnScaleUpAnimComplete)
@@ -46,9 +46,8 @@ public class MarketBallItemImageController : RGMonoBehaviour
 
     public void StopAnimation()
     {
-        // The object cast checks for a null reference without DOTween's own comparison; only live
-        // tweens are killed.
-        if ((object)currentTween != null && currentTween.active)
+        // Only live tweens are killed.
+        if (currentTween != null && currentTween.active)
         {
             currentTween.Kill();
             currentTween = null;
@@ -56,7 +55,7 @@ public class MarketBallItemImageController : RGMonoBehaviour
 
         // Rotation and scale are always reset, even when no tween was running, so the item returns
         // to its resting pose.
-        base.gameObject.transform.rotation = Quaternion.identity;
-        base.gameObject.transform.localScale = Vector3.one;
+        transform.rotation = Quaternion.identity;
+        transform.localScale = Vector3.one;
     }
 }

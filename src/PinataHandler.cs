@@ -133,19 +133,19 @@ public class PinataHandler : RGMonoBehaviour
     {
         // Each axis gets a magnitude of 0.7 to 1.2 with random sign, so a tap always jolts it
         // noticeably.
-        var currentValue = UnityEngine.Random.Range(-0.5f, 0.5f);
-        var absoluteValue = Mathf.Abs(currentValue);
-        var sign = Mathf.Sign(currentValue);
-        currentValue = sign * (0.7f + absoluteValue);
+        var offsetX = UnityEngine.Random.Range(-0.5f, 0.5f);
+        var absoluteValue = Mathf.Abs(offsetX);
+        var sign = Mathf.Sign(offsetX);
+        offsetX = sign * (0.7f + absoluteValue);
 
 
-        var currentValueY = UnityEngine.Random.Range(-0.5f, 0.5f);
-        absoluteValue = Mathf.Abs(currentValueY);
-        sign = Mathf.Sign(currentValueY);
-        currentValueY = sign * (0.7f + absoluteValue);
+        var offsetY = UnityEngine.Random.Range(-0.5f, 0.5f);
+        absoluteValue = Mathf.Abs(offsetY);
+        sign = Mathf.Sign(offsetY);
+        offsetY = sign * (0.7f + absoluteValue);
 
         // Blendable so quick taps add up instead of cancelling each other.
-        pinata.transform.DOBlendableLocalMoveBy(new Vector3(currentValue, currentValueY, 0f), 0.4f);
+        pinata.transform.DOBlendableLocalMoveBy(new Vector3(offsetX, offsetY, 0f), 0.4f);
     }
     void HandlePinataDamage()
     {
@@ -214,14 +214,14 @@ public class PinataHandler : RGMonoBehaviour
         {
             // Gems cycle through spawn points, so 50 gems over 5 points gives 10 each.
             Transform spawnPoint = brickSpawnPoints[i % brickSpawnPoints.Count];
-            var brick = ObjectPooler.Instance.GetPooledObject<PinataRuby>();
-            brick.transform.SetParent(bricksParent);
-            brick.transform.position = spawnPoint.position;
-            brick.transform.rotation = spawnPoint.rotation * Quaternion.Euler(new Vector3(0f, 0f, UnityEngine.Random.Range(-10f, 10f)));
-            brick.gameObject.SetActive(true);
-            brick.Speed = UnityEngine.Random.Range(3f, 10f);
-            brick.Scale = 0.5f;
-            brick.Initialize();
+            var ruby = ObjectPooler.Instance.GetPooledObject<PinataRuby>();
+            ruby.transform.SetParent(bricksParent);
+            ruby.transform.position = spawnPoint.position;
+            ruby.transform.rotation = spawnPoint.rotation * Quaternion.Euler(new Vector3(0f, 0f, UnityEngine.Random.Range(-10f, 10f)));
+            ruby.gameObject.SetActive(true);
+            ruby.Speed = UnityEngine.Random.Range(3f, 10f);
+            ruby.Scale = 0.5f;
+            ruby.Initialize();
         }
 
         pinataMesh.gameObject.SetActive(false);

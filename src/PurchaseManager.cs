@@ -82,7 +82,7 @@ public class PurchaseManager : MonoSingleton<PurchaseManager>
     /// </summary>
     private void IapService_OnPurchaseComplete(string id, bool isRestored)
     {
-        PurchaseTypes type = GetType(id);
+        PurchaseTypes type = GetPurchaseType(id);
         // RewardPurchase invokes OnPurchaseComplete on its own, so listeners may receive the event
         // twice for one purchase.
         RewardPurchase(type);
@@ -117,7 +117,7 @@ public class PurchaseManager : MonoSingleton<PurchaseManager>
     /// </summary>
     private static readonly string[] purchaseIds = {"com.garnono.pixelshot.removeads", "com.garnono.pixelshot.hearts10", "com.garnono.pixelshot.bundlepack", };
 
-    public static PurchaseTypes GetType(string id)
+    public static PurchaseTypes GetPurchaseType(string id)
     {
         int index = -1;
         for (int i = 0; i < purchaseIds.Length; i++)

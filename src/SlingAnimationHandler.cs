@@ -48,9 +48,7 @@ public class SlingAnimationHandler : MonoBehaviour
 
         if (PlayerBall != null)
         {
-            float radius = PlayerBall.radius;
             float length = -blob.BottomLength;
-            float h = -blob.LineWidth * .5f;
             // The ball sits at the blob's bottom, measured along the blob's up axis from its rest
             // position.
             Vector3 targetPos = basePosition + blob.transform.up * length;

@@ -17,7 +17,7 @@ public class SoundManager : MonoSingleton<SoundManager>
     [SerializeField] private ReorderableList_AudioClip clips;
     [SerializeField] private ReorderableList_AudioMixerGroup groups;
 
-    private Dictionary<AudioTypes, float> dict = new Dictionary<AudioTypes, float>();
+    private Dictionary<AudioTypes, float> lastPlayTimes = new Dictionary<AudioTypes, float>();
 
     private const string SoundSettingKey = "soundSetting";
 
@@ -53,7 +53,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         float time = Time.time * 1000f;
 
         // A repeat inside the limit returns null, so callers must handle a missing object.
-        if (Instance.dict.ContainsKey(sound) && (time - Instance.dict[sound] < timeLimit))
+        if (Instance.lastPlayTimes.ContainsKey(sound) && (time - Instance.lastPlayTimes[sound] < timeLimit))
         {
             return null;
         }
@@ -72,7 +72,7 @@ public class SoundManager : MonoSingleton<SoundManager>
         obj.Loop(loop);
         obj.Play(Instance.clips[id], Instance.groups[id]);
 
-        Instance.dict[sound] = time;
+        Instance.lastPlayTimes[sound] = time;
 
         return obj;
     }

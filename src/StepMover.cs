@@ -18,23 +18,23 @@ public class StepMover : MonoBehaviour
     private void Start()
     {
         // All steps are relative, so each loop starts from wherever the previous one ended.
-        Tweener _1TweenMoveXPositive = transform.DOMoveX(moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
-        Tweener _1TweenMoveXNegative = transform.DOMoveX(-moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
+        Tweener moveXPositive = transform.DOMoveX(moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
+        Tweener moveXNegative = transform.DOMoveX(-moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
 
-        Tweener _2TweenMoveYPositive = transform.DOMoveY(moveByY, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
-        Tweener _2TweenMoveYNegative = transform.DOMoveY(-moveByY, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
+        Tweener moveYPositive = transform.DOMoveY(moveByY, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
+        Tweener moveYNegative = transform.DOMoveY(-moveByY, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear);
 
-        DG.Tweening.Sequence _sequence = DOTween.Sequence();
+        DG.Tweening.Sequence sequence = DOTween.Sequence();
 
         // The steps are X+, Y+, X-, X+, Y-, X-, giving a net X of zero and a net Y of zero per
         // loop, so the path never drifts. Each step waits stepDelay before moving.
-        _sequence.Append(_1TweenMoveXPositive)
-            .Append(_2TweenMoveYPositive)
+        sequence.Append(moveXPositive)
+            .Append(moveYPositive)
 
-            .Append(_1TweenMoveXNegative)
+            .Append(moveXNegative)
             .Append(transform.DOMoveX(moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear))
 
-            .Append(_2TweenMoveYNegative)
+            .Append(moveYNegative)
             .Append(transform.DOMoveX(-moveByX, stepDuration).SetRelative().SetDelay(stepDelay).SetEase(Ease.Linear))
 
             .SetLoops(-1).Play();
