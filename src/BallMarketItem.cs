@@ -68,7 +68,7 @@ public class BallMarketItem : MarketItem
                 // interactable.
                 if (Details.Price > UserDataManager.Instance.Currency)
                 {
-                    cannotAffordObj.gameObject.SetActive(true);
+                    cannotAffordObj.SetActive(true);
                 }
 
                 break;

@@ -66,7 +66,7 @@ public class PatternMarketItem : MarketItem
                 // it, and OnBuyClick routes to the shake feedback.
                 if (Details.Price > UserDataManager.Instance.Currency)
                 {
-                    cannotAffordObj.gameObject.SetActive(true);
+                    cannotAffordObj.SetActive(true);
                 }
 
                 break;

@@ -79,10 +79,10 @@ public class PopupDailySpin : PopupBase
     {
         // Kills any running scale tween on the element so a hide and a show never fight over its
         // scale.
-        DOTween.Kill(element.gameObject.transform);
+        DOTween.Kill(element.transform);
         element.transform.DOScale(0, popTime)
             .SetDelay(delay)
-            .SetEase(Ease.InBack).OnComplete(() => { element.gameObject.SetActive(false); });
+            .SetEase(Ease.InBack).OnComplete(() => { element.SetActive(false); });
     }
 
     void ShowElement(GameObject element, float delay)
@@ -90,7 +90,7 @@ public class PopupDailySpin : PopupBase
         element.SetActive(true);
         // Starts from zero scale so the pop-in always grows from nothing.
         element.transform.localScale = Vector3.zero;
-        DOTween.Kill(element.gameObject.transform);
+        DOTween.Kill(element.transform);
         element.transform.DOScale(1, popTime)
             .SetDelay(delay)
             .SetEase(Ease.OutBack);

@@ -24,7 +24,6 @@ public sealed class GameObject : Object
     }
 
     public Transform transform => components[0] as Transform;
-    public GameObject gameObject => this;
     public bool activeSelf => active;
     public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
     public bool CompareTag(string tag) => this.tag == tag;
