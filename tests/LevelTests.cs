@@ -118,6 +118,19 @@ public class LevelTests
     }
 
     [Fact]
+    public void AFreedUnbreakableThatReachesTheFloorDropsOnce()
+    {
+        // With this seed a freed unbreakable reaches the bottom wall in the frame one of its watchers ends.
+        Play.Start();
+        UnityEngine.Random.InitState(34);
+        Play.Click("PlayButton");
+        Play.Run("wait 3", "drag 540 1200 540 600", "wait 6");
+        Assert.Single(Play.Log.ToString().Split('\n'), l => l.Contains("NewProgressionEvent Complete"));
+        Assert.Equal((1, 430f), (UserDataManager.Instance.CurrentLevel, UserDataManager.Instance.LastScore));
+        Play.NoErrors();
+    }
+
+    [Fact]
     public void SavedLevelPicksTheSceneAndEveryFifthIsABossLevel()
     {
         foreach (var (saved, scene, boss) in new[] { (3, "Level4", false), (4, "BossLevel1", true), (9, "BossLevel1", true) })

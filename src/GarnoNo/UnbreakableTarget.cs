@@ -76,6 +76,7 @@ namespace GarnoNo
         private void Shatter()
         {
             GameManager.Instance.OnFinalTargetHit -= autoDestroyer.OnFinalTargetHit;
+            autoDestroyer.StopAllCoroutines();
             RubyHapticManager.Haptic(HapticTypes.Selection);
             SoundManager.PlaySound(AudioTypes.TargetHitFloor, Random.value + 1);
             TargetShatterParticle.ShatterParticleAt(transform.position, childMesh.GetMeshColor());
